@@ -28,6 +28,21 @@ namespace SYTARA.Mechatronik.Functions
         /// <summary>
         /// A measurement is started.
         /// </summary>
-        MeasurementStart = 4
+        MeasurementStart = 4,
+        /// <summary>
+        /// A module reports a result or a note (e.g. measurement data have been read).
+        /// The hysteresis panel waits for Notification, the module raises Information: one event.
+        /// </summary>
+        Information = 5,
+        Notification = Information,
+        /// <summary>
+        /// A message of the step response module; EVENT and Message name the same event.
+        /// </summary>
+        Message = 6,
+        EVENT = Message,
+        /// <summary>
+        /// The connection to the hardware was opened or closed.
+        /// </summary>
+        CommunicationChanged = 7
     }
 }

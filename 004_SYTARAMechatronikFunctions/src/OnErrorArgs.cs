@@ -112,6 +112,36 @@ namespace SYTARA.Mechatronik.Functions
         /// <summary>
         /// A module is not in the predetermined state that is needed for operation.
         /// </summary>
-        NotReady = 9
+        NotReady = 9,
+
+        /// <summary>
+        /// The Modbus transfer failed (timeout, exception reply, bad checksum).
+        /// </summary>
+        ModbusError = 10,
+
+        /// <summary>
+        /// The call was made in a way the module does not support.
+        /// </summary>
+        ProgrammingError = 11,
+
+        /// <summary>
+        /// A parameter of the call is out of its range.
+        /// </summary>
+        ParameterOutOfRange = 12,
+
+        /// <summary>
+        /// No module with the given serial number is known.
+        /// </summary>
+        NoAffectedModules = 13,
+
+        /// <summary>
+        /// The module has not been initialised yet.
+        /// </summary>
+        notInitialized = 14,
+
+        /// <summary>
+        /// The needed module is not in the module table.
+        /// </summary>
+        ErrorModuleNotFound = 15
     }
 }
