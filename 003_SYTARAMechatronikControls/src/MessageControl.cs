@@ -304,7 +304,7 @@ public partial class MessageControl : UserControl, IMessageService, INotifyPrope
                     // Only the last row is compared, by its message sub item, so a message equal
                     // to the one just before is dropped, while repeats separated by another
                     // message are kept.
-                    if (listView.Items[listView.Items.Count - 1].SubItems[2].ToString() != listViewItem.SubItems[2].ToString())
+                    if (listView.Items[listView.Items.Count - 1].SubItems[2].Text != listViewItem.SubItems[2].Text)
                     {
                         listView.Items.Add(listViewItem);
                         if (listView.Items.Count > 2)

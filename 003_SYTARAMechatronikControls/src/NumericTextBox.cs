@@ -448,15 +448,15 @@ namespace SYTARA.Mechatronik.Controls
 
     [CategoryLocalized("Darstellung")]
     [Description("Anzahl der maximal verwendeten Nachkommastellen")]
-    public int DecimalPlaces
+    public uint DecimalPlaces
     {
       get
       {
-        return this.decimalPlaces;
+        return (uint)this.decimalPlaces;
       }
       set
       {
-        this.decimalPlaces = value;
+        this.decimalPlaces = (int)value;
         CheckText();
       }
     }

@@ -1420,7 +1420,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// <summary>
         /// Methode am Framework fragt für das Freigeben des Menüs "Ausführen" Readystatus ab; wird bei jedem Tick abgefragt
         /// </summary>
-        bool IModule.GetReadyStatus(byte ModulNumber)
+        public bool GetReadyStatus(byte ModulNumber)
         {
             // This is polled on every framework tick. When the check passes, the parameters are
             // pushed to the GUI each time.
@@ -1485,7 +1485,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ((IParameters)parameter).ShowParameters(ReadOnly);
         }
 
-        object IParameters.GetParameters()
+        public object GetParameters()
         {
             return (parameter);
         }

@@ -1498,7 +1498,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         private void OnHintEvent(object sender, EventMessageEventArgs e)
         {
             // Only hint type 103 is handled here. It brings the bridge result back to this panel.
-            if (e.Message.Typ == 103)
+            if ((int)e.Message.Typ == 103)
             {
                 IMessageService message = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
 
@@ -2254,8 +2254,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.bridgeSamples2TextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.bridgeSamples2TextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.bridgeSamples2TextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.bridgeSamples2TextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.bridgeSamples2TextBox.TextChanged += new System.EventHandler(this.BridgeSamples2TextBox_TextChanged);
             // 
             // bridgeSamples1TextBox
@@ -2295,8 +2295,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.bridgeSamples1TextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.bridgeSamples1TextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.bridgeSamples1TextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.bridgeSamples1TextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.bridgeSamples1TextBox.TextChanged += new System.EventHandler(this.BridgeSamples1TextBox_TextChanged);
             // 
             // label_t
@@ -2341,8 +2341,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.bridgeTimeTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.bridgeTimeTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.bridgeTimeTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.bridgeTimeTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.bridgeTimeTextBox.TextChanged += new System.EventHandler(this.BridgeTimeTextBox_TextChanged);
             // 
             // button_Bridge
@@ -2389,8 +2389,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.bridgeCurrentTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.bridgeCurrentTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.bridgeCurrentTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.bridgeCurrentTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.bridgeCurrentTextBox.TextChanged += new System.EventHandler(this.BridgeCurrentTextBox_TextChanged);
             this.bridgeCurrentTextBox.Enter += new System.EventHandler(this.BridgeCurrentTextBox_Enter);
             // 
@@ -2447,8 +2447,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDown_Bridge.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDown_Bridge.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.numericUpDown_Bridge.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDown_Bridge.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.numericUpDown_Bridge.TextChanged += new System.EventHandler(this.NumericUpDown_Bridge_ValueChanged);
             // 
             // label_i
@@ -2543,8 +2543,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDownImin.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownImin.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDownImin.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownImin.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDownImin.TextChanged += new System.EventHandler(this.NumericUpDownImin_ValueChanged);
             // 
             // numericUpDown_dPsi_dt
@@ -2584,8 +2584,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDown_dPsi_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDown_dPsi_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDown_dPsi_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDown_dPsi_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDown_dPsi_dt.TextChanged += new System.EventHandler(this.NumericUpDown_dPsi_dt_ValueChanged);
             // 
             // numericUpDownImax
@@ -2625,8 +2625,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDownImax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownImax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDownImax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownImax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDownImax.TextChanged += new System.EventHandler(this.NumericUpDownImax_ValueChanged);
             // 
             // labelIAmp
@@ -2700,8 +2700,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericCoilWinding.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericCoilWinding.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericCoilWinding.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericCoilWinding.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericCoilWinding.TextChanged += new System.EventHandler(this.NumericCoilWinding_ValueChanged);
             // 
             // numericNominalVoltage
@@ -2741,8 +2741,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericNominalVoltage.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.PreviousValue;
-            this.numericNominalVoltage.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericNominalVoltage.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.LastValue;
+            this.numericNominalVoltage.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericNominalVoltage.TextChanged += new System.EventHandler(this.NumericNominalVoltage_ValueChanged);
             // 
             // pictureBoxSheet
@@ -2790,8 +2790,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDownH.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownH.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDownH.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownH.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDownH.TextChanged += new System.EventHandler(this.NumericUpDownH_ValueChanged);
             // 
             // numericUpDownDI
@@ -2831,8 +2831,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDownDI.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownDI.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDownDI.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownDI.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDownDI.TextChanged += new System.EventHandler(this.NumericUpDownDI_ValueChanged);
             // 
             // numericUpDownDA
@@ -2872,8 +2872,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDownDA.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.PreviousValue;
-            this.numericUpDownDA.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDownDA.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.LastValue;
+            this.numericUpDownDA.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDownDA.TextChanged += new System.EventHandler(this.NumericUpDownDA_ValueChanged);
             // 
             // pictureBoxMag
@@ -2976,8 +2976,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDownWS.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownWS.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDownWS.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownWS.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDownWS.TextChanged += new System.EventHandler(this.NumericUpDownWS_ValueChanged);
             // 
             // labelStrayFieldCoeff
@@ -3022,8 +3022,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 65536});
-            this.StrayFieldCoeff.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.StrayFieldCoeff.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.StrayFieldCoeff.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.StrayFieldCoeff.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.StrayFieldCoeff.TextChanged += new System.EventHandler(this.StrayFieldCoeff_TextChanged);
             // 
             // numericUpDownWP
@@ -3063,8 +3063,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDownWP.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownWP.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDownWP.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownWP.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDownWP.TextChanged += new System.EventHandler(this.NumericUpDownWP_ValueChanged);
             // 
             // labelWS
@@ -3114,8 +3114,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.CLinHallCoeff.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.CLinHallCoeff.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.CLinHallCoeff.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.CLinHallCoeff.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.CLinHallCoeff.TextChanged += new System.EventHandler(this.NumericTextBoxCLin_ValueChanged);
             // 
             // groupBoxGraph
@@ -3166,8 +3166,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.timeOutTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.timeOutTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.timeOutTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.timeOutTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.timeOutTextBox.TextChanged += new System.EventHandler(this.TimeOutTextBox_TextChanged);
             // 
             // numericUpDown_dt
@@ -3207,8 +3207,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 0,
                 0,
                 0});
-            this.numericUpDown_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDown_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinimumValue;
+            this.numericUpDown_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDown_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
             this.numericUpDown_dt.TextChanged += new System.EventHandler(this.NumericUpDown_dt_ValueChanged);
             // 
             // checkBoxMeasureChannel1

@@ -123,8 +123,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             65536}) ;
-            this.numericUpDownImax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownImax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMax;
+            this.numericUpDownImax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownImax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
             this.numericUpDownImax.TextChanged += new System.EventHandler( this.numericUpDownImax_ValueChanged ) ;
             // 
             // labelImax
@@ -205,8 +205,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             0}) ;
-            this.numericUpDown_t2.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDown_t2.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMax;
+            this.numericUpDown_t2.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDown_t2.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
             this.numericUpDown_t2.TextChanged += new System.EventHandler( this.NumericUpDown_dt_ValueChanged ) ;
             // 
             // numericUpDown_t
@@ -246,8 +246,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             0}) ;
-            this.numericUpDown_t.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDown_t.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMax;
+            this.numericUpDown_t.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDown_t.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
             this.numericUpDown_t.TextChanged += new System.EventHandler( this.NumericUpDown_dt_ValueChanged ) ;
             // 
             // numericUpDownUmax
@@ -287,8 +287,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             0}) ;
-            this.numericUpDownUmax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDownUmax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMax;
+            this.numericUpDownUmax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDownUmax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
             this.numericUpDownUmax.TextChanged += new System.EventHandler( this.NumericUpDownUmax_ValueChanged ) ;
             // 
             // label3
@@ -333,8 +333,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             196608}) ;
-            this.numericUpDown_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericUpDown_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMax;
+            this.numericUpDown_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericUpDown_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
             this.numericUpDown_dt.TextChanged += new System.EventHandler( this.NumericUpDown_dt_ValueChanged ) ;
             // 
             // labelImin
@@ -425,8 +425,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             196608});
-            this.EmissionCoefficientNumericTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.EmissionCoefficientNumericTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.EmissionCoefficientNumericTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.EmissionCoefficientNumericTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.EmissionCoefficientNumericTextBox.TextChanged += new System.EventHandler(this.EmissionCoefficientNumericTextBox_ValueChanged);
             // 
             // EmissionCoefficientLabel
@@ -471,8 +471,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             196608});
-            this.SaturationCurrentNumericTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.SaturationCurrentNumericTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.SaturationCurrentNumericTextBox.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.SaturationCurrentNumericTextBox.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.SaturationCurrentNumericTextBox.TextChanged += new System.EventHandler(this.SaturationCurrentNumericTextBox_ValueChanged);
             // 
             // SaturationCurrentLabel
@@ -517,8 +517,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             0});
-            this.DiodenTemperaturNumericTextBox2.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.DiodenTemperaturNumericTextBox2.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.Default;
+            this.DiodenTemperaturNumericTextBox2.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.DiodenTemperaturNumericTextBox2.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
             this.DiodenTemperaturNumericTextBox2.TextChanged += new System.EventHandler(this.DiodenTemperaturNumericTextBox2_ValueChanged);
             // 
             // DiodenListBox
@@ -609,8 +609,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             0}) ;
-            this.numericTextBox_Resistance.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericTextBox_Resistance.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMax;
+            this.numericTextBox_Resistance.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericTextBox_Resistance.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
             this.numericTextBox_Resistance.TextChanged += new System.EventHandler( this.NumericTextBox_Resistance_TextChanged ) ;
             // 
             // label2
@@ -685,8 +685,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             0,
             0,
             0}) ;
-            this.numericTextBox_CoilWindings.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.Default;
-            this.numericTextBox_CoilWindings.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMax;
+            this.numericTextBox_CoilWindings.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+            this.numericTextBox_CoilWindings.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
             this.numericTextBox_CoilWindings.TextChanged += new System.EventHandler( this.NumericTextBox_CoilWindings_TextChanged ) ;
             // 
             // coilWindingsLabel

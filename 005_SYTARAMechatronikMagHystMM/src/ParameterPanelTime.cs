@@ -37,7 +37,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// by every instance.
         /// </summary>
         private static EventMessageEventHandler onHint;
-        event EventMessageEventHandler IModule.OnHint
+        public event EventMessageEventHandler OnHint
         {
             add { onHint += value; }
             remove { onHint -= value; }
@@ -132,7 +132,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// <summary>
         /// Posts error messages on every call.
         /// </summary>
-        bool IModule.GetReadyStatus(byte ModulNumber)
+        public bool GetReadyStatus(byte ModulNumber)
         {
             readyStatus = ParameterCheck(true);
             return readyStatus;
@@ -2155,7 +2155,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// Refreshes the module parameters and copies the fields into the controls before returning
         /// this panel.
         /// </summary>
-        System.Windows.Forms.UserControl IParametersUserControl.GetParametersDialog(bool ReadOnly)
+        public System.Windows.Forms.UserControl GetParametersDialog(bool ReadOnly)
         {
             paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2);
 

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using SYTARA.Mechatronik.Controls;
 
 namespace SYTARA.Mechatronik.MagHystAPI
 {
