@@ -2,7 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
@@ -14,8 +14,6 @@ using SYTARA.Mechatronik.Controls;
 using SYTARA.Mechatronik.Interfaces;
 using SYTARA.Mechatronik.MM;
 using SYTARA.Mechatronik.Functions;
-using SYTARA.Mechatronik.PM;
-using SYTARA.Mechatronik.CM;
 
 namespace SYTARA.Mechatronik.MagHyst
 {

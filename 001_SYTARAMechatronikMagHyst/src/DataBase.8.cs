@@ -1,12 +1,11 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.Windows.Forms;
 using System.Data.Common;
 using Microsoft.SqlServer.Management.Smo;
 using Microsoft.SqlServer.Management.Common;
 using Npgsql;
-using SYTARA.Mechatronik.MagHyst.Forms;
 
 namespace SYTARA.Mechatronik.MagHyst
 {

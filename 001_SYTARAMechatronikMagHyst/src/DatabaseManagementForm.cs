@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using RaldeVel.RAM;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 
 namespace SYTARA.Mechatronik.MagHyst
 {

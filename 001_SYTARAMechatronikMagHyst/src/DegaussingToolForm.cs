@@ -456,8 +456,8 @@ namespace SYTARA.Mechatronik.MagHyst
             0,
             0,
             131072});
-			this.decayFactor.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.ReturnMinimum;
-			this.decayFactor.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.ReturnDefaultValue;
+			this.decayFactor.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+			this.decayFactor.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
 			this.decayFactor.TextChanged += new System.EventHandler(this.DecayFactor_TextChanged);
 			// 
 			// label3
@@ -504,8 +504,8 @@ namespace SYTARA.Mechatronik.MagHyst
             0,
             0,
             0});
-			this.offsetVoltage.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.ReturnMinimum;
-			this.offsetVoltage.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.SetToMinimumOrMaximum;
+			this.offsetVoltage.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+			this.offsetVoltage.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
 			this.offsetVoltage.TextChanged += new System.EventHandler(this.OffsetVoltage_TextChanged);
 			// 
 			// label2
@@ -553,8 +553,8 @@ namespace SYTARA.Mechatronik.MagHyst
             0,
             0,
             0});
-			this.numericUpDown_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.ReturnMinimum;
-			this.numericUpDown_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.ReturnDefaultValue;
+			this.numericUpDown_dt.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+			this.numericUpDown_dt.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DefaultValue;
 			this.numericUpDown_dt.TextChanged += new System.EventHandler(this.NumericUpDown_dt_TextChanged);
 			// 
 			// label_dt
@@ -601,8 +601,8 @@ namespace SYTARA.Mechatronik.MagHyst
             0,
             0,
             0});
-			this.numericUpDown_t.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.ReturnMinimum;
-			this.numericUpDown_t.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.SetToMinimumOrMaximum;
+			this.numericUpDown_t.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+			this.numericUpDown_t.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
 			this.numericUpDown_t.TextChanged += new System.EventHandler(this.NumericUpDown_t_TextChanged);
 			// 
 			// label1
@@ -662,8 +662,8 @@ namespace SYTARA.Mechatronik.MagHyst
             0,
             0,
             0});
-			this.numericUpDownUmax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.ReturnMinimum;
-			this.numericUpDownUmax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.SetToMinimumOrMaximum;
+			this.numericUpDownUmax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.DefaultValue;
+			this.numericUpDownUmax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.MinMaxValue;
 			this.numericUpDownUmax.TextChanged += new System.EventHandler(this.NumericUpDownUmax_TextChanged);
 			// 
 			// numericUpDownImax
@@ -706,8 +706,8 @@ namespace SYTARA.Mechatronik.MagHyst
             0,
             0});
 			// Unlike the other inputs, bad or out-of-range current text keeps the current value.
-			this.numericUpDownImax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.ReturnCurrValue;
-			this.numericUpDownImax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.ReturnCurrValue;
+			this.numericUpDownImax.ValueByConvertError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByConvertError.LastValue;
+			this.numericUpDownImax.ValueByRangeError = SYTARA.Mechatronik.Controls.NumericTextBox.ReturnValueByRangeError.DisplayedValue;
 			this.numericUpDownImax.TextChanged += new System.EventHandler(this.NumericUpDownImax_TextChanged);
 			// 
 			// labelImin

@@ -85,10 +85,9 @@ namespace SYTARA.Mechatronik.MagHyst
                 newProjectID = cmd.ExecuteScalar().ToString();  //Projekt anlegen...
 
                 string creationDate = DataBase.GetProjectCreateTime((short)project.Key);    //Erstelldatum für Projekt holen...
-                // to_timestamp with a double reads creationDate as seconds since the Unix epoch,
-                // and in PostgreSQL HH is the 12-hour clock. Each (project_id, parameter) pair may
-                // occur only once.
-                cmd = new NpgsqlCommand("INSERT INTO \"maghyst_project_parameter\"(project_id,parameter,pvalue) VALUES ('" + newProjectID + "','source','modular'),('" + newProjectID + "','date',to_char(to_timestamp(CAST(@creationDate AS double precision)),'Dy Mon DD HH:MI:SS TZ YYYY')),('" + newProjectID + "','transferVersion'," + transferFunctionVersion.ToString() + "),('" + newProjectID + "','transferDate',to_char(current_timestamp,'Dy Mon DD HH:MI:SS TZ YYYY'));", conn);
+                // to_timestamp with a double reads creationDate as seconds since the Unix epoch;
+                // HH24 is the 24-hour clock. Each (project_id, parameter) pair may occur only once.
+                cmd = new NpgsqlCommand("INSERT INTO \"maghyst_project_parameter\"(project_id,parameter,pvalue) VALUES ('" + newProjectID + "','source','modular'),('" + newProjectID + "','date',to_char(to_timestamp(CAST(@creationDate AS double precision)),'Dy Mon DD HH24:MI:SS TZ YYYY')),('" + newProjectID + "','transferVersion'," + transferFunctionVersion.ToString() + "),('" + newProjectID + "','transferDate',to_char(current_timestamp,'Dy Mon DD HH24:MI:SS TZ YYYY'));", conn);
                 cmd.Parameters.AddWithValue("@creationDate", creationDate);
                 cmd.ExecuteNonQuery();                                                                                          //Projektparameter hinzufügen...
 
@@ -243,6 +242,23 @@ namespace SYTARA.Mechatronik.MagHyst
 
         private void transferMultiSRMMeasurement(KeyValuePair<System.Guid, DataRow> row)
         {
+            // As transferStandardSRMMeasurement; the method template also keeps the steps of the
+            // series (SeriesName, one step a line) and the pause between them (SeriesNumber).
+            if (getCharacteristicsCountForMeasurement(row.Key.ToString()) == 0)
+                return;
+            string procedureGUID = insertResult(seriesOfMeasurementID, "procedure", row.Value["Display"].ToString(), (System.DateTime)row.Value["MakeDate"]);
+            string sequenceGUID = insertResult(procedureGUID, "sequence", row.Value["Display"].ToString() + "_seq", (System.DateTime)row.Value["MakeDate"]);
+            string measurementGUID = insertResult(sequenceGUID, "measurement", row.Value["Display"].ToString(), (System.DateTime)row.Value["MakeDate"]);
+            string evaluationGUID = insertResult(sequenceGUID, "evaluation", row.Value["Display"].ToString() + "_eval", (System.DateTime)row.Value["MakeDate"]);
+            string methodTemplateID = insertTemplate("00000000-0000-0000-0000-000000000001", "method", row.Value["Display"].ToString() + "_method");
+            string objectTemplateID = insertTemplate("00000000-0000-0000-0000-000000000002", "object", row.Value["Display"].ToString() + "_object");
+
+            insertObjectTemplateParameter(objectTemplateID, row, "magneticSystem");
+            insertSRMMethodTemplateParameter(methodTemplateID, objectTemplateID, row);
+            insertTemplateParameter(methodTemplateID, "series", row.Value["SeriesName"].ToString().Replace("\n", "").Replace('\r', ';'));
+            insertTemplateParameter(methodTemplateID, "seriesPause", row.Value["Option4"].ToString());
+            insertSRMMeasurementParameter(measurementGUID, methodTemplateID, row);
+            insertEvaluationParameter(evaluationGUID, row, "magneticSystem");
         }
 
         private void transferQSMMeasurement(KeyValuePair<System.Guid, DataRow> row)
@@ -511,7 +527,7 @@ namespace SYTARA.Mechatronik.MagHyst
         {
             string result = "";
             // uuid_generate_v4 comes from the uuid-ossp extension that getDBVersion creates.
-            NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO \"" + newProjectID + "_result\"(id,identifier,parent_id,typ,mtime) VALUES (uuid_generate_v4(),@identifier,@parent_id,@typ,TO_TIMESTAMP(@mtime,'MM/DD/YYYY HH12:MI:SS AM')) RETURNING id", conn);
+            NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO \"" + newProjectID + "_result\"(id,identifier,parent_id,typ,mtime) VALUES (uuid_generate_v4(),@identifier,@parent_id,@typ,TO_TIMESTAMP(@mtime,'MM/DD/YYYY HH24:MI:SS')) RETURNING id", conn);
             cmd.Parameters.AddWithValue("@identifier", identifier);
             // Only a null parent_id becomes SQL NULL; a malformed GUID throws FormatException.
             try
@@ -524,9 +540,9 @@ namespace SYTARA.Mechatronik.MagHyst
             }
             cmd.Parameters.AddWithValue("@typ", typ);
             // In a .NET custom format, "/" and ":" become the current culture's separators and
-            // "hh" is the 12-hour clock. The text is read back by TO_TIMESTAMP with the pattern in
+            // "HH" is the 24-hour clock. The text is read back by TO_TIMESTAMP with the pattern in
             // the statement.
-            cmd.Parameters.AddWithValue("@mtime", mtime.ToString("MM/dd/yyyy hh:mm:ss"));
+            cmd.Parameters.AddWithValue("@mtime", mtime.ToString("MM/dd/yyyy HH:mm:ss"));
             
             result = cmd.ExecuteScalar().ToString();
             return result;

@@ -324,10 +324,10 @@ namespace SYTARA.Mechatronik.MagHyst
 			bool resultOFregistration = ObjectFactory.RegisterInstance(typeof(MainForm), "MainForm", this);
 
 			// obtain the date of the binary file via the import table (Microsoft COFF/PE-Format documentation)
-			int offsetToImportDirectory = 0x40;					// Const Offset to location of
+			int offsetToImportDirectory = 0x3C;					// Const Offset to location of the PE header pointer
 			int offsetToDateStamp = 8;							//const Offset to the location of the date stamp
 			byte[] binary = new byte[2048];						// Array to write the DLL-header to
-			// Only the first 2048 bytes of the executable are read. The position read at 0x40,
+			// Only the first 2048 bytes of the executable are read. The position read at 0x3C,
 			// plus 8 plus 4 bytes, must lie inside this buffer, or BitConverter throws and the
 			// constructor fails.
 			Stream strm = new FileStream(Application.StartupPath + "\\MagHyst.exe", FileMode.Open, FileAccess.Read);
@@ -901,6 +901,21 @@ namespace SYTARA.Mechatronik.MagHyst
 				return;
 
 			mfs.Add(enumMessageTypes.Information, e.Message.GeneralText, string.Empty, string.Empty);
+		}
+		/// <summary>
+		/// Ausgabe der Softwarefehler der Module
+		/// </summary>
+		private void OnErrorMessage(object sender, ErrorEventArgs e)
+		{
+			IMessageService mfs = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
+			if (mfs == null)
+				return;
+
+			// As for hardware errors: other error types are shown as information, the rest as warnings.
+			if (e.Error.IsOtherErrorTyp)
+				mfs.Add(enumMessageTypes.Information, e.Error.GeneralText, string.Empty, e.Error.DebugText ?? string.Empty);
+			else
+				mfs.Add(enumMessageTypes.Warning, e.Error.GeneralText, string.Empty, e.Error.DebugText ?? string.Empty);
 		}
 		/// <summary>
 		/// Fügt die einzelnen Module/Panels in die DockingControlle ein
@@ -2330,7 +2345,8 @@ namespace SYTARA.Mechatronik.MagHyst
 					// The proxy uses the logged-on user's credentials.
 					client.Proxy.Credentials = CredentialCache.DefaultCredentials;
 					//Eine Datei mit der Versionsnummer vom Server laden (die Datei wird vor jedem Release angepasst!)
-					string stream = client.DownloadString("https://vendor.example/version.html");
+					// The user setting UpdateCheckAddress, when present, replaces the vendor's address.
+					string stream = client.DownloadString(userSettings.Contains("UpdateCheckAddress") ? userSettings["UpdateCheckAddress"].ToString() : "https://vendor.example/version.html");
 
 
 					split3 = stream.Split(';');

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Drawing;
 using System.ComponentModel;
-using RaldeVel.RAM.ObjectFactory;
+using RaldeVel.RAM;
 using SYTARA.Mechatronik.Functions;
 
 namespace SYTARA.Mechatronik.MagHyst

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Data;
 using System.ComponentModel;
-using RaldeVel.RAM.ObjectFactory;
+using RaldeVel.RAM;
 using SYTARA.Mechatronik.Functions;
 
 namespace SYTARA.Mechatronik.MagHyst

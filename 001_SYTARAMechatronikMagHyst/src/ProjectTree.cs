@@ -10,7 +10,7 @@ using RaldeVel.RAM;
 using SYTARA.Mechatronik.MagHyst.Properties;
 using SYTARA.Mechatronik.MagHyst.TreeNodes;
 using SYTARA.Mechatronik.Interfaces;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.IO;
 using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
@@ -1456,10 +1456,10 @@ namespace SYTARA.Mechatronik.MagHyst
         /// <param name="treeNode">Der jeweilige Knoten.</param>
         public void Delete(object sender, TreeNode treeNode)
         {
-            ((TreeView)sender).Nodes.Remove(treeNode);
+            treeNode.Remove();
 
             // The node is removed before OnDelete, so handlers receive a node already detached
-            // from the tree. sender must be a TreeView for the cast above.
+            // from the tree.
             if(this.OnDelete != null)
                 this.OnDelete(this, treeNode);
         }

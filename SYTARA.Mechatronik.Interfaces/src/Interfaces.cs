@@ -216,33 +216,34 @@ namespace SYTARA.Mechatronik.Interfaces
     }
 
     /// <summary>
-    /// Kind of a node of the project tree.
+    /// Kind of a node of the project tree. Names that stand for one node kind share its value
+    /// (the tree, the paste handlers and the export switch use different names for the same node).
     /// </summary>
     public enum enumTreeNodeTypes
     {
         MeasuringStart = -2,
+        Folder = MeasuringStart,
+        NewGroup = MeasuringStart,
+        TypeMeasurements = MeasuringStart,
+        DataBaseTreeNode = -3,
+        PreviousGroup = DataBaseTreeNode,
         HysteresisModule = -4,
+        NewMeasurementByM = HysteresisModule,
+        TypeHysteresisModuleStaticMagnetization = HysteresisModule,
         StepResponseModule = -5,
+        NewStepResponseMeasurement = StepResponseModule,
+        TypeStepResponseModuleChangeOfMagnetization = StepResponseModule,
+        DBHysteresisModule = -6,
+        DBHysteresisModuleTreeNode = DBHysteresisModule,
+        NewMeasurementByB = DBHysteresisModule,
+        TypeHysteresisModuleMHPath = DBHysteresisModule,
         DBStepResponseModule = -7,
-        DBHysteresisModule = 1,
-        NewStepResponseMeasurementSimulated,
-        NewStepResponseMeasurement,
-        NewMeasurementByM,
-        NewMeasurementByB,
-        NewGroup,
-        Folder,
-        CharacteristicTreeNode,
-        TypeStepResponseModuleTimeStep,
-        TypeStepResponseModuleChangeOfMagnetization,
-        TypeMeasurements,
-        TypeHysteresisModuleStaticMagnetization,
-        TypeHysteresisModuleMHPath,
-        SrmUsed,
-        PreviousGroup,
-        MagnetizationCurve,
-        DataBaseTreeNode,
-        DBSrmUsed,
-        DBHysteresisModuleTreeNode,
-        DBCharacteristicTreeNode
+        NewStepResponseMeasurementSimulated = DBStepResponseModule,
+        TypeStepResponseModuleTimeStep = DBStepResponseModule,
+        CharacteristicTreeNode = -8,
+        MagnetizationCurve = CharacteristicTreeNode,
+        DBCharacteristicTreeNode = -9,
+        DBSrmUsed = DBCharacteristicTreeNode,
+        SrmUsed = -10
     }
 }

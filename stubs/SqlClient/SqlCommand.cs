@@ -1,5 +1,6 @@
 // Stand-in for Microsoft.Data.SqlClient.SqlCommand, SqlParameter and SqlParameterCollection (SQL Server
-// client library): the T-SQL text is rewritten for SQLite (TSql.Rewrite) and run on the connection's file.
+// client library): the T-SQL text is rewritten for SQLite (TSql.Rewrite) and run on the connection's file;
+// a batch with variables and loops is run statement by statement (TSqlBatch).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,6 +38,11 @@ namespace Microsoft.Data.SqlClient
         // Rows changed by the statement and by the triggers it fires, as SQL Server counts them.
         public override int ExecuteNonQuery()
         {
+            if (TSqlBatch.Applies(CommandText))
+            {
+                Sqlite().Dispose();
+                return SqlException.Run(() => TSqlBatch.Run(Connection.Inner, CommandText, Parameters, CommandTimeout == 0 ? 86400 : CommandTimeout));
+            }
             using SqliteCommand command = Sqlite();
             return SqlException.Run(() =>
             {

@@ -1,5 +1,6 @@
 // Stand-in for Microsoft.Data.SqlClient.SqlDataReader (SQL Server client library): reads SQLite results
-// with the CLR types SqlClient gives; SQLite's 64-bit integers come back as Int32 (SQL Server int).
+// with the CLR types SqlClient gives; SQLite's 64-bit integers come back as Int32 (SQL Server int),
+// columns declared real (SQL Server's 4-byte float) as Single.
 using System;
 using System.Collections;
 using System.Data;
@@ -20,6 +21,7 @@ namespace Microsoft.Data.SqlClient
         }
 
         private static object Sql(object value) => value is long l && l >= int.MinValue && l <= int.MaxValue ? (int)l : value;
+        private bool IsReal(int ordinal) => string.Equals(reader.GetDataTypeName(ordinal), "real", StringComparison.OrdinalIgnoreCase);
 
         public override bool HasRows => reader.HasRows;
         public override bool IsClosed => reader.IsClosed;
@@ -38,8 +40,8 @@ namespace Microsoft.Data.SqlClient
         public override bool Read() => SqlException.Run(() => reader.Read());
         public override bool NextResult() => SqlException.Run(() => reader.NextResult());
         public override DataTable GetSchemaTable() => reader.GetSchemaTable();
-        public override Type GetFieldType(int ordinal) => reader.GetFieldType(ordinal) == typeof(long) ? typeof(int) : reader.GetFieldType(ordinal);
-        public override object GetValue(int ordinal) => Sql(reader.GetValue(ordinal));
+        public override Type GetFieldType(int ordinal) => IsReal(ordinal) ? typeof(float) : reader.GetFieldType(ordinal) == typeof(long) ? typeof(int) : reader.GetFieldType(ordinal);
+        public override object GetValue(int ordinal) => IsReal(ordinal) && reader.GetValue(ordinal) is double d ? (float)d : Sql(reader.GetValue(ordinal));
 
         public override int GetValues(object[] values)
         {

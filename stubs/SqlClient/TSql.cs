@@ -14,7 +14,7 @@ namespace Microsoft.Data.SqlClient
 {
     internal static class TSql
     {
-        private static readonly Regex Token = new Regex(@"'(?:[^']|'')*'|\[[^\]]*\]|""[^""]*""|--[^\n]*|/\*.*?\*/|[@#]{0,2}\w+|\s+|.", RegexOptions.Singleline);
+        internal static readonly Regex Token = new Regex(@"'(?:[^']|'')*'|\[[^\]]*\]|""[^""]*""|--[^\n]*|/\*.*?\*/|[@#]{0,2}\w+|\s+|.", RegexOptions.Singleline);
 
         // SQL Server type name of a SQLite column p (from pragma_table_info).
         private const string DataType = "(CASE WHEN lower(p.type) = 'integer' THEN 'int' WHEN instr(p.type, '(') > 0 THEN lower(substr(p.type, 1, instr(p.type, '(') - 1)) ELSE lower(p.type) END)";

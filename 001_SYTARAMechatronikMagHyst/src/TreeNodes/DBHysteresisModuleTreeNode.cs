@@ -2,19 +2,12 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 using System.Data.OleDb;
-using System.Web.UI.WebControls;
 using System.Security.Permissions;
 using System.Drawing.Drawing2D;
 using System.Data;
 using Microsoft.Data.SqlClient;
 using System.Collections.Generic;
-using MagHyst.CM;
-using MagHyst.PM.EntityClass.Typed;
-using MagHyst.Functions;
-using MagHyst.Controls;
-using MagHyst.AppCult.Resources;
 using SYTARA.Mechatronik.Interfaces;
-using SYTARA.Mechatronik.Serializer;
 
 
 namespace SYTARA.Mechatronik.MagHyst.TreeNodes
@@ -32,7 +25,7 @@ namespace SYTARA.Mechatronik.MagHyst.TreeNodes
 		{
 			// Sets the defaults of a new hysteresis module node. The text constructors run this
 			// first, then overwrite the caption and GUID.
-			this.CurrentType       = enumTreeNodeTypes.DBHysteresisModuleTreeNode;
+			this.CurrentType       = enumTreeNodeTypes.DBHysteresisModule;
 			this.Text              = "new DBHysteresisModule";
 			this.OrderObject       = "Display";
 			this.DataBaseTable     = "HysteresisModule";

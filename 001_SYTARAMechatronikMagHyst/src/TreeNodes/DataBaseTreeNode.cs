@@ -6,15 +6,8 @@ using System.Runtime.Serialization;
 using System.Data.OleDb;
 using System.Security.Permissions;
 using System.Drawing.Drawing2D;
-using System.Web.UI.WebControls;
 using System.Collections.Generic;
-using MagHyst.CM;
-using MagHyst.PM.EntityClass.Typed;
-using MagHyst.Functions;
-using MagHyst.Controls;
-using MagHyst.AppCult.Resources;
 using SYTARA.Mechatronik.Interfaces;
-using SYTARA.Mechatronik.Serializer;
 
 namespace SYTARA.Mechatronik.MagHyst.TreeNodes
 {

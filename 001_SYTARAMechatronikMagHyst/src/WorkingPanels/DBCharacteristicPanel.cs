@@ -8,7 +8,6 @@ using Nevron.Chart.WinForm;
 using Nevron.Chart;
 using SYTARA.Mechatronik.MagHyst.TreeNodes;
 using SYTARA.Mechatronik.Functions;
-using SYTARA.Mechatronik.MagHyst.Functions;
 using Npgsql;
 
 namespace SYTARA.Mechatronik.MagHyst.WorkingPanels

@@ -11,7 +11,7 @@ using SYTARA.Mechatronik.Controls;
 using SYTARA.Mechatronik.Functions;
 using SYTARA.Mechatronik.Interfaces;
 using RaldeVel.RAM;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using SYTARA.Mechatronik.MagHyst.TreeNodes;
 using System.Globalization;
 using System.Threading;

@@ -9,7 +9,6 @@ using Nevron.Chart;
 using SYTARA.Mechatronik.MagHyst.TreeNodes;
 using SYTARA.Mechatronik.Functions;
 using SYTARA.Mechatronik.MagHyst;
-using SYTARA.Mechatronik.MagHyst.Functions;
 using SYTARA.Mechatronik.Interfaces;
 using Npgsql;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
@@ -21,7 +21,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
     /// <summary>
     /// Zusammenfassung für HysteresisModulePanel.
     /// </summary>
-	public class HysteresisModulePanel : SYTARA.Mechatronik.Functions.BaseWorkingPanel
+	public class HysteresisModulePanel : BaseWorkingPanel
 	{
 		#region Private Variablen
 
@@ -700,9 +700,9 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                 if (mainForm.writeTimingLog)
                     mainForm.tlog.AddEntry("Ende Kennlinie " + i.ToString() + " holen");
 
-				for (UInt16 j = 0; j < chart.GetSeriesCount(); j++)
+				for (UInt16 j = 0; j < ((IGraph)chart).GetSeriesCount(); j++)
 				{
-					PointF[] data = chart.GetData(j);
+					PointF[] data = ((IGraph)chart).GetData(j);
 					// Series longer than UInt16.MaxValue (65535) points are left out of the count.
 					if (data.Length <= UInt16.MaxValue)
 						valueCount += data.Length;
@@ -735,7 +735,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 				DataBase.AddValue("Characteristic","Title" ,chart.ChartTitle);
 				DataBase.AddValue("Characteristic","TitleX" ,chart.NameX[0] + ", " + chart.NameUnitMathX[0]);
 				DataBase.AddValue("Characteristic","TitleY" ,chart.NameY[0] + ", " + chart.NameUnitMathY[0]);
-				DataBase.AddValue("Characteristic","SeriesCount" ,(int)chart.GetSeriesCount());
+				DataBase.AddValue("Characteristic","SeriesCount" ,(int)((IGraph)chart).GetSeriesCount());
 				DataBase.AddValue("Characteristic","Color" ,ColorTranslator.ToWin32(color));
 				DataBase.AddValue("Characteristic","LegendStyle" ,3);
                 if (chart.Data != null && chart.Data.Count > 0)
@@ -980,8 +980,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 					DataBase.AddValue("HysteresisModule", "HeightOrLength", p.HeightValue);
 					DataBase.AddValue("HysteresisModule", "IronTrackLength", p.MagneticLength);
 					DataBase.AddValue("HysteresisModule", "IronCrossSectionArea", p.MagneticArea);
-					DataBase.AddValue("HysteresisModule", "PrimaryWindingCount", p.WindingPrimary);
-					DataBase.AddValue("HysteresisModule", "SecondaryWindingCount", p.WindingSecondary);
+					DataBase.AddValue("HysteresisModule", "PrimaryWindingCount", (int)p.WindingPrimary);
+					DataBase.AddValue("HysteresisModule", "SecondaryWindingCount", (int)p.WindingSecondary);
 					DataBase.AddValue("HysteresisModule", "InductiveVoltage", p.Magnetic_dPsi_dtValue);
 					DataBase.AddValue("HysteresisModule", "MinMeasuringCurrent", p.CurrentMinimumValue);
 					DataBase.AddValue("HysteresisModule", "MaxMeasuringCurrent", p.CurrentMaximumValue);
@@ -1014,7 +1014,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
                     DataBase.AddValue("HysteresisModule", "MeasurementTimeout", p.measurementTimeout);
                                         
-                    DataBase.AddValue("HysteresisModule", "CoilWindings", p.CoilWindings);
+                    DataBase.AddValue("HysteresisModule", "CoilWindings", (int)p.CoilWindings);
                     DataBase.AddValue("HysteresisModule", "NominalVoltage", p.NominalVoltageValue);
 
                     DataBase.AddValue("HysteresisModule", "additionalMeasurementChannels", p.AdditionalMeasurementChannels);

@@ -1,5 +1,5 @@
 using System;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.IO;
 using System.Net.Sockets;
 using System.Windows.Forms;
@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using RaldeVel.RAM;
 
 using SYTARA.Mechatronik.Functions;
-using SYTARA.Mechatronik.MagHyst.Controls;
-using SYTARA.Mechatronik.MagHyst.Interfaces;
 using SYTARA.Mechatronik.MagHyst.CM;
 
 using Nevron.UI.WinForm.Controls;

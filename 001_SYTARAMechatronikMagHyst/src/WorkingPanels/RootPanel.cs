@@ -6,7 +6,6 @@ using Nevron.UI.WinForm.Controls;
 using Nevron.UI.WinForm.Docking;
 
 using SYTARA.Mechatronik.Functions;
-using SYTARA.Mechatronik.MagHyst.Interfaces;
 
 using RaldeVel.RAM;
 

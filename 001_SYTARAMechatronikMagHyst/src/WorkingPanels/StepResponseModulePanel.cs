@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using System.Data.SqlClient;
+using Microsoft.Data.SqlClient;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Text;
@@ -623,9 +623,9 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
         // Anzahl Punkte feststellen
 
-        for (ushort j = 0; j < currentChart.GetSeriesCount(); j++)
+        for (ushort j = 0; j < ((SYTARA.Mechatronik.Interfaces.IGraph)currentChart).GetSeriesCount(); j++)
         {
-          PointF[] currentSeries = currentChart.GetData(j);
+          PointF[] currentSeries = ((SYTARA.Mechatronik.Interfaces.IGraph)currentChart).GetData(j);
           // Series with 0x10000 or more points are left out of the point count only. They are
           // still stored by BulkCopyDataSeriesToDB.
           if (currentSeries.Length < 0x10000)
@@ -658,7 +658,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
         // unit gives "name, ".
         DataBase.AddValue("Characteristic", "TitleX", currentChart.NameX == null ? "" : currentChart.NameX[0] + ", " + (currentChart.NameUnitMathX == null ? "" : currentChart.NameUnitMathX[0]));
         DataBase.AddValue("Characteristic", "TitleY", currentChart.NameY == null ? "" : currentChart.NameY[0] + ", " + (currentChart.NameUnitMathY == null ? "" : currentChart.NameUnitMathY[0]));
-        DataBase.AddValue("Characteristic", "SeriesCount", (int)currentChart.GetSeriesCount());
+        DataBase.AddValue("Characteristic", "SeriesCount", (int)((SYTARA.Mechatronik.Interfaces.IGraph)currentChart).GetSeriesCount());
         DataBase.AddValue("Characteristic", "Color", System.Drawing.ColorTranslator.ToWin32(chartColor));
         DataBase.AddValue("Characteristic", "LegendStyle", 3);
         if (currentChart.Data != null && currentChart.Data.Count > 0)
@@ -670,7 +670,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
         }
         DataBase.AddValue("Characteristic", "coGraphAdjustNK", false);
         DataBase.AddValue("Characteristic", "coDataReduction", false);
-        DataBase.AddValue("Characteristic", "coDataReductionTol", Calc_tolerance((currentChart).GetData(0)));
+        DataBase.AddValue("Characteristic", "coDataReductionTol", Calc_tolerance(((SYTARA.Mechatronik.Interfaces.IGraph)currentChart).GetData(0)));
         DataBase.AddValue("Characteristic", "coChartType", currentChart.ChartType);
         DataBase.AddValue("Characteristic", "coGraphAdjust", false);
         DataBase.AddValue("Characteristic", "coAverage", false);

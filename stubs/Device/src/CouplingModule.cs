@@ -102,21 +102,4 @@ namespace MagHystDevice
             base.Write(start, data);
         }
     }
-
-    /// <summary>
-    /// The measuring module (main module, type 2). Here it measures nothing: a started
-    /// measurement is ready at once. Its measuring behaviour is added on top of this class.
-    /// </summary>
-    public class MeasuringModule : Module
-    {
-        public MeasuringModule(uint serial, ushort channel, string description)
-            : base(serial, 2, channel, "Mainmodule", "V2.1", "V1.8", description)
-        {
-        }
-
-        public override void StartMeasurement()
-        {
-            Master.QueueEvent(Channel, CouplingModule.MeasurementReady);
-        }
-    }
 }
