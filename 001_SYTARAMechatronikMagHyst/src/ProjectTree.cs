@@ -2772,6 +2772,11 @@ namespace SYTARA.Mechatronik.MagHyst
             Guid newGUID = Guid.NewGuid();
             newRow["CharacteristicGUID"] = newGUID;
             new SqlCommandBuilder(adapter);
+            // The builder makes its INSERT from the adapter's select at Update time, so the
+            // update runs before the select turns to Charts.
+            newRow["TitleY"] = LocalText.getLocalString("String321") + " in " + LocalText.getLocalString("String313");
+            characteristicTable.Rows.Add(newRow.ItemArray);
+            adapter.Update(allCharacteristics, "Characteristic");
 
             // As in the other calculations, this only yields an empty table with the Charts schema
             // for the new rows.
@@ -2780,10 +2785,6 @@ namespace SYTARA.Mechatronik.MagHyst
             adapter.SelectCommand.Parameters.AddWithValue("@id", newGUID);
             DataSet newCharts = new DataSet();
             adapter.Fill(newCharts);
-
-            newRow["TitleY"] = LocalText.getLocalString("String321") + " in " + LocalText.getLocalString("String313");
-            characteristicTable.Rows.Add(newRow.ItemArray);
-            adapter.Update(allCharacteristics, "Characteristic");
 
             // For hysteresis modules the slope is fitted over consecutive blocks of 30 points, and
             // rows after the last full block are dropped. Example: 95 rows give 3 blocks, and rows

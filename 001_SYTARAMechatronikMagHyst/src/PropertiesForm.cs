@@ -101,6 +101,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 ShowSplashScreen = Convert.ToBoolean(settings["ShowSplashScreen"].ToString());
                 ShowNewsOnStart = Convert.ToBoolean(settings["ShowNewsOnStart"].ToString());
                 useRemoteSQL = Convert.ToBoolean(settings["useRemoteSQL"].ToString());
+                UpdateCheckAddress = settings.Contains("UpdateCheckAddress") ? settings["UpdateCheckAddress"].ToString() : "https://vendor.example/version.html";
             }
 
             internal void Store(UserSettingsStorage settings)
@@ -116,6 +117,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 table.Add("ShowSplashScreen", ShowSplashScreen.ToString().ToLower());
                 table.Add("ShowNewsOnStart", ShowNewsOnStart.ToString().ToLower());
                 table.Add("useRemoteSQL", useRemoteSQL.ToString().ToLower());
+                table.Add("UpdateCheckAddress", UpdateCheckAddress);
             }
 
             [LocalDisplayName("Preferences_ExportDataPath")] public string ExportDataPath { get; set; }
@@ -128,6 +130,7 @@ namespace SYTARA.Mechatronik.MagHyst
             [LocalDisplayName("Preferences_ShowSplashScreen")] public bool ShowSplashScreen { get; set; }
             [LocalDisplayName("Preferences_ShowNewsOnStart")] public bool ShowNewsOnStart { get; set; }
             [LocalDisplayName("Preferences_useRemoteSQL")] public bool useRemoteSQL { get; set; }
+            [LocalDisplayName("Preferences_UpdateCheckAddress")] public string UpdateCheckAddress { get; set; }
         }
 
         /// <summary>

@@ -130,12 +130,14 @@ namespace SYTARA.Mechatronik.MagHyst.CM
         }
 
         /// <summary>
-        /// Reads a text field of the selected module, two characters per register; null on failure.
+        /// Reads a text field of the selected module, two characters per register, as many registers
+        /// as the field's length (the power module descriptions the parameter panel knows are longer
+        /// than the 15 characters of the AMA summary); null on failure.
         /// </summary>
         private string ReadText(ushort address, ushort length)
         {
             ModbusDataConvert DataConvert = new ModbusDataConvert();
-            DataConvert.Data = ModbusReadMultipleRegisters(address, (ushort)((length + 1) / 2));
+            DataConvert.Data = ModbusReadMultipleRegisters(address, length);
             return DataConvert.Data == null ? null : DataConvert.ToString(0, 0);
         }
 
