@@ -1954,6 +1954,7 @@ namespace SYTARA.Mechatronik.MagHyst
 						DataBase.CheckProjectExistence();
 						ProjectChange(null, null);
 						this.projectToolStripMenuItem.Enabled = true;
+						this.shrinkDatabaseToolStripMenuItem.Enabled = true;
 					}
 					else
 					{
@@ -2573,6 +2574,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			DataBase.ImportMeasurement(int.Parse(((Hashtable)userSettings)["ProjectID"].ToString()));
 			ProjectTree pt = (ProjectTree)projectPanel.Controls[0];
 			pt.ReloadDBNodes();
+			Set_Project_Export_MenuItem();
 		}
 
 		/// <summary>

@@ -218,6 +218,8 @@ namespace SYTARA.Mechatronik.Interfaces
     /// <summary>
     /// Kind of a node of the project tree. Names that stand for one node kind share its value
     /// (the tree, the paste handlers and the export switch use different names for the same node).
+    /// The values the code fixes: MeasuringStart -2, HysteresisModule -4, StepResponseModule -5 and
+    /// DBStepResponseModule -7 (node comments), CharacteristicTreeNode 8 (HysteresisModulePanel).
     /// </summary>
     public enum enumTreeNodeTypes
     {
@@ -240,7 +242,7 @@ namespace SYTARA.Mechatronik.Interfaces
         DBStepResponseModule = -7,
         NewStepResponseMeasurementSimulated = DBStepResponseModule,
         TypeStepResponseModuleTimeStep = DBStepResponseModule,
-        CharacteristicTreeNode = -8,
+        CharacteristicTreeNode = 8,
         MagnetizationCurve = CharacteristicTreeNode,
         DBCharacteristicTreeNode = -9,
         DBSrmUsed = DBCharacteristicTreeNode,

@@ -1,7 +1,9 @@
 // Stand-in for Microsoft.Data.SqlClient.SqlConnection (SQL Server client library). A project file
 // (AttachDbFilename=<file>) is opened as a SQLite database; a remote string (Server=..;Database=<name>;..)
 // opens <name>.mdf in the folder named by the environment variable MAGHYST_SQL_DIR. GUIDs are stored as
-// text, foreign keys are enforced.
+// text, foreign keys are enforced. An attached file gets its log file <name>_log.ldf beside it when that
+// is missing, as SQL Server makes a new log for a file attached without one; SQLite keeps its journal
+// itself, so that file stays empty.
 using System;
 using System.Data;
 using System.Data.Common;
@@ -86,6 +88,8 @@ namespace Microsoft.Data.SqlClient
             if (keys.TryGetValue("attachdbfilename", out string file))
             {
                 if (!File.Exists(file)) throw new SqlException(15350, "An attempt to attach an auto-named database for file " + file + " failed.");
+                string log = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(file)), Path.GetFileNameWithoutExtension(file) + "_log.ldf");
+                if (!File.Exists(log)) File.Create(log).Dispose();
                 return file;
             }
             string dir = Environment.GetEnvironmentVariable("MAGHYST_SQL_DIR");
