@@ -432,7 +432,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                     }
 
 					(tvs.RefDataBaseTreeNode as TreeNode).Nodes.Add(node);
-                    (sender as TreeView).Nodes.Remove(btn);
+                    btn.Remove();
 				}
 			}
 		}

@@ -386,7 +386,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             tempTreeNode.NodeFont = new Font((sender as TreeView).Font, FontStyle.Italic);
           }
           ((treeViewService.RefDataBaseTreeNode as TreeNode).Nodes).Add(tempTreeNode);
-          (sender as TreeView).Nodes.Remove(dataSource);
+          dataSource.Remove();
         }
       }
     }

@@ -1,0 +1,342 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.IO.Ports;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using RaldeVel.RAM;
+using SYTARA.Mechatronik.Controls;
+using SYTARA.Mechatronik.Functions;
+using SYTARA.Mechatronik.MagHyst;
+using SYTARA.Mechatronik.Interfaces;
+using SYTARA.Mechatronik.MagHyst.CM;
+using SYTARA.Mechatronik.MagHyst.MM;
+using Xunit;
+
+namespace MagHyst.Tests
+{
+    [CollectionDefinition("Device", DisableParallelization = true)]
+    public class DeviceCollection
+    {
+    }
+
+    /// <summary>
+    /// The device jobs through the communication module (002) and the main module and step-response
+    /// panel (005), joined as the program joins them, with the device stand-in on a pseudo-terminal.
+    /// </summary>
+    [Collection("Device")]
+    public class DeviceJobsTests
+    {
+        /// <summary>The project tree the panels mark changed nodes in.</summary>
+        private class TreeView : ITreeViewService
+        {
+            public TreeNode Selected { get { return null; } }
+            public object RefMeasuringTreeNode { get { return null; } }
+            public object RefDataBaseTreeNode { get { return null; } }
+            public void FillTreeView() { }
+            public void ReloadDBNodes() { }
+            public void SetNodeItalic() { }
+            public void SetNodeNormal() { }
+            public void SetSRMIcon(int imageIndex) { }
+            public void SelectionChanged(object sender, TreeNode treeNode) { }
+            public event TreeViewServiceEventHandler OnInsert, OnCopy, OnPaste, OnCopyParameters, OnPasteParameters, OnSaveDatasheet, OnExportData,
+                OnImportData, OnExportXML, OnDelete, OnWriteToDataBase, OnSelectionChanged, OnBeforeSelectionChanged, OnRename, OnPrint, OnPrintPreview, OnPageSetup;
+        }
+
+        /// <summary>
+        /// The hardware objects of MainForm.InitializeHardware on the stand-in's port, connected. The
+        /// communication module's events and module table are static (one per program): Dispose
+        /// disconnects and takes this rig's subscribers off the events again.
+        /// </summary>
+        private sealed class Rig : IDisposable
+        {
+            private static readonly FieldInfo[] events = typeof(CommunicationModule).GetFields(BindingFlags.Static | BindingFlags.NonPublic)
+                .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).ToArray();
+            private readonly object[] subscribers = events.Select(f => f.GetValue(null)).ToArray();
+            private readonly PseudoTerminal device = PseudoTerminal.WithDevice();
+            private readonly SerialPort port;
+            public readonly CommunicationModule Cm;
+            public readonly MainModule Mm;
+            public readonly ParameterPanelTime Ppt;
+            public readonly MessageControl Messages = new MessageControl();
+
+            public Rig()
+            {
+                Environment.SetEnvironmentVariable("APPDATA", Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "maghyst-dev-" + Guid.NewGuid().ToString("N"))).FullName);
+                Thread.CurrentThread.CurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
+                ObjectFactory.RegisterInstance(typeof(ITreeViewService), "TreeViewService", new TreeView());
+                port = device.Open(1000);
+                Cm = new CommunicationModule(port);
+                Mm = new MainModule(Cm, false);
+                ObjectFactory.RegisterInstance(typeof(MainModule), "MainModule", Mm);
+                Ppt = new ParameterPanelTime(Cm);
+                ObjectFactory.RegisterInstance(typeof(ParameterPanelTime), "ParameterPanelTime", Ppt);
+                if (!Cm.Connect())
+                {
+                    Dispose();
+                    Assert.Fail("connect failed");
+                }
+            }
+
+            /// <summary>Runs the message loop (the polling timer) until done, at most 30 s.</summary>
+            public void Until(Func<bool> done)
+            {
+                for (int i = 0; i < 3000 && !done(); i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Assert.True(done());
+            }
+
+            public void Dispose()
+            {
+                Cm.Disconnect();
+                port.Close();
+                device.Dispose();
+                for (int i = 0; i < events.Length; i++)
+                    events[i].SetValue(null, subscribers[i]);
+            }
+        }
+
+        private static PointF[] Curve(ChartProperties chart, int index)
+        {
+            return (PointF[])chart.Data[index];
+        }
+
+        [Fact]
+        public void HysteresisRunGivesTheLoopOfTheCoil()
+        {
+            using (Rig rig = new Rig())
+            {
+                // HysteresisModulePanel.StartMeasuringButton_Click
+                Parameters p = (Parameters)rig.Mm.GetParameters();
+                ((ParameterPanel)((IParametersUserControl)rig.Mm).GetParametersDialog(false)).ComboBoxMeasuringChannel_Validating(null, null);
+                Assert.True(rig.Mm.GetReadyStatus(0));
+                rig.Mm.GetOffset();
+                rig.Mm.ConnectOutput();
+                Assert.True(rig.Mm.WriteParameters());
+                rig.Cm.StopSlaveCheck();
+                rig.Cm.StartMeasurement();
+                rig.Until(rig.Mm.GetCompleteMeasurement);
+
+                // Psi(i): initial curve to +2 A, falling branch to -2 A, rising branch back; the flux
+                // swing is the coil's 0.05 Vs * tanh(2 A / 2 A), its coercive current 0.2 A
+                ChartProperties psiI = rig.Mm.GetChart(0);
+                Assert.Equal(3, psiI.Data.Count);
+                PointF[] nk = Curve(psiI, 0), gko = Curve(psiI, 1), gku = Curve(psiI, 2);
+                double psiMax = 0.05 * Math.Tanh(1);
+                Assert.Equal(2.0, nk.Last().X, 1);
+                Assert.Equal(psiMax, nk.Last().Y, 3);
+                Assert.Equal(-2.0, gko.Last().X, 1);
+                Assert.Equal(-psiMax, gko.Last().Y, 3);
+                Assert.Equal(2.0, gku.Last().X, 1);
+                PointF zeroFlux = gko.OrderBy(pt => Math.Abs(pt.Y)).First();
+                Assert.Equal(-0.2, zeroFlux.X, 1);
+                Assert.InRange(gko.OrderBy(pt => Math.Abs(pt.X)).First().Y, 0.1 * psiMax, 0.2 * psiMax);
+            }
+        }
+
+        [Fact]
+        public void StepResponseRunGivesTheCurrentRiseAndPsiOfI()
+        {
+            using (Rig rig = new Rig())
+            {
+                // StepResponseModulePanel.StartMeasuringButton_Click
+                Assert.True(rig.Ppt.MultiSRMValid());
+                rig.Ppt.comboBoxMeasuringChannel_Validating(null, null);
+                Assert.True(rig.Ppt.GetReadyStatus(0));
+                rig.Ppt.GetOffset();
+                rig.Mm.ConnectOutput();
+                rig.Ppt.WriteParameters();
+                rig.Cm.StopSlaveCheck();
+                rig.Cm.StartMeasurement();
+                rig.Until(() => rig.Ppt.SRMeasurementComplete);
+                // phase 1 (10 V for 50 ms) ends at U / (4 ohm coil + 0.25 ohm measuring resistor) on the
+                // coil's Psi = 0.05 Vs * tanh(i / 2 A); phase 2 (0 V) brings both back to zero
+                ChartProperties current = rig.Ppt.GetChart(1), psiI = rig.Ppt.GetChart(3);
+                Assert.Equal(2, psiI.Data.Count);
+                double end = 10 / 4.25;
+                Assert.Equal(end, Curve(current, 0).Last().Y, 2);
+                Assert.Equal(0.0, Curve(current, 1).Last().Y, 2);
+                Assert.Equal(end, Curve(psiI, 0).Last().X, 2);
+                Assert.Equal(0.05 * Math.Tanh(end / 2), Curve(psiI, 0).Last().Y, 3);
+                Assert.Equal(0.0, Curve(psiI, 1).Last().Y, 3);
+                // the coil's resistance from the tail of phase 1
+                Assert.Equal(4.0, rig.Ppt.MeasuredResistance, 3);
+            }
+        }
+
+        [Fact]
+        public void BridgeBalancingResultIsTakenIntoTheParameters()
+        {
+            using (Rig rig = new Rig())
+            {
+                ParameterPanel panel = (ParameterPanel)((IParametersUserControl)rig.Mm).GetParametersDialog(false);
+                typeof(ParameterPanel).GetMethod("Button_Bridge_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, new object[] { null, EventArgs.Empty });
+                // balanced at the DAC code of measuring resistor 0.25 ohm * divider 10 against 0.25 ohm + the
+                // coil's 4 ohm; the panel shows the coil's resistance
+                ushort dac = (ushort)Math.Round(65536 * 2.5 / 4.25);
+                rig.Until(() => rig.Mm.BridgeBalancing == dac);
+                Assert.Equal(dac, ((Parameters)rig.Mm.GetParameters()).BridgeBalancing);
+                Assert.Equal(4.0m, Math.Round(((NumericTextBox)panel.Controls.Find("numericUpDown_Bridge", true)[0]).Value, 3));
+            }
+        }
+    }
+    /// <summary>
+    /// The measurement jobs as the program joins them: MainForm with its tree, working panels and
+    /// project database, connected to the device stand-in. MainForm reads MagHyst.exe from the folder
+    /// of the process's executable, so each job runs in a process of its own started from the test
+    /// output folder (a small runner compiled here); the stand-in runs on a pseudo-terminal of the
+    /// test process.
+    /// </summary>
+    [Collection("Device")]
+    public class ProgramDeviceJobsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+        private static bool InOwnProcess([System.Runtime.CompilerServices.CallerMemberName] string test = "")
+        {
+            if (Environment.GetEnvironmentVariable("MAGHYST_DEVICE_JOB") == test)
+                return false;
+            string folder = AppDomain.CurrentDomain.BaseDirectory, runner = Path.Combine(folder, "DeviceJobsRunner.exe");
+            lock (typeof(ProgramDeviceJobsTests))
+                if (!File.Exists(runner))
+                {
+                    var options = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll" }, runner) { GenerateExecutable = true };
+                    var result = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(options, @"
+                        static class Runner
+                        {
+                            [System.STAThread]
+                            static int Main(string[] args)
+                            {
+                                System.Type type = System.Reflection.Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + ""MagHyst.Tests.dll"").GetType(""MagHyst.Tests.ProgramDeviceJobsTests"");
+                                try { type.GetMethod(args[0]).Invoke(System.Activator.CreateInstance(type), null); System.Console.WriteLine(""job passed""); return 0; }
+                                catch (System.Reflection.TargetInvocationException e) { System.Console.WriteLine(e.InnerException); return 1; }
+                            }
+                        }");
+                    Assert.False(result.Errors.HasErrors, string.Join("\n", result.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
+                }
+            using (PseudoTerminal device = PseudoTerminal.WithDevice())
+            {
+                ProcessStartInfo start = new ProcessStartInfo("mono", "--debug \"" + runner + "\" " + test) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+                start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                start.EnvironmentVariables["MAGHYST_DEVICE_JOB"] = test;
+                using (Process job = Process.Start(start))
+                {
+                    var output = job.StandardOutput.ReadToEndAsync();
+                    var errors = job.StandardError.ReadToEndAsync();
+                    bool done = job.WaitForExit(120000);
+                    if (!done)
+                        job.Kill();
+                    job.WaitForExit();
+                    // judged by the runner's line: Mono may still fail in a finalizer at exit
+                    Assert.True(done && output.Result.Contains("job passed"), test + (done ? "" : " (timed out)") + ":\n" + output.Result + errors.Result);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The program on a fresh copy of the empty project database (as File > New database) with a
+        /// connection to the stand-in's port at 115200 baud (as Connect in the communication toolbar).
+        /// </summary>
+        private static MainForm StartProgram()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "maghyst-devjob-" + Guid.NewGuid().ToString("N"))).FullName;
+            Environment.SetEnvironmentVariable("APPDATA", dir);
+            Environment.SetEnvironmentVariable("TEMP", dir);
+            UserSettingsStorage settings = new UserSettingsStorage("IMG", "MagHyst modular", "maghyst.user.settings");
+            ((System.Collections.Hashtable)settings).Add("AutoConnect", "false");
+            ((System.Collections.Hashtable)settings).Add("ShowSplashScreen", "false");
+            settings.Save();
+            MainForm form = new MainForm();
+            form.Show();
+            Application.DoEvents();
+            string file = Path.Combine(dir, "jobs.mdf");
+            File.Copy(Path.Combine(Application.StartupPath, "MaghystEmpty.mdf"), file);
+            string connection = (string)Invoke(form, "LocalConnect", file);
+            DataBaseType.GetProperty("ConnectionString", Any).SetValue(null, connection);
+            Assert.True((bool)Invoke(null, "CheckDatabase"));
+            Invoke(null, "CheckProjectExistence");
+            Invoke(form, "ProjectChange", null, null);
+            Assert.True((bool)Invoke(form, "ConnectCommand_Flow", PseudoTerminal.Link, "115200"));
+            return form;
+        }
+
+        private static Type DataBaseType => typeof(MainForm).Assembly.GetType("SYTARA.Mechatronik.MagHyst.DataBase");
+
+        private static object Invoke(object target, string method, params object[] args)
+        {
+            Type type = target == null ? DataBaseType : target.GetType();
+            try
+            {
+                return type.GetMethods(Any).First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        /// <summary>
+        /// A new measurement from the tree's context command on "current measurements", started with
+        /// the panel's Start button; returns its node once the curves are in.
+        /// </summary>
+        private static TreeNode Measure(MainForm form, string newCommand, string panel)
+        {
+            System.Windows.Forms.TreeView tree = (System.Windows.Forms.TreeView)ObjectFactory.CreateInstance(typeof(ITreeViewService), "TreeViewService");
+            TreeNode measuring = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.GetType().Name == "MeasuringTreeNode");
+            tree.SelectedNode = measuring;
+            Invoke(tree, newCommand, null, null);
+            TreeNode node = measuring.LastNode;
+            object workingPanel = form.GetType().GetField(panel, Any).GetValue(form);
+            object button = workingPanel.GetType().GetField("startMeasuringButton", Any).GetValue(workingPanel);
+            Invoke(workingPanel, "StartMeasuringButton_Click", button, EventArgs.Empty);
+            for (int i = 0; i < 3000 && node.Nodes.Count == 0; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return node;
+        }
+
+        private static long Points(TreeNode node, string curve)
+        {
+            Guid module = (Guid)node.GetType().GetProperty("DataBaseGUID", Any).GetValue(node);
+            using (var connection = new Microsoft.Data.SqlClient.SqlConnection((string)DataBaseType.GetProperty("ConnectionString", Any).GetValue(null)))
+            using (var command = new Microsoft.Data.SqlClient.SqlCommand("SELECT count(*) FROM Charts c JOIN Characteristic k ON c.ChartsGUID = k.CharacteristicGUID WHERE k.ModuleGUID = @module AND k.Display = @curve", connection))
+            {
+                command.Parameters.AddWithValue("@module", module);
+                command.Parameters.AddWithValue("@curve", curve);
+                connection.Open();
+                return Convert.ToInt64(command.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void HysteresisMeasurementGoesIntoTheDatabaseAndTheTree()
+        {
+            if (InOwnProcess())
+                return;
+            MainForm form = StartProgram();
+            TreeNode node = Measure(form, "HystersisCommand_Click", "hysteresisModulePanel");
+            Assert.Equal(new[] { "Psi(i)", "U(t)", "Uind1(t)", "I(t)" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.True(Points(node, "Psi(i)") > 1000);
+        }
+
+        [Fact]
+        public void StepResponseMeasurementGoesIntoTheDatabaseAndTheTree()
+        {
+            if (InOwnProcess())
+                return;
+            MainForm form = StartProgram();
+            TreeNode node = Measure(form, "StepResponseCommand_Click", "stepResponseModulePanel");
+            Assert.Equal(new[] { "U(t)", "I(t)", "Uind1(t)c", "Psi(i)" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.True(Points(node, "Psi(i)") > 1000);
+        }
+    }
+}
