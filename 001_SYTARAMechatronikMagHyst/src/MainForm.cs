@@ -1786,16 +1786,16 @@ namespace SYTARA.Mechatronik.MagHyst
 		private void AddSRM_Click(object sender, CommandEventArgs e)
 		{
 			this.projectPanel.Controls[0].Select();
-			// The measurement is added by sending F8 to the focused project tree. The tree's own
-			// key handling decides what is created.
-			SendKeys.Send("{F8}");
+			// The measurement is added by handing F8 to the project tree's key handling, which
+			// decides what is created (SendKeys delivers no keys under Mono).
+			((ProjectTree)this.projectPanel.Controls[0]).ProjectTree_KeyDown(this, new KeyEventArgs(Keys.F8));
 		}
 
 		private void AddQSM_Click(object sender, CommandEventArgs e)
 		{
 			this.projectPanel.Controls[0].Select();
 			// The same pattern as AddSRM_Click, with F7 for the hysteresis measurement.
-			SendKeys.Send("{F7}");
+			((ProjectTree)this.projectPanel.Controls[0]).ProjectTree_KeyDown(this, new KeyEventArgs(Keys.F7));
 
 		}
 

@@ -2941,7 +2941,7 @@ namespace SYTARA.Mechatronik.MagHyst
         /// </summary>
         /// <param name="sender">Der Projektbaum</param>
         /// <param name="e">Instanz, die Daten für dem Eventhandler KeyEventArgs bereitstellt.</param>
-        private void ProjectTree_KeyDown(object sender, KeyEventArgs e)
+        internal void ProjectTree_KeyDown(object sender, KeyEventArgs e)
         {
             MainForm mainForm = ObjectFactory.CreateInstance(typeof(MainForm), "MainForm") as MainForm;
 			ParameterPanelTime stepResponseModule = mainForm.stepResponseModule;
