@@ -557,58 +557,12 @@ namespace MagHyst.Tests
         /// <summary>The empty project database beside MagHyst.exe (001's build makes it).</summary>
         private static string Template() => Path.Combine(Application.StartupPath, "MaghystEmpty.mdf");
 
-        /// <summary>
-        /// MainForm reads MagHyst.exe, and File > New copies the template, from the folder of the
-        /// process's executable, which under the test host is the host's folder. So each job runs in a
-        /// process of its own started from the test output folder (a small runner compiled here), on
-        /// the same X display; there the test body runs and this returns false.
-        /// </summary>
+        /// <summary>Runs the job in a process of its own (see OwnProcess); false inside that process.</summary>
         private static bool InOwnProcess([CallerMemberName] string test = "")
         {
-            if (Environment.GetEnvironmentVariable("MAGHYST_DB_JOB") == test)
+            if (OwnProcess.Inside(typeof(DatabaseJobsTests), test))
                 return false;
-            string folder = AppDomain.CurrentDomain.BaseDirectory, runner = Path.Combine(folder, "DatabaseJobsRunner.exe");
-            lock (typeof(DatabaseJobsTests))
-            {
-                if (!File.Exists(runner))
-                {
-                    var options = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll" }, runner) { GenerateExecutable = true };
-                    var result = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(options, @"
-                        static class Runner
-                        {
-                            [System.STAThread]
-                            static int Main(string[] args)
-                            {
-                                System.Type type = System.Reflection.Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + ""MagHyst.Tests.dll"").GetType(""MagHyst.Tests.DatabaseJobsTests"");
-                                object tests = System.Activator.CreateInstance(type);
-                                try { type.GetMethod(args[0]).Invoke(tests, null); System.Console.WriteLine(""job passed""); return 0; }
-                                catch (System.Reflection.TargetInvocationException e) { System.Console.WriteLine(e.InnerException); return 1; }
-                                finally { ((System.IDisposable)tests).Dispose(); }
-                            }
-                        }");
-                    Assert.False(result.Errors.HasErrors, string.Join("\n", result.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
-                }
-            }
-            ProcessStartInfo start = new ProcessStartInfo("mono", "--debug \"" + runner + "\" " + test)
-            {
-                WorkingDirectory = folder,
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            start.EnvironmentVariables["MAGHYST_DB_JOB"] = test;
-            using (Process job = Process.Start(start))
-            {
-                var output = job.StandardOutput.ReadToEndAsync();
-                var errors = job.StandardError.ReadToEndAsync();
-                bool done = job.WaitForExit(180000);
-                if (!done)
-                    job.Kill();
-                job.WaitForExit();
-                // Judged by the runner's line, not the exit code: Mono may still fail in a finalizer at exit.
-                Assert.True(done && output.Result.Contains("job passed"), test + (done ? "" : " (timed out)") + ":\n" + output.Result + errors.Result);
-            }
+            OwnProcess.Run(typeof(DatabaseJobsTests), test, 180000);
             return true;
         }
 

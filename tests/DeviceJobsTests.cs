@@ -200,43 +200,10 @@ namespace MagHyst.Tests
 
         private static bool InOwnProcess([System.Runtime.CompilerServices.CallerMemberName] string test = "")
         {
-            if (Environment.GetEnvironmentVariable("MAGHYST_DEVICE_JOB") == test)
+            if (OwnProcess.Inside(typeof(ProgramDeviceJobsTests), test))
                 return false;
-            string folder = AppDomain.CurrentDomain.BaseDirectory, runner = Path.Combine(folder, "DeviceJobsRunner.exe");
-            lock (typeof(ProgramDeviceJobsTests))
-                if (!File.Exists(runner))
-                {
-                    var options = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll" }, runner) { GenerateExecutable = true };
-                    var result = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(options, @"
-                        static class Runner
-                        {
-                            [System.STAThread]
-                            static int Main(string[] args)
-                            {
-                                System.Type type = System.Reflection.Assembly.LoadFrom(System.AppDomain.CurrentDomain.BaseDirectory + ""MagHyst.Tests.dll"").GetType(""MagHyst.Tests.ProgramDeviceJobsTests"");
-                                try { type.GetMethod(args[0]).Invoke(System.Activator.CreateInstance(type), null); System.Console.WriteLine(""job passed""); return 0; }
-                                catch (System.Reflection.TargetInvocationException e) { System.Console.WriteLine(e.InnerException); return 1; }
-                            }
-                        }");
-                    Assert.False(result.Errors.HasErrors, string.Join("\n", result.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
-                }
-            using (PseudoTerminal device = PseudoTerminal.WithDevice())
-            {
-                ProcessStartInfo start = new ProcessStartInfo("mono", "--debug \"" + runner + "\" " + test) { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-                start.EnvironmentVariables["MONO_IOMAP"] = "all";
-                start.EnvironmentVariables["MAGHYST_DEVICE_JOB"] = test;
-                using (Process job = Process.Start(start))
-                {
-                    var output = job.StandardOutput.ReadToEndAsync();
-                    var errors = job.StandardError.ReadToEndAsync();
-                    bool done = job.WaitForExit(120000);
-                    if (!done)
-                        job.Kill();
-                    job.WaitForExit();
-                    // judged by the runner's line: Mono may still fail in a finalizer at exit
-                    Assert.True(done && output.Result.Contains("job passed"), test + (done ? "" : " (timed out)") + ":\n" + output.Result + errors.Result);
-                }
-            }
+            using (PseudoTerminal.WithDevice())
+                OwnProcess.Run(typeof(ProgramDeviceJobsTests), test, 120000);
             return true;
         }
 
