@@ -251,9 +251,10 @@ namespace MagHyst.Tests
 
         /// <summary>
         /// A new measurement from the tree's context command on "current measurements", started with
-        /// the panel's Start button; returns its node once the curves are in.
+        /// the panel's Start button, or with Ctrl+M pressed on the X display (the hot key registered by
+        /// MainForm); returns its node once the curves are in.
         /// </summary>
-        private static TreeNode Measure(MainForm form, string newCommand, string panel)
+        private static TreeNode Measure(MainForm form, string newCommand, string panel, bool hotKey = false)
         {
             System.Windows.Forms.TreeView tree = (System.Windows.Forms.TreeView)ObjectFactory.CreateInstance(typeof(ITreeViewService), "TreeViewService");
             TreeNode measuring = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.GetType().Name == "MeasuringTreeNode");
@@ -262,7 +263,10 @@ namespace MagHyst.Tests
             TreeNode node = measuring.LastNode;
             object workingPanel = form.GetType().GetField(panel, Any).GetValue(form);
             object button = workingPanel.GetType().GetField("startMeasuringButton", Any).GetValue(workingPanel);
-            Invoke(workingPanel, "StartMeasuringButton_Click", button, EventArgs.Empty);
+            if (hotKey)
+                Process.Start("xdotool", "key ctrl+m").WaitForExit();
+            else
+                Invoke(workingPanel, "StartMeasuringButton_Click", button, EventArgs.Empty);
             for (int i = 0; i < 3000 && node.Nodes.Count == 0; i++)
             {
                 Application.DoEvents();
@@ -285,12 +289,12 @@ namespace MagHyst.Tests
         }
 
         [Fact]
-        public void HysteresisMeasurementGoesIntoTheDatabaseAndTheTree()
+        public void HysteresisMeasurementStartedWithCtrlMGoesIntoTheDatabaseAndTheTree()
         {
             if (InOwnProcess())
                 return;
             MainForm form = StartProgram();
-            TreeNode node = Measure(form, "HystersisCommand_Click", "hysteresisModulePanel");
+            TreeNode node = Measure(form, "HystersisCommand_Click", "hysteresisModulePanel", hotKey: true);
             Assert.Equal(new[] { "Psi(i)", "U(t)", "Uind1(t)", "I(t)" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.True(Points(node, "Psi(i)") > 1000);
         }
