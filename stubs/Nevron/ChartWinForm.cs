@@ -88,16 +88,35 @@ namespace Nevron.Chart.WinForm
         readonly PrintDocument printDocument = new PrintDocument();
         public NPrintManager(NDocument document)
         {
-            printDocument.PrintPage += (s, e) => document.Control.Render(e.Graphics, e.MarginBounds);
+            printDocument.PrintPage += (s, e) =>
+            {
+                // libgdiplus places text in device units whatever the page unit, and a printer's are points.
+                Rectangle m = e.MarginBounds;
+                if (!printDocument.PrintController.IsPreview)
+                {
+                    e.Graphics.PageUnit = GraphicsUnit.Point;
+                    m = new Rectangle(m.X * 72 / 100, m.Y * 72 / 100, m.Width * 72 / 100, m.Height * 72 / 100);
+                }
+                else if (e.PageSettings.Landscape && e.PageBounds.Width < e.PageBounds.Height)
+                {
+                    // Mono's preview page stays portrait for a landscape page: the page is drawn turned.
+                    e.Graphics.TranslateTransform(e.PageBounds.Width, 0);
+                    e.Graphics.RotateTransform(90);
+                }
+                document.Control.Render(e.Graphics, m);
+            };
         }
         public PageSettings PageSettings { get { return printDocument.DefaultPageSettings; } }
         public bool ShowPrintDialog()
         {
             using (PrintDialog dialog = new PrintDialog { Document = printDocument }) return dialog.ShowDialog() == DialogResult.OK;
         }
-        public void Print() { printDocument.Print(); }
+        // Mono's print dialog and print preview leave their print controllers on the document (pages of a
+        // later preview went to the printer, of a later print to nowhere): each starts from a standard one.
+        public void Print() { printDocument.PrintController = new StandardPrintController(); printDocument.Print(); }
         public void ShowPrintPreview()
         {
+            printDocument.PrintController = new StandardPrintController();
             using (PrintPreviewDialog dialog = new PrintPreviewDialog { Document = printDocument }) dialog.ShowDialog();
         }
         public void ShowPageSetupDialog()
