@@ -121,7 +121,12 @@ namespace Nevron.UI.WinForm.Docking
             if (panel != null && panel.Host != null) panel.Host.RemoveChild(panel);
             Children.Remove(child);
             Children.Insert(Math.Min(index, Children.Count), child);
-            if (panel != null) panel.Host = panel.LastHost = this as NDockingPanelHost;
+            if (panel != null)
+            {
+                // A panel added to a zone is docked there and shown, also one that was closed before.
+                panel.Host = panel.LastHost = this as NDockingPanelHost;
+                panel.Visible = true;
+            }
             Changed();
         }
 
