@@ -303,8 +303,8 @@ namespace SYTARA.Mechatronik.MagHyst
 				// even if "open last project" is off.
 				if (File.Exists(temp) && temp.EndsWith(".mdf", true, null))
 				{
-					((Hashtable)userSettings).Add("ProjectFileName", temp);
 					((Hashtable)userSettings).Add("ConnectionString", LocalConnect(temp));
+					((Hashtable)userSettings).Add("ProjectFileName", temp);
 					// If "open last project" was off, it is turned on only for this start.
 					// dbLocalTest makes sure it is switched off again after the file is opened.
 					if (!Convert.ToBoolean(((Hashtable)userSettings)["OpenLastProject"].ToString()))
