@@ -167,16 +167,22 @@ namespace Nevron.UI.WinForm.Docking
             a.Dock = b.Dock = DockStyle.Fill;
             sc.Panel1.Controls.Add(a);
             sc.Panel2.Controls.Add(b);
-            // The first child's preferred size gives the splitter position once the container has its size.
+            // The preferred sizes give the splitter position once the container has its size: the first child's,
+            // shared in their ratio with the last one's, or the last one's kept with the rest for the first.
             NSizeInfo info = Children[first] is NDockZone ? ((NDockZone)Children[first]).SizeInfo : null;
+            NSizeInfo last = first == parts.Count - 2 && Children[first + 1] is NDockZone ? ((NDockZone)Children[first + 1]).SizeInfo : null;
             EventHandler place = null;
             place = delegate
             {
                 int total = sideBySide ? sc.Width : sc.Height;
                 if (total <= 0) return;
                 int want = info == null ? 0 : (sideBySide ? info.PrefferedSize.Width : info.PrefferedSize.Height);
+                int keep = last == null ? 0 : (sideBySide ? last.PrefferedSize.Width : last.PrefferedSize.Height);
+                if (want > 0 && keep > 0) want = (total - sc.SplitterWidth) * want / (want + keep);
+                else if (want <= 0 && keep > 0) want = total - keep - sc.SplitterWidth;
                 if (want <= 0) want = total / (parts.Count - first);
-                if (want > sc.Panel1MinSize && want < total - sc.Panel2MinSize - sc.SplitterWidth) sc.SplitterDistance = want;
+                if (want <= sc.Panel1MinSize || want >= total - sc.Panel2MinSize - sc.SplitterWidth) return;
+                sc.SplitterDistance = want;
                 sc.SizeChanged -= place;
             };
             sc.SizeChanged += place;
