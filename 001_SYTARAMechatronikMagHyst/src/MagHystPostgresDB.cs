@@ -157,7 +157,7 @@ namespace SYTARA.Mechatronik.MagHyst
             }
         }
 
-        private void transferStandardSRMMeasurement(KeyValuePair<System.Guid, DataRow> row)
+        private string transferStandardSRMMeasurement(KeyValuePair<System.Guid, DataRow> row)
         {
             //Objektstruktur auslesen und anlegen...
             string procedureGUID = insertResult(seriesOfMeasurementID, "procedure", row.Value["Display"].ToString(), (System.DateTime)row.Value["MakeDate"]);
@@ -175,7 +175,7 @@ namespace SYTARA.Mechatronik.MagHyst
             insertSRMMethodTemplateParameter(methodTemplateID, objectTemplateID, row);
             insertSRMMeasurementParameter(measurementGUID, methodTemplateID, row);
             insertEvaluationParameter(evaluationGUID, row, "magneticSystem");
-
+            return methodTemplateID;
         }
 
         private void insertSRMMethodTemplateParameter(string methodTemplateID, string objectTemplateID, KeyValuePair<System.Guid, DataRow> row)
@@ -246,19 +246,9 @@ namespace SYTARA.Mechatronik.MagHyst
             // series (SeriesName, one step a line) and the pause between them (SeriesNumber).
             if (getCharacteristicsCountForMeasurement(row.Key.ToString()) == 0)
                 return;
-            string procedureGUID = insertResult(seriesOfMeasurementID, "procedure", row.Value["Display"].ToString(), (System.DateTime)row.Value["MakeDate"]);
-            string sequenceGUID = insertResult(procedureGUID, "sequence", row.Value["Display"].ToString() + "_seq", (System.DateTime)row.Value["MakeDate"]);
-            string measurementGUID = insertResult(sequenceGUID, "measurement", row.Value["Display"].ToString(), (System.DateTime)row.Value["MakeDate"]);
-            string evaluationGUID = insertResult(sequenceGUID, "evaluation", row.Value["Display"].ToString() + "_eval", (System.DateTime)row.Value["MakeDate"]);
-            string methodTemplateID = insertTemplate("00000000-0000-0000-0000-000000000001", "method", row.Value["Display"].ToString() + "_method");
-            string objectTemplateID = insertTemplate("00000000-0000-0000-0000-000000000002", "object", row.Value["Display"].ToString() + "_object");
-
-            insertObjectTemplateParameter(objectTemplateID, row, "magneticSystem");
-            insertSRMMethodTemplateParameter(methodTemplateID, objectTemplateID, row);
+            string methodTemplateID = transferStandardSRMMeasurement(row);
             insertTemplateParameter(methodTemplateID, "series", row.Value["SeriesName"].ToString().Replace("\n", "").Replace('\r', ';'));
             insertTemplateParameter(methodTemplateID, "seriesPause", row.Value["Option4"].ToString());
-            insertSRMMeasurementParameter(measurementGUID, methodTemplateID, row);
-            insertEvaluationParameter(evaluationGUID, row, "magneticSystem");
         }
 
         private void transferQSMMeasurement(KeyValuePair<System.Guid, DataRow> row)
