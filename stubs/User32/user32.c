@@ -93,6 +93,7 @@ static KeySym keysym_of(int vk)
 int RegisterHotKey(void *hwnd, int id, int mods, int vk)
 {
     int i, free_slot = -1, result = 0;
+    KeySym sym = keysym_of(vk);
     pthread_mutex_lock(&lock);
     for (i = 0; i < MAX_HOTKEYS; i++) {
         if (!hotkeys[i].used) { if (free_slot < 0) free_slot = i; continue; }
@@ -101,9 +102,9 @@ int RegisterHotKey(void *hwnd, int id, int mods, int vk)
     }
     if (free_slot < 0) goto done;
     hotkeys[free_slot] = (hotkey_t){ hwnd, id, mods, vk, 1, 0, 0 };
-    if (keysym_of(vk) != NoSymbol && connect_display()) {
+    if (sym != NoSymbol && connect_display()) {
         hotkey_t *k = &hotkeys[free_slot];
-        k->code = XKeysymToKeycode(display, keysym_of(vk));
+        k->code = XKeysymToKeycode(display, sym);
         k->xmods = (mods & 1 ? Mod1Mask : 0) | (mods & 2 ? ControlMask : 0) | (mods & 4 ? ShiftMask : 0) | (mods & 8 ? Mod4Mask : 0);
         if (k->code) grab(k, 1);
     }
