@@ -126,7 +126,7 @@ namespace MagHyst.Tests
             return null;
         }
 
-        // Job 27: the datasheet of a saved hysteresis measurement, then Save datasheet as PDF.
+        // Job 27: the datasheet of a saved hysteresis measurement, then Save datasheet as PDF; the steps of a saved series.
         [Fact]
         public void DatasheetOfAStoredMeasurementIsBuiltAndSavedAsPdf()
         {
@@ -155,6 +155,17 @@ namespace MagHyst.Tests
                 pdf = Directory.Exists(folder) ? Directory.GetFiles(folder, "*Ring 7.pdf").FirstOrDefault() : null;
             Assert.NotNull(pdf);
             Assert.Equal("%PDF", File.ReadAllText(pdf).Substring(0, 4));
+
+            // A step-response series as Mono's text box stores it (one step a line, "\n" ends): a row pair each.
+            Guid series = Measurement("Coil series", 1);
+            Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s WHERE ModuleGUID=@g", "@s", "5@20\n10@20\n0@20", "@g", series);
+            Curve(series, "I(t)", 0, 0, 1, 2);
+            tree.FillTreeView();
+            object srmPanel = Activator.CreateInstance(AppType("WorkingPanels.DBStepResponseModulePanel"));
+            tree.Selected = FindNode(tree.Nodes, series);
+            string srmHtml = (string)srmPanel.GetType().GetField("datasheetContent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(srmPanel);
+            Assert.Contains("<td class=\"wert\">10</td>", srmHtml);
+            Assert.Contains("t<sub>3</sub></td><td class=\"wert\">20</td>", srmHtml);
         }
 
         // Job 31: Phi(Theta) from Psi(i) and the coil's windings, a new curve beside it.
@@ -307,7 +318,7 @@ namespace MagHyst.Tests
             Curve(srm, "U(t)", 0, 24, 1, 24);
             Curve(srm, "I(t)", 0, 0, 1, 1.5);
             Guid series = Measurement("Coil series", 1, project);
-            Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s,Option4=100 WHERE ModuleGUID=@g", "@s", "12@50\r\n6@50", "@g", series);
+            Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s,Option4=100 WHERE ModuleGUID=@g", "@s", "12@50\n6@50", "@g", series);
             Curve(series, "U(t)", 0, 12, 1, 6);
             Curve(series, "I(t)", 0, 0.25, 1, -2, 2, 1);
             Guid reference = Measurement("Reference", 0, project);

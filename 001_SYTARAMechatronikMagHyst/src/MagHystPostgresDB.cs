@@ -247,7 +247,7 @@ namespace SYTARA.Mechatronik.MagHyst
             if (getCharacteristicsCountForMeasurement(row.Key.ToString()) == 0)
                 return;
             string methodTemplateID = transferStandardSRMMeasurement(row);
-            insertTemplateParameter(methodTemplateID, "series", row.Value["SeriesName"].ToString().Replace("\n", "").Replace('\r', ';'));
+            insertTemplateParameter(methodTemplateID, "series", row.Value["SeriesName"].ToString().Replace("\r\n", "\n").Replace('\n', ';'));
             insertTemplateParameter(methodTemplateID, "seriesPause", row.Value["Option4"].ToString());
         }
 

@@ -522,11 +522,11 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                     // neither this block nor the Method placeholder further down is filled.
                     if (Convert.ToBoolean(item["SeriesUsed"]) || (postMeasurmentParameterChange.ContainsKey("seriesUsed") && postMeasurmentParameterChange["seriesUsed"] == "true") )
                     {
-                        // An edited series list replaces the stored one. Entries are separated by
-                        // '\r', and any '\n' left inside an entry is removed below.
+                        // An edited series list replaces the stored one. Entries are lines, ended by
+                        // "\r\n" or "\n"; the empty entries between '\r' and '\n' are skipped below.
                         string[] seriesTexts = postMeasurmentParameterChange.ContainsKey("seriesName") ?
-                              postMeasurmentParameterChange["seriesName"].Split('\r')
-                            : item["SeriesName"].ToString().Split('\r');
+                              postMeasurmentParameterChange["seriesName"].Split('\r', '\n')
+                            : item["SeriesName"].ToString().Split('\r', '\n');
 
                         string multiString = "";
                         multiString += "<td colspan=\"4\" class=\"groesse\">" + LocalText.getLocalString("String303") + "</td>";
