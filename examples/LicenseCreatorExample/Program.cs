@@ -5,7 +5,9 @@ using RaldeVel.Ram.Licensing;
 namespace LicenseCreatorExample
 {
     // Hosts the LicenseCreator control in a window: it shows this machine's hardware code and the
-    // licence text for one category. Nothing is saved unless "Lizenz speichern" is used.
+    // licence text for two categories. Nothing is saved unless "Lizenz speichern" is used. The
+    // example's own pass phrase, salt and init vector are set before the control makes its first
+    // licence, so a licence saved in one run loads again in the next.
     static class Program
     {
         [STAThread]
@@ -13,9 +15,11 @@ namespace LicenseCreatorExample
         {
             Application.EnableVisualStyles();
 
+            LicenseCalculator.Initialize("ExamplePassPhrase", "ExampleSaltValue", "ExampleInitVec16");
             LicenseCreator creator = new LicenseCreator();
             LicenseItemCollection categories = new LicenseItemCollection();
             categories.Add(new LicenseItem { Name = "Example", Value = DateTime.Now.AddDays(30) });
+            categories.Add(new LicenseItem { Name = "Service", Value = DateTime.Now.AddDays(365) });
             creator.LicenseCategories = categories;
             creator.Dock = DockStyle.Fill;
 
