@@ -378,6 +378,25 @@ namespace MagHyst.Tests
         }
 
         [Fact]
+        public void TheMeasurementListsGetTheirContextMenuWithAnEmptyClipboard()
+        {
+            if (InOwnProcess())
+                return;
+            Start(NewFile("empty-clipboard"));
+            Clipboard.Clear();
+            foreach (TreeNode node in new[] { (TreeNode)Tree.RefMeasuringTreeNode, SavedNode })
+            {
+                TreeView tree = node.TreeView;
+                Call(tree, "ProjectTree_MouseUp", tree, new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+                var menu = Field<Nevron.UI.WinForm.Controls.NContextMenu>(tree, "contextMenu");
+                menu.Close();
+                var paste = Field<Nevron.UI.WinForm.Controls.NCommand>(tree, "pasteCommand");
+                Assert.Contains(paste, menu.Commands.Cast<object>());
+                Assert.False(paste.Enabled);
+            }
+        }
+
+        [Fact]
         public void MetadataRowsAreSavedOnLeavingTheNode()
         {
             if (InOwnProcess())

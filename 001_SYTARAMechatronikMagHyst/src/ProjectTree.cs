@@ -1067,7 +1067,7 @@ namespace SYTARA.Mechatronik.MagHyst
                         // ParameterClipboardObject and at least one communication module.
                         IDataObject data = Clipboard.GetDataObject();
                         string format = typeof(ParameterClipboardObject).FullName;
-                        if (!data.GetDataPresent(format) || mainForm.communicationModule.GetModuleCount() == 0)
+                        if (data == null || !data.GetDataPresent(format) || mainForm.communicationModule.GetModuleCount() == 0)
                             pasteParametersCommand.Enabled = false;
                         else
                             pasteParametersCommand.Enabled = true;
@@ -1087,7 +1087,7 @@ namespace SYTARA.Mechatronik.MagHyst
                         string format = typeof(MeasuringClipboardObject).FullName;
                         // Pasting a measurement follows the same rule with the
                         // MeasuringClipboardObject format.
-                        if (!data.GetDataPresent(format) || mainForm.communicationModule.GetModuleCount() == 0)
+                        if (data == null || !data.GetDataPresent(format) || mainForm.communicationModule.GetModuleCount() == 0)
                             pasteCommand.Enabled = false;
                         else
                             pasteCommand.Enabled = true;
