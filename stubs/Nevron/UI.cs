@@ -83,8 +83,9 @@ namespace Nevron.UI.WinForm.Controls
         readonly Action changed;
         internal NCommandCollection(Action changed) { this.changed = changed; }
         public NCommand this[int index] { get { return (NCommand)List[index]; } }
-        public int Add(NCommand command) { return List.Add(command); }
-        public void AddRange(NCommand[] commands) { foreach (NCommand c in commands) List.Add(c); }
+        /// <summary>A command stands once in a collection: adding it again gives its index.</summary>
+        public int Add(NCommand command) { return List.Contains(command) ? List.IndexOf(command) : List.Add(command); }
+        public void AddRange(NCommand[] commands) { foreach (NCommand c in commands) Add(c); }
         public void Remove(NCommand command) { List.Remove(command); }
         protected override void OnInsertComplete(int index, object value) { changed(); }
         protected override void OnRemoveComplete(int index, object value) { changed(); }
