@@ -170,7 +170,7 @@ namespace Nevron.Chart
         readonly NChart chart;
         readonly StandardAxis id;
         internal NAxis(NChart chart, StandardAxis id) { this.chart = chart; this.id = id; }
-        public NAxisPagingView PagingView { get; set; }
+        public NAxisPagingView PagingView { get; set; } = new NNumericAxisPagingView();
         public NScaleConfigurator ScaleConfigurator { get; set; }
         public NAxisView View { get; set; }
         public NAxisCursorCollection Cursors { get; } = new NAxisCursorCollection();
