@@ -78,7 +78,8 @@ namespace Nevron.Chart.WinForm
 
         public void CopyToClipboard(NImageFormat format)
         {
-            using (Bitmap bitmap = Snapshot(control.Width, control.Height)) Clipboard.SetImage(bitmap);
+            // Not disposed: the clipboard hands the picture out while it holds it.
+            Clipboard.SetImage(Snapshot(control.Width, control.Height));
         }
     }
 
