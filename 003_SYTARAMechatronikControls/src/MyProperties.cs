@@ -84,13 +84,13 @@ namespace SYTARA.Mechatronik.Controls
       m_ResourceName = resourceName;
 
       hashstrings_en.Add("String1", "General");
-      hashstrings_en.Add("String4", "Text");
+      hashstrings_en.Add("String4", "Label");
       hashstrings_en.Add("String11", "Settings");
       hashstrings_en.Add("String18", "Data");
       hashstrings_en.Add("String27", "Properties");
 
       hashstrings_de.Add("String1", "Allgemein");
-      hashstrings_de.Add("String4", "Text");
+      hashstrings_de.Add("String4", "Beschriftung");
       hashstrings_de.Add("String11", "Einstellungen");
       hashstrings_de.Add("String18", "Daten");
       hashstrings_de.Add("String27", "Eigenschaften");
