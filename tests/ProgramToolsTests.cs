@@ -250,7 +250,8 @@ namespace MagHyst.Tests
             }
         }
 
-        // Job 45 (admin): a two-column text file becomes a saved measurement with that one curve.
+        // Job 45 (admin): a two-column text file becomes a saved measurement with that one curve, which the curve
+        // panel shows and Psi(i) <-> Psi(U) (job 43) converts with the x values kept.
         [Fact]
         public void ReferenceImportStoresTheCurveOfATextFile()
         {
@@ -268,8 +269,19 @@ namespace MagHyst.Tests
 
             object module = Sql("SELECT ModuleGUID FROM Measurements WHERE Display='Reference coil' AND IsPermanent=1 AND Typ=0");
             object curve = Sql("SELECT CharacteristicGUID FROM Characteristic WHERE ModuleGUID=@m AND Display='Psi(i)'", "@m", module);
-            Assert.Equal(3L, Convert.ToInt64(Sql("SELECT COUNT(*) FROM Charts WHERE ChartsGUID=@c", "@c", curve)));
             Assert.Equal(0.015, Convert.ToDouble(Sql("SELECT yValue FROM Charts WHERE ChartsGUID=@c AND Counter=2", "@c", curve)), 6);
+
+            ProjectTree tree = new ProjectTree();
+            tree.FillTreeView();
+            object panel = Activator.CreateInstance(AppType("WorkingPanels.DBCharacteristicPanel"));
+            tree.Selected = FindNode(tree.Nodes, (Guid)curve);
+            SYTARA.Mechatronik.Controls.ChartControl chart = (SYTARA.Mechatronik.Controls.ChartControl)AppType("WorkingPanels.CharacteristicPanel").GetField("chartControl1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
+            Assert.Equal(new[] { 0, 0.5, 1.0 }, chart.SeriesCollection.Single().X.Take(3));
+
+            AppType("DataBase").GetMethod("ConvertPsiItoPsiU").Invoke(null, null);
+            Assert.Equal("Psi(U)", Sql("SELECT Display FROM Characteristic WHERE CharacteristicGUID=@c", "@c", curve));
+            AppType("DataBase").GetMethod("ConvertPsiUtoPsiI").Invoke(null, null);
+            Assert.Equal(1.0, Convert.ToDouble(Sql("SELECT xValue FROM Charts WHERE ChartsGUID=@c AND Counter=2", "@c", curve)));
         }
 
         private static string Pg(string database) =>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
@@ -83,6 +84,13 @@ namespace SYTARA.Mechatronik.MagHyst
             DataBase.AddTreeNodeReleatedItems("HysteresisModule");
             DataBase.AddValue("HysteresisModule", "HysteresisModuleGUID", moduleGUID);
             DataBase.AddValue("HysteresisModule", "Display", name);
+            // What the readers of a saved measurement take for granted, as a new measurement has it
+            // (HysteresisModulePanel.WriteDataToDatabase): connection 1 (magnet system, no geometry),
+            // the default sampling interval, and resistance 1 Ohm, as nothing was measured: the
+            // Psi(i) <-> Psi(U) conversion keeps the x values.
+            DataBase.AddValue("HysteresisModule", "ChoseConnection", 1);
+            DataBase.AddValue("HysteresisModule", "SamplingInterval", 0.00025);
+            DataBase.AddValue("HysteresisModule", "MeasuredResistance", 1.0);
             DataBase.Insert("HysteresisModule");
 
             Guid characteristicGUID = Guid.NewGuid();
@@ -95,8 +103,18 @@ namespace SYTARA.Mechatronik.MagHyst
             DataBase.AddValue("Characteristic", "TitleX", curve[1]);
             DataBase.AddValue("Characteristic", "TitleY", curve[2]);
             DataBase.AddValue("Characteristic", "coChartType", "Hysteresis");
-            DataBase.AddValue("Characteristic", "SeriesCount", 1);
+            DataBase.AddValue("Characteristic", "SeriesCount", 2);
             DataBase.AddValue("Characteristic", "Comment", Path.GetFileName(fileTextBox.Text));
+            // the curve's options as HysteresisModulePanel writes them for a measured curve, shown as
+            // imported (no closing, centering or other processing) and part of the datasheet
+            DataBase.AddValue("Characteristic", "Color", ColorTranslator.ToWin32(Color.Red));
+            DataBase.AddValue("Characteristic", "LegendStyle", 3);
+            DataBase.AddValue("Characteristic", "coAveragePoints", 0);
+            DataBase.AddValue("Characteristic", "coDataReductionTol", "0");
+            foreach (string option in new[] { "coGraphAdjustNK", "coDataReduction", "coGraphAdjust", "coAverage", "coPeak", "coCenter", "coFilter" })
+                DataBase.AddValue("Characteristic", option, false);
+            DataBase.AddValue("Characteristic", "coFilterType", 0);
+            DataBase.AddValue("Characteristic", "PartOfDataSheet", true);
             DataBase.Insert("Characteristic");
 
             SqlConnection connection = new SqlConnection(DataBase.ConnectionString);
@@ -106,6 +124,9 @@ namespace SYTARA.Mechatronik.MagHyst
             adapter.Fill(charts);
             for (int i = 0; i < points.Count; i++)
                 charts.Tables[0].Rows.Add(new object[] { characteristicGUID, 0, i, 1, points[i][0], points[i][1] });
+            // A measured curve's next series starts where the one before ends, and the chart panel
+            // closes a hysteresis curve with that point: a second series of the end point.
+            charts.Tables[0].Rows.Add(new object[] { characteristicGUID, 1, 0, 1, points[points.Count - 1][0], points[points.Count - 1][1] });
             using (SqlBulkCopy bulkCopy = new SqlBulkCopy(DataBase.ConnectionString, SqlBulkCopyOptions.FireTriggers))
             {
                 bulkCopy.DestinationTableName = "dbo.Charts";
