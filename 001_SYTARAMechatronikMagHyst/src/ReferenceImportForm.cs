@@ -84,13 +84,15 @@ namespace SYTARA.Mechatronik.MagHyst
             DataBase.AddTreeNodeReleatedItems("HysteresisModule");
             DataBase.AddValue("HysteresisModule", "HysteresisModuleGUID", moduleGUID);
             DataBase.AddValue("HysteresisModule", "Display", name);
-            // What the readers of a saved measurement take for granted, as a new measurement has it
-            // (HysteresisModulePanel.WriteDataToDatabase): connection 1 (magnet system, no geometry),
-            // the default sampling interval, and resistance 1 Ohm, as nothing was measured: the
-            // Psi(i) <-> Psi(U) conversion keeps the x values.
+            // What the readers of a saved measurement and its datasheet take for granted, as
+            // HysteresisModulePanel writes it with the defaults of a new measurement (MainModule):
+            // connection 1 (magnet system), diameters, sampling interval, the measure time of the
+            // curve's points, and resistance 1 Ohm, as nothing was measured: the Psi(i) <-> Psi(U)
+            // conversion keeps the x values.
             DataBase.AddValue("HysteresisModule", "ChoseConnection", 1);
-            DataBase.AddValue("HysteresisModule", "SamplingInterval", 0.00025);
-            DataBase.AddValue("HysteresisModule", "MeasuredResistance", 1.0);
+            foreach (var (column, value) in new[] { ("OuterDiameter", 0.01), ("InnerDiameter", 0.0), ("SamplingInterval", 0.00025),
+                ("MeasureTime", (points.Count + 1) * 0.00025), ("MeasuredResistance", 1.0) })
+                DataBase.AddValue("HysteresisModule", column, value);
             DataBase.Insert("HysteresisModule");
 
             Guid characteristicGUID = Guid.NewGuid();
