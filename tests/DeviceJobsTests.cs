@@ -309,5 +309,33 @@ namespace MagHyst.Tests
             Assert.Equal(new[] { "U(t)", "I(t)", "Uind1(t)c", "Psi(i)" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.True(Points(node, "Psi(i)") > 1000);
         }
+
+        [Fact]
+        public void DegaussingRunsWithTheValuesTypedIntoTheToolWindow()
+        {
+            if (InOwnProcess())
+                return;
+            MainForm form = StartProgram();
+            Invoke(form, "DegaussingToolToolStripMenuItem_Click", null, null);
+            DegaussingToolForm tool = Application.OpenForms.OfType<DegaussingToolForm>().Single();
+            Application.DoEvents();
+            // every label, box and button of the parameter side lies within it, where the user reaches it
+            SplitterPanel side = ((SplitContainer)tool.Controls[0]).Panel1;
+            foreach (Control control in side.Controls)
+                Assert.True(side.ClientRectangle.Contains(control.Bounds), control.Name + " " + control.Bounds + " outside " + side.ClientRectangle);
+            Control Box(string name) => side.Controls.Find(name, false)[0];
+            Box("numericUpDownUmax").Text = 3m.ToString();
+            Box("decayFactor").Text = 0.5m.ToString();
+            ((CheckBox)Box("checkBoxData")).Checked = true;
+            Invoke(tool, "ButtonStart_Click", Box("buttonStart"), EventArgs.Empty);
+
+            // the device's output steps, +-3 V halved after each pair, as recorded and plotted
+            ParameterPanelTime ppt = form.stepResponseModule;
+            ChartProperties voltage = ppt.GetChart(0);
+            Assert.Equal(41, voltage.Data.Count);
+            double[] steps = Enumerable.Range(0, 4).Select(i => (double)((PointF[])voltage.Data[i]).Last().Y).ToArray();
+            Assert.Equal(new[] { 3, -3, 1.5, -1.5 }, steps.Select(u => Math.Round(u, 1)));
+            Assert.Equal(3, ((ChartControl)tool.Controls.Find("degaussingChartControl", true)[0]).SeriesCollection[0].Y.Max(), 1);
+        }
     }
 }
