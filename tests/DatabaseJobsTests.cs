@@ -749,5 +749,26 @@ namespace MagHyst.Tests
             IMessageService messages = (IMessageService)ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService");
             return Enumerable.Range(0, messages.Count()).Select(messages.Inhalt).ToList();
         }
+
+        [Fact]
+        public void ResetLayoutBringsBackAHiddenPanelAndAMovedSplitter()
+        {
+            if (InOwnProcess())
+                return;
+            // the start layout is saved in %temp%
+            Environment.SetEnvironmentVariable("temp", dir);
+            Start(null);
+            Panel messages = Field<Panel>(form, "messagePanel");
+            // the splitter between the tree's zone and the working zones
+            SplitContainer split = (SplitContainer)Field<Panel>(form, "projectPanel").Parent.Parent.Parent.Parent;
+            int saved = split.SplitterDistance;
+            Menu("messagePanelToolStripMenuItem");
+            split.SplitterDistance = saved + 100;
+            Assert.False(messages.Visible);
+
+            Menu("resetLayoutToolStripMenuItem");
+            Assert.True(messages.Visible);
+            Assert.Equal(saved, split.SplitterDistance);
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Nevron docking framework (namespace Nevron.UI.WinForm.Docking), written from the
 // calls in part 001: a tree of zones laid out in the manager's form as split containers, panel
-// hosts shown as tab controls, look-ups by ID and a layout file that can be saved and loaded.
+// hosts shown as tab controls, an auto-hide panel collapsed to a tab on the form's right edge,
+// look-ups by ID and a layout file (panels and splitter positions) that can be saved and loaded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +15,7 @@ namespace Nevron.UI.WinForm.Docking
 {
     [Flags] public enum DockAreaMask { None = 0 }
     public enum SizeLogic { AutoDetect, FillRemainingSpace, UsePreferredSize, RegisterWidthFirst, UseMinSize, FixedSize, Fill, PrefferedSize, FillRestAndStretch }
-    public enum DockState { AutoHideRight }
+    public enum DockState { Docked, AutoHideRight }
     public delegate void PanelEventHandler(object sender, PanelEventArgs e);
     public class PanelEventArgs : EventArgs { }
     public interface INDockZoneChild { }
@@ -70,6 +71,7 @@ namespace Nevron.UI.WinForm.Docking
         protected override void OnTextChanged(EventArgs e)
         {
             if (page != null) page.Text = Text;
+            if (Host != null && Host.EdgeTab != null) Host.EdgeTab.Text = Text;
             base.OnTextChanged(e);
         }
 
@@ -77,6 +79,7 @@ namespace Nevron.UI.WinForm.Docking
         public void Display()
         {
             if (Host == null && LastHost != null) LastHost.AddChild(this);
+            if (Host != null && Host.EdgeTab != null) Host.Hidden = false;
             Visible = true;
             Activate();
         }
@@ -112,6 +115,7 @@ namespace Nevron.UI.WinForm.Docking
         public int Index { get; set; }
         public Orientation Orientation { get; set; }
         public NSizeInfo SizeInfo { get; } = new NSizeInfo();
+        internal readonly List<SplitContainer> Splits = new List<SplitContainer>();
 
         public void AddChild(INDockZoneChild child) { AddChild(child, int.MaxValue); }
 
@@ -163,6 +167,7 @@ namespace Nevron.UI.WinForm.Docking
             if (first == parts.Count - 1) return parts[first];
             bool sideBySide = Orientation == Orientation.Horizontal;
             SplitContainer sc = new SplitContainer { Orientation = sideBySide ? Orientation.Vertical : Orientation.Horizontal };
+            Splits.Add(sc);
             Control a = parts[first], b = Split(parts, first + 1);
             a.Dock = b.Dock = DockStyle.Fill;
             sc.Panel1.Controls.Add(a);
@@ -195,7 +200,15 @@ namespace Nevron.UI.WinForm.Docking
     {
         internal readonly TabControl Tabs = new TabControl();
         internal readonly List<NDockingPanel> Known = new List<NDockingPanel>();
+        internal Control EdgeTab;
         public DockAreaMask DockAreaMask { get; set; }
+
+        /// <summary>Whether the zone is collapsed out of the split it closes (an auto-hide zone at the right or bottom).</summary>
+        internal bool Hidden
+        {
+            get { return Tabs.Parent != null && Tabs.Parent.Parent is SplitContainer && ((SplitContainer)Tabs.Parent.Parent).Panel2Collapsed; }
+            set { if (Tabs.Parent != null && Tabs.Parent.Parent is SplitContainer) ((SplitContainer)Tabs.Parent.Parent).Panel2Collapsed = value; }
+        }
 
         internal override void Changed()
         {
@@ -249,12 +262,31 @@ namespace Nevron.UI.WinForm.Docking
             if (Form == null) return;
             Control root = RootContainer.RootZone.Realize();
             root.Dock = DockStyle.Fill;
+            foreach (NDockingPanelHost host in RootContainer.RootZone.Zones().OfType<NDockingPanelHost>())
+            {
+                // A zone with an auto-hide panel starts collapsed; the tab on the form's edge calls it up and back.
+                NDockingPanel panel = host.Children.OfType<NDockingPanel>().FirstOrDefault(p => p.PrefferedState == DockState.AutoHideRight);
+                if (panel == null) continue;
+                Control edge = host.EdgeTab = new Control(panel.Text) { Dock = DockStyle.Right, Width = 22 };
+                edge.Paint += (s, e) =>
+                {
+                    SizeF text = e.Graphics.MeasureString(edge.Text, edge.Font);
+                    e.Graphics.DrawRectangle(SystemPens.ControlDark, 2, 2, edge.Width - 5, text.Width + 10);
+                    e.Graphics.TranslateTransform(edge.Width - 4, 7);
+                    e.Graphics.RotateTransform(90);
+                    e.Graphics.DrawString(edge.Text, edge.Font, SystemBrushes.ControlText, 0, 0);
+                };
+                edge.Click += delegate { host.Hidden = !host.Hidden; };
+                Form.Controls.Add(edge);
+                edge.BringToFront();
+                host.Hidden = true;
+            }
             Form.Controls.Add(root);
             root.BringToFront();
         }
     }
 
-    /// <summary>Saves and restores which panels each host zone shows, in which order.</summary>
+    /// <summary>Saves and restores which panels each host zone shows, in which order, and each zone's splitter positions.</summary>
     public class NDockingFrameworkState
     {
         readonly NDockManager manager;
@@ -264,8 +296,9 @@ namespace Nevron.UI.WinForm.Docking
         public bool Save(string file)
         {
             XElement layout = new XElement("Layout",
-                manager.RootContainer.RootZone.Zones().OfType<NDockingPanelHost>().Select(h =>
-                    new XElement("Zone", new XAttribute("ID", h.ID),
+                manager.RootContainer.RootZone.Zones().Select(h =>
+                    new XElement("Zone", new XAttribute("ID", h.ID), new XAttribute("Name", h.Name ?? ""),
+                        h.Splits.Select(s => new XElement("Splitter", new XAttribute("Distance", s.SplitterDistance), new XAttribute("Collapsed", s.Panel2Collapsed))),
                         h.Children.OfType<NDockingPanel>().Select(p =>
                             new XElement("Panel", new XAttribute("ID", p.ID), new XAttribute("Key", p.Key ?? ""))))));
             try { layout.Save(file); return true; }
@@ -280,7 +313,15 @@ namespace Nevron.UI.WinForm.Docking
             List<NDockingPanel> all = manager.Panels().ToList();
             foreach (XElement zone in layout.Elements("Zone"))
             {
-                NDockingPanelHost host = manager.FindZone(new Guid((string)zone.Attribute("ID"))) as NDockingPanelHost;
+                NDockZone found = manager.RootContainer.RootZone.Zones().FirstOrDefault(z =>
+                    z.ID == new Guid((string)zone.Attribute("ID")) && (z.Name ?? "") == (string)zone.Attribute("Name"));
+                if (found == null) continue;
+                foreach (var split in found.Splits.Zip(zone.Elements("Splitter"), (s, e) => new { s, e }))
+                {
+                    split.s.Panel2Collapsed = (bool)split.e.Attribute("Collapsed");
+                    split.s.SplitterDistance = (int)split.e.Attribute("Distance");
+                }
+                NDockingPanelHost host = found as NDockingPanelHost;
                 if (host == null) continue;
                 List<NDockingPanel> shown = zone.Elements("Panel").Select(e => all.FirstOrDefault(p =>
                     p.ID == new Guid((string)e.Attribute("ID")) && (p.Key ?? "") == (string)e.Attribute("Key"))).Where(p => p != null).ToList();
