@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using SYTARA.Mechatronik.Controls;
 using SYTARA.Mechatronik.Interfaces;
 using Xunit;
@@ -204,6 +207,48 @@ namespace MagHyst.Tests
             Assert.False(chart.ShowFirstQuadrantOnly());
             Assert.Equal(-5, chart.Chart.Axis(Nevron.Chart.StandardAxis.PrimaryX).ViewRange.Begin);
         }
+
+        // Job 25: Export in the chart's context menu, answered with a .txt and then a .png file name.
+        [Fact]
+        public void ExportInTheChartMenuWritesTheCurveAsTextAndAsAPicture()
+        {
+            ChartControl chart = new ChartControl();
+            chart.SeriesCollection.Add(Curve(0, 10, "curve"));
+            string file = Path.Combine(Path.GetTempPath(), "chart-" + Guid.NewGuid().ToString("N"));
+            foreach (string extension in new[] { ".txt", ".png" })
+            {
+                foreach (string handler in new[] { "chart_MouseDown", "chart_MouseUp" })
+                    typeof(ChartControl).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chart, new object[] { null, new MouseEventArgs(MouseButtons.Right, 1, 2, 2, 0) });
+                ContextMenuStrip menu = (ContextMenuStrip)Field(chart, "chartContextMenu");
+                Assert.True(menu.Visible);
+                Timer answer = new Timer { Interval = 200 };
+                answer.Tick += (s, e) =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                    if (dialog == null)
+                        return;
+                    answer.Stop();
+                    Control[] all = Descendants(dialog).ToArray();
+                    all.OfType<ComboBox>().First(c => c.Focused).Text = file + extension;
+                    all.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+                };
+                answer.Start();
+                menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Tag == Field(chart, "chartExportCommand")).PerformClick();
+                answer.Dispose();
+                menu.Close();
+            }
+            Series curve = chart.SeriesCollection[0];
+            Assert.Equal(curve.X.Select((x, i) => x + "\t" + curve.Y[i]), File.ReadAllLines(file + ".txt").Skip(2));
+            using (Bitmap picture = new Bitmap(file + ".png"))
+                Assert.Equal(new Size(800, 600), picture.Size);
+            File.Delete(file + ".txt");
+            File.Delete(file + ".png");
+        }
+
+        private static object Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+        private static IEnumerable<Control> Descendants(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
     }
 
     public class SeriesAsciiExporterTests

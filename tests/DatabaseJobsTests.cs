@@ -350,6 +350,36 @@ namespace MagHyst.Tests
             Assert.Empty(SavedNode.Nodes);
         }
 
+        // Job 32: a saved curve of three series dragged from the tree into the characteristic tool
+        // (curve 0 hidden by default), then Hide curve 0 in the tool's menu switched off.
+        [Fact]
+        public void CurveDraggedIntoTheCharacteristicToolAndCurveZeroShownAgain()
+        {
+            if (InOwnProcess())
+                return;
+            Start(NewFile("tool"));
+            AddMeasurement("Tool", true, "B(H)");
+            Scalar("UPDATE Charts2 SET SeriesID=2 WHERE SeriesID=1 AND Counter>=-32763; UPDATE Characteristic2 SET SeriesCount=3");
+            Reload();
+            form.Show();
+            Menu("characteristicToolToolStripMenuItem");
+            CharacteristicToolForm tool = Application.OpenForms.OfType<CharacteristicToolForm>().Single();
+            var chart = Field<SYTARA.Mechatronik.Controls.ChartControl>(tool, "chartControl1");
+            TreeNode curve = SavedNode.Nodes[0].Nodes[0];
+            curve.EnsureVisible();
+            Application.DoEvents();
+            System.Drawing.Point from = curve.TreeView.PointToScreen(new System.Drawing.Point(curve.Bounds.X + 5, curve.Bounds.Y + curve.Bounds.Height / 2));
+            System.Drawing.Point to = chart.PointToScreen(new System.Drawing.Point(chart.Width / 2, chart.Height / 2));
+            Process.Start("xdotool", $"mousemove {from.X} {from.Y} mousedown 1 sleep 0.3 mousemove {from.X + 20} {from.Y + 5} sleep 0.3 mousemove {to.X} {to.Y} sleep 0.3 mousemove {to.X + 5} {to.Y + 5} sleep 0.3 mouseup 1");
+            for (int i = 0; i < 1000 && chart.SeriesCollection.Count == 0; i++, System.Threading.Thread.Sleep(10))
+                Application.DoEvents();
+            Assert.Equal(Points / 2, chart.SeriesCollection.Single().X.Count);
+
+            Call(Field<object>(tool, "nCommandHideCurve0"), "OnClick");
+            Assert.Equal(Points, chart.SeriesCollection.Single().X.Count);
+            Assert.Equal("False", Setting("HideCurve0"));
+        }
+
         // ---- C. measurement rows ----
 
         [Fact]

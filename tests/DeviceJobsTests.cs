@@ -185,6 +185,31 @@ namespace MagHyst.Tests
                 Assert.Equal(4.0m, Math.Round(((NumericTextBox)panel.Controls.Find("numericUpDown_Bridge", true)[0]).Value, 3));
             }
         }
+
+        // Jobs 40 and 41 (admin, Service menu): DAC A set in the measuring module's service dialog is
+        // read back as UWord16 in the communication module's service dialog.
+        [Fact]
+        public void ServiceDialogsWriteARegisterAndReadItBack()
+        {
+            using (Rig rig = new Rig())
+            {
+                T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+                ((IService)rig.Mm).ShowServiceDialog();
+                Control measuring = Field<Control>(rig.Mm, "serviceDialog");
+                measuring.Controls.OfType<NumericUpDown>().First().Value = 12345;
+                measuring.Controls.OfType<Button>().Single(b => b.Text == "DAC A").PerformClick();
+
+                rig.Cm.ShowServiceDialog();
+                Control communication = Field<Control>(rig.Cm, "serviceDialog");
+                Field<NumericUpDown>(communication, "numericUpDownSeriel").Value = rig.Cm.GetModuleParam(2)[0].SerialNumber;
+                Field<NumericUpDown>(communication, "numericUpDownAddress").Value = 109;
+                Field<ComboBox>(communication, "comboBoxTyp").SelectedItem = "UWord16";
+                Field<Button>(communication, "buttonRead").PerformClick();
+                Assert.Equal("12345", Field<ListBox>(communication, "listBoxData").Items.Cast<string>().Single());
+                measuring.FindForm().Hide();
+                communication.FindForm().Hide();
+            }
+        }
     }
     /// <summary>
     /// The measurement jobs as the program joins them: MainForm with its tree, working panels and

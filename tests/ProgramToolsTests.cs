@@ -213,6 +213,38 @@ namespace MagHyst.Tests
             Assert.All(points.Rows.Cast<DataRow>(), r => Assert.Equal(0.002, Convert.ToDouble(r[1]), 6));
         }
 
+        // Job 31 (admin): R(t) of a step-response series from its two R segments (2 and 3 Ohm, the
+        // first segment's start taken back over its energy), then Uind = U - I R(t) and Psi = sum Uind dt.
+        [Fact]
+        public void DynamicResistanceOfASeriesGivesUindAndPsi()
+        {
+            NewProjectDatabase();
+            Guid module = Measurement("Coil 5", 1);
+            Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s WHERE ModuleGUID=@g", "@s", "4@4@R@2p\r\n6@4@R@2p", "@g", module);
+            Curve(module, "I(t)", Enumerable.Range(0, 8).SelectMany(k => new[] { k * 0.001, 2 }).ToArray());
+            Curve(module, "U(t)", Enumerable.Range(0, 8).SelectMany(k => new[] { k * 0.001, k < 4 ? 4 : 6 }).ToArray());
+            Sql("UPDATE Charts2 SET SeriesID=1 WHERE Counter>=4");
+            ProjectTree tree = new ProjectTree();
+            tree.FillTreeView();
+            TreeNode node = FindNode(tree.Nodes, module);
+            tree.SelectedNode = node;
+            Call(tree, "CalcRCommand_Click", null, null);
+            tree.SelectedNode = node.LastNode;
+            Call(tree, "CalcUindWithDynRCommand_Click", null, null);
+            tree.SelectedNode = node.LastNode;
+            Call(tree, "CalcPSiWithDynRCommand_Click", null, null);
+
+            Assert.Equal(new[] { "I(t)", "U(t)", Text("String345"), Text("String350"), Text("String351") }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            DataTable points = new DataTable();
+            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT xValue, yValue FROM Charts JOIN Characteristic ON ChartsGUID=CharacteristicGUID WHERE Display=@d ORDER BY SeriesID, Counter", new SqlConnection(ConnectionString)))
+            {
+                adapter.SelectCommand.Parameters.AddWithValue("@d", Text("String351"));
+                adapter.Fill(points);
+            }
+            Assert.All(points.Rows.Cast<DataRow>(), r => Assert.Equal(2.0, Convert.ToDouble(r[0]), 5));
+            Assert.Equal(new[] { 0, 0.0015, 0.0025, 0.003, 0.005, 0.0065, 0.0075, 0.008 }, points.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDouble(r[1]), 6)));
+        }
+
         // Job 26: Print on a saved curve, answered OK, goes to the default printer (CUPS' PDF printer in .ci/run).
         [Fact]
         public void PrintingACurveSendsAJobToThePrinter()
