@@ -300,17 +300,31 @@ namespace MagHyst.Tests
             return node;
         }
 
-        private static long Points(TreeNode node, string curve)
+        private static long Points(TreeNode node, string curve) =>
+            Convert.ToInt64(Sql("SELECT count(*) FROM Charts c JOIN Characteristic k ON c.ChartsGUID = k.CharacteristicGUID WHERE k.ModuleGUID = @p0 AND k.Display = @p1", DataBaseGuid(node), curve));
+
+        private static Guid DataBaseGuid(TreeNode node) => (Guid)node.GetType().GetProperty("DataBaseGUID", Any).GetValue(node);
+
+        private static object Sql(string text, params object[] args)
         {
-            Guid module = (Guid)node.GetType().GetProperty("DataBaseGUID", Any).GetValue(node);
             using (var connection = new Microsoft.Data.SqlClient.SqlConnection((string)DataBaseType.GetProperty("ConnectionString", Any).GetValue(null)))
-            using (var command = new Microsoft.Data.SqlClient.SqlCommand("SELECT count(*) FROM Charts c JOIN Characteristic k ON c.ChartsGUID = k.CharacteristicGUID WHERE k.ModuleGUID = @module AND k.Display = @curve", connection))
+            using (var command = new Microsoft.Data.SqlClient.SqlCommand(text, connection))
             {
-                command.Parameters.AddWithValue("@module", module);
-                command.Parameters.AddWithValue("@curve", curve);
+                for (int i = 0; i < args.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, args[i]);
                 connection.Open();
-                return Convert.ToInt64(command.ExecuteScalar());
+                return command.ExecuteScalar();
             }
+        }
+
+        /// <summary>Right-click on the node (the tree builds its context menu there) and the named entry, which must be enabled.</summary>
+        private static void ContextCommand(System.Windows.Forms.TreeView tree, TreeNode node, string command)
+        {
+            Invoke(tree, "ProjectTree_MouseUp", tree, new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+            ((ContextMenuStrip)tree.GetType().GetField("contextMenu", Any).GetValue(tree)).Close();
+            Nevron.UI.WinForm.Controls.NCommand entry = (Nevron.UI.WinForm.Controls.NCommand)tree.GetType().GetField(command, Any).GetValue(tree);
+            Assert.True(entry.Enabled, command);
+            Invoke(entry, "OnClick");
         }
 
         [Fact]
@@ -322,6 +336,61 @@ namespace MagHyst.Tests
             TreeNode node = Measure(form, "HystersisCommand_Click", "hysteresisModulePanel", hotKey: true);
             Assert.Equal(new[] { "Psi(i)", "U(t)", "Uind1(t)", "I(t)" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.True(Points(node, "Psi(i)") > 1000);
+        }
+
+        // Job 18: the parameters of a measurement (a winding count edited, a metadata row) copied from
+        // its context menu and pasted on "current measurements", then copied and pasted at once with F3.
+        [Fact]
+        public void ParametersArePastedIntoNewMeasurementsFromTheMenuAndWithF3()
+        {
+            if (InOwnProcess())
+                return;
+            MainForm form = StartProgram();
+            System.Windows.Forms.TreeView tree = (System.Windows.Forms.TreeView)ObjectFactory.CreateInstance(typeof(ITreeViewService), "TreeViewService");
+            TreeNode measuring = tree.Nodes[0].Nodes[0];
+            tree.SelectedNode = measuring;
+            Invoke(tree, "HystersisCommand_Click", null, null);
+            TreeNode source = measuring.LastNode;
+            source.EndEdit(false);
+            ((Parameters)form.mainModule.GetParameters()).WindingPrimary = 321;
+            Sql("INSERT INTO Metadata(measurement_guid, parameter, value) VALUES (@p0, 'Material', 'Fe')", DataBaseGuid(source));
+
+            ContextCommand(tree, source, "copyParametersCommand");
+            ContextCommand(tree, measuring, "pasteParametersCommand");
+            tree.SelectedNode = source;
+            Invoke(tree, "ProjectTree_KeyDown", tree, new KeyEventArgs(Keys.F3));
+
+            Assert.Equal(3, measuring.Nodes.Count);
+            foreach (TreeNode node in measuring.Nodes)
+            {
+                Assert.Equal(321L, Convert.ToInt64(Sql("SELECT PrimaryWindingCount FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(node))));
+                Assert.Equal("Fe", Sql("SELECT value FROM Metadata WHERE measurement_guid=@p0 AND parameter='Material'", DataBaseGuid(node)));
+            }
+        }
+
+        // Job 20: a measured hysteresis copied from its context menu and pasted with its curves on
+        // "current measurements" and on "saved measurements".
+        [Fact]
+        public void MeasurementIsPastedWithItsCurvesAsCurrentAndAsSaved()
+        {
+            if (InOwnProcess())
+                return;
+            MainForm form = StartProgram();
+            TreeNode source = Measure(form, "HystersisCommand_Click", "hysteresisModulePanel");
+            source.EndEdit(false);
+            System.Windows.Forms.TreeView tree = source.TreeView;
+            TreeNode saved = tree.Nodes[0].Nodes[1];
+            ContextCommand(tree, source, "copyCommand");
+            ContextCommand(tree, source.Parent, "pasteCommand");
+            ContextCommand(tree, saved, "pasteCommand");
+
+            foreach (TreeNode copy in new[] { source.Parent.LastNode, saved.LastNode })
+            {
+                Assert.NotEqual(DataBaseGuid(source), DataBaseGuid(copy));
+                Assert.Equal(source.Nodes.Cast<TreeNode>().Select(n => n.Text), copy.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal(Points(source, "Psi(i)"), Points(copy, "Psi(i)"));
+                Assert.Equal(copy.Parent == saved, Convert.ToBoolean(Sql("SELECT IsPermanent FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(copy))));
+            }
         }
 
         [Fact]
