@@ -350,7 +350,7 @@ namespace MagHyst.Tests
             Assert.Empty(SavedNode.Nodes);
         }
 
-        // Job 32: a saved curve of three series dragged from the tree into the characteristic tool
+        // Job 32: a saved curve of three series dragged with the mouse (xdotool) from the tree into the characteristic tool
         // (curve 0 hidden by default), then Hide curve 0 in the tool's menu switched off.
         [Fact]
         public void CurveDraggedIntoTheCharacteristicToolAndCurveZeroShownAgain()
