@@ -572,6 +572,38 @@ namespace MagHyst.Tests
         }
 
         [Fact]
+        public void PreferencesChooseTheAsciiFormatAndRefuseABadNamingPattern()
+        {
+            if (InOwnProcess())
+                return;
+            Start(NewFile("preferences"));
+            AddMeasurement("Prefs", true, "B(H)");
+            Reload();
+            var refused = new List<string>();
+            Answer(null, fill: f =>
+            {
+                object preferences = Field<object>(f, "preferences");
+                void Set(string name, object value) => preferences.GetType().GetProperty(name).SetValue(preferences, value);
+                Set("AsciiFormatSelect", "twocolumn");
+                Set("ValueSeparator", ";");
+                Set("autoNamingPattern", "Probe_[a]");
+                Answer("OK");
+                Call(f, "OkButton_Click", null, EventArgs.Empty);
+                refused.AddRange(new[] { Setting("autoNamingPattern"), Setting("AsciiFormatSelect") });
+                Set("autoNamingPattern", "Probe_[1:1:00]");
+                Call(f, "OkButton_Click", null, EventArgs.Empty);
+            });
+            Menu("preferencesToolStripMenuItem");
+            Assert.Equal(new[] { "[1:1:000]", "legacy" }, refused);
+            Assert.Equal("Probe_[1:1:00]", Setting("autoNamingPattern"));
+
+            SavedNode.TreeView.SelectedNode = SavedNode.Nodes[0];
+            Call(SavedNode.TreeView, "ExportASCIICommand_Click", null, null);
+            string file = Directory.GetFiles(Path.Combine(dir, "export"), "*.txt", SearchOption.AllDirectories).Single();
+            Assert.Equal(2, File.ReadAllLines(file).Last(l => l.Length > 0).Split(';').Length);
+        }
+
+        [Fact]
         public void PsiConversionRescalesPsiCurvesBothWays()
         {
             if (InOwnProcess())
