@@ -595,6 +595,7 @@ namespace MagHyst.Tests
             });
             Menu("preferencesToolStripMenuItem");
             Assert.Equal(new[] { "[1:1:000]", "legacy" }, refused);
+            Assert.Empty(answers);
             Assert.Equal("Probe_[1:1:00]", Setting("autoNamingPattern"));
 
             SavedNode.TreeView.SelectedNode = SavedNode.Nodes[0];
