@@ -149,6 +149,31 @@ namespace MagHyst.Tests
         }
 
         [Fact]
+        public void ExtendDatabaseWidensTheLimitAndKeepsTheCurves()
+        {
+            if (InOwnProcess())
+                return;
+            Start(NewFile("extend"));
+            Guid module = AddMeasurement("Probe 1", true, "B(H)", "Psi(i)");
+            Scalar("UPDATE MagHystInfo SET Value='16' WHERE Parameter='DBLimit'");
+            Reload();
+            Func<List<string>> curves = () => ((DataRowCollection)Db("ReadRows", "Characteristic", "ModuleGUID", module.ToString())).Cast<DataRow>()
+                .SelectMany(c => ((DataRowCollection)Db("ReadRows", "Charts", "ChartsGUID", c["CharacteristicGUID"].ToString())).Cast<DataRow>()
+                    .Select(p => c["Display"] + " " + p["SeriesID"] + " " + p["Counter"] + " " + p["xValue"] + " " + p["yValue"])).OrderBy(s => s).ToList();
+            List<string> before = curves();
+            Answer("OK");
+            Menu("extendDatabaseToolStripMenuItem");
+            for (Stopwatch watch = Stopwatch.StartNew(); (bool)Db("CanExtend") && watch.ElapsedMilliseconds < 60000; System.Threading.Thread.Sleep(50))
+                Application.DoEvents();
+
+            Assert.Equal("32", Scalar("SELECT Value FROM MagHystInfo WHERE Parameter='DBLimit'"));
+            Assert.Equal(2 * Points, before.Count);
+            Assert.Equal(before, curves());
+            AddMeasurement("Probe 2", true, "B(H)");
+            Assert.Equal(3 * Points, Count("SELECT count(*) FROM Charts2"));
+        }
+
+        [Fact]
         public void ExitAsksForUnsavedMeasurementsKeepsThemAndRemembersTheFile()
         {
             if (InOwnProcess())

@@ -1,9 +1,11 @@
 // Part of the stand-in for Microsoft.Data.SqlClient (SQL Server client library): rewrites the T-SQL idioms
 // of the program's statements into SQLite's dialect, token by token, outside string literals:
 // dbo. / [dbo]. prefixes, N'..' literals, ISNULL, GETDATE(), 'TRUE'/'FALSE' compared with bit columns,
-// OUTPUT INSERTED.x (RETURNING), SELECT TOP n (LIMIT), DATEDIFF(SECOND,..), FORMAT(date,'yyyy-MM-dd'),
-// OBJECT_ID(..), CHECKPOINT, table variables, EXEC sp_spaceused, and the catalog views sys.*, syscolumns,
-// sysobjects and INFORMATION_SCHEMA.TABLES/COLUMNS, which are answered from SQLite's own catalog.
+// OUTPUT INSERTED.x (RETURNING), SELECT TOP n (LIMIT), UPDATE TOP n / UPDATE alias .. FROM (rows chosen
+// by rowid), DATEDIFF(SECOND,..), FORMAT(date,'yyyy-MM-dd'), OBJECT_ID(..), CHECKPOINT, CLUSTERED and
+// NONCLUSTERED, DROP INDEX x ON t, table variables, EXEC sp_spaceused, and the catalog views sys.*
+// (sys.foreign_keys from the named constraints in the tables' definitions), syscolumns, sysobjects and
+// INFORMATION_SCHEMA.TABLES/COLUMNS, which are answered from SQLite's own catalog.
 // Anything else is passed on unchanged, so SQLite reports what it cannot run.
 using System;
 using System.Collections.Generic;
@@ -20,6 +22,10 @@ namespace Microsoft.Data.SqlClient
         private const string DataType = "(CASE WHEN lower(p.type) = 'integer' THEN 'int' WHEN instr(p.type, '(') > 0 THEN lower(substr(p.type, 1, instr(p.type, '(') - 1)) ELSE lower(p.type) END)";
         private const string Columns = " FROM sqlite_master m, pragma_table_info(m.name) p WHERE m.type IN ('table','view')";
         private const string Objects = "CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' ELSE 'TR' END";
+        private const string ForeignKeys = "WITH RECURSIVE k(t, s, d) AS (SELECT name, sql, 0 FROM sqlite_master WHERE type = 'table' UNION ALL"
+            + " SELECT t, ltrim(substr(s, instr(upper(s), 'CONSTRAINT ') + 11)), 1 FROM k WHERE instr(upper(s), 'CONSTRAINT ') > 0)"
+            + " SELECT lower(n) AS object_id, n COLLATE NOCASE AS name, lower(t) AS parent_object_id FROM (SELECT t, trim(substr(s, 1, instr(s, ' ') - 1), '[]\"') AS n,"
+            + " upper(ltrim(substr(s, instr(s, ' ')))) AS r FROM k WHERE d = 1) WHERE r LIKE 'FOREIGN%'";
 
         private static readonly Dictionary<string, string> Catalog = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
         {
@@ -28,6 +34,7 @@ namespace Microsoft.Data.SqlClient
             ["sys.triggers"] = "SELECT lower(name) AS object_id, name COLLATE NOCASE AS name, lower(tbl_name) AS parent_id FROM sqlite_master WHERE type = 'trigger'",
             ["sys.indexes"] = "SELECT lower(tbl_name) AS object_id, name COLLATE NOCASE AS name FROM sqlite_master WHERE type = 'index'",
             ["sys.objects"] = "SELECT lower(name) AS object_id, name COLLATE NOCASE AS name, " + Objects + " AS type, lower(tbl_name) AS parent_object_id FROM sqlite_master WHERE type IN ('table','view','trigger') AND name NOT LIKE 'sqlite%'",
+            ["sys.foreign_keys"] = ForeignKeys,
             ["sys.columns"] = "SELECT lower(m.name) AS object_id, p.name COLLATE NOCASE AS name, p.cid + 1 AS column_id" + Columns,
             ["sysobjects"] = "SELECT lower(name) AS id, name COLLATE NOCASE AS name, " + Objects + " AS xtype FROM sqlite_master WHERE type IN ('table','view','trigger') AND name NOT LIKE 'sqlite%'",
             ["syscolumns"] = "SELECT lower(m.name) AS id, p.name COLLATE NOCASE AS name, p.cid + 1 AS colid, CASE " + DataType
@@ -83,6 +90,10 @@ namespace Microsoft.Data.SqlClient
                 {
                     t[i] = "(" + Catalog[w] + ")";
                 }
+                else if (Is(w, "CLUSTERED") || Is(w, "NONCLUSTERED"))
+                {
+                    t[i] = "";
+                }
                 else if (Is(w, "DECLARE") && At(t, n).StartsWith("@") && Is(At(t, n2), "TABLE"))
                 {
                     string name = "tv_" + t[n].TrimStart('@');
@@ -105,8 +116,8 @@ namespace Microsoft.Data.SqlClient
                     List<string> args = Arguments(t, n, out int close);
                     if (Is(w, "OBJECT_ID"))
                     {
-                        t[i] = "(SELECT lower(name) FROM sqlite_master WHERE type IN ('table','view','trigger') AND lower(name) = lower(replace(replace(replace("
-                            + args[0] + ", 'dbo.', ''), '[', ''), ']', '')))";
+                        t[i] = "(SELECT object_id FROM (SELECT lower(name) AS object_id FROM sqlite_master WHERE type IN ('table','view','trigger') UNION ALL SELECT object_id FROM ("
+                            + ForeignKeys + ")) WHERE object_id = lower(replace(replace(replace(" + args[0] + ", 'dbo.', ''), '[', ''), ']', '')))";
                         Blank(t, i + 1, close);
                     }
                     else if (Is(w, "FORMAT") && args.Count == 2 && args[1].Trim().StartsWith("'"))
@@ -142,6 +153,15 @@ namespace Microsoft.Data.SqlClient
                     Blank(t, i, last);
                     t.Insert(End(t, i), " LIMIT " + count);
                 }
+                else if (Is(w, "UPDATE") && Update(t, i, End(t, i)) is string update)
+                {
+                    Blank(t, i, End(t, i) - 1);
+                    t[i] = update;
+                }
+                else if (Is(w, "DROP") && Is(At(t, n), "INDEX") && Is(At(t, Next(t, Next(t, n))), "ON"))
+                {
+                    Blank(t, Next(t, Next(t, n)), Next(t, Next(t, Next(t, n))));
+                }
                 else if (Is(w, "CHECKPOINT") && (Previous(t, i) < 0 || At(t, Previous(t, i)) == ";") && (n >= t.Count || At(t, n) == ";"))
                 {
                     t[i] = "";
@@ -155,6 +175,33 @@ namespace Microsoft.Data.SqlClient
                 }
             }
             return string.Concat(t);
+        }
+
+        // UPDATE [TOP (n)] target SET .. [FROM ..] [WHERE ..] (tokens start to end): the target's rows
+        // that the FROM and WHERE select, at most n of them, by rowid; the target is a table or an alias
+        // in the FROM. Null for an UPDATE without TOP and FROM, which SQLite runs as it is.
+        private static string Update(List<string> t, int start, int end)
+        {
+            List<int> ix = Enumerable.Range(start + 1, end - start - 1).Where(k => !Blank(t[k])).ToList();
+            List<string> w = ix.Select(k => t[k]).ToList();
+            int top = Is(At(w, 0), "TOP") ? (w[1] == "(" ? 4 : 2) : 0, set = top + 1, from = w.Count, where = w.Count;
+            for (int k = set, depth = 0; k < w.Count; k++)
+            {
+                depth += w[k] == "(" ? 1 : w[k] == ")" ? -1 : 0;
+                if (depth == 0 && Is(w[k], "FROM") && from == w.Count) from = k;
+                if (depth == 0 && Is(w[k], "WHERE")) where = k;
+            }
+            if (top == 0 && from == w.Count)
+                return null;
+            string target = w[top];
+            int alias = w.FindIndex(from, x => Is(x, target));
+            string table = alias > from + 1 ? w[Is(w[alias - 1], "AS") ? alias - 2 : alias - 1] : target;
+            for (int k = set + 1; k < Math.Min(from, where); k++)
+                if (Is(w[k], target) && At(w, k + 1) == ".")
+                    t[ix[k]] = t[ix[k + 1]] = "";
+            string Words(int a, int b) => a < w.Count ? string.Concat(t.Skip(ix[a]).Take((b < w.Count ? ix[b] : end) - ix[a])) : "";
+            return "UPDATE " + table + " AS " + target + " SET " + Words(set + 1, Math.Min(from, where)) + " WHERE rowid IN (SELECT " + target + ".rowid FROM "
+                + (from < w.Count ? Words(from + 1, w.Count) : table + " AS " + target + " " + Words(where, w.Count)) + (top > 0 ? " LIMIT " + w[top / 2] : "") + ")";
         }
 
         // sp_spaceused for one table (name, rows, reserved, data, index_size, unused) or, without a

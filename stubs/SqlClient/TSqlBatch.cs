@@ -1,9 +1,10 @@
 // Part of the stand-in for Microsoft.Data.SqlClient (SQL Server client library): runs a T-SQL batch
 // that uses local variables and control flow, which SQLite has not, statement by statement:
-// DECLARE @v type, SET @v = expression, WHILE condition BEGIN .. END, BEGIN .. END blocks,
-// SELECT name = expression, .. INTO #temp FROM .. (a temporary table) and DROP TABLE #temp. The
-// variables are kept here and passed to each statement as parameters; every other statement is
-// rewritten by TSql.Rewrite and run as it is.
+// DECLARE @v type, SET @v = expression, WHILE condition BEGIN .. END, IF condition .. [ELSE ..],
+// BEGIN .. END blocks, SELECT name = expression, .. INTO #temp FROM .. (a temporary table) and
+// DROP TABLE #temp. The variables are kept here and passed to each statement as parameters;
+// ALTER TABLE and sp_rename go to TSqlAlter; every other statement is rewritten by TSql.Rewrite
+// and run as it is.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,24 +16,26 @@ namespace Microsoft.Data.SqlClient
     {
         private sealed class Statement
         {
-            public string Kind = "";                          // DECLARE, SET, WHILE, BLOCK or SQL
-            public List<string> Tokens = new List<string>();  // SET: the expression; WHILE: the condition; SQL: the statement
+            public string Kind = "";                          // DECLARE, SET, WHILE, IF, BLOCK or SQL
+            public List<string> Tokens = new List<string>();  // SET: the expression; WHILE, IF: the condition; SQL: the statement
             public string Variable;
             public List<Statement> Body = new List<Statement>();
+            public List<Statement> Else = new List<Statement>();
         }
 
         private static readonly HashSet<string> Starters = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
-            "DECLARE", "SET", "WHILE", "BEGIN", "END", "SELECT", "INSERT", "UPDATE", "DELETE", "DROP"
+            "DECLARE", "SET", "WHILE", "IF", "ELSE", "BEGIN", "END", "SELECT", "INSERT", "UPDATE", "DELETE", "DROP", "ALTER", "CREATE", "EXEC"
         };
 
-        // A batch with a scalar variable or a loop; table variables alone are left to TSql.Rewrite.
+        // A batch with a scalar variable, a loop, an IF, ALTER TABLE or sp_rename; table variables alone
+        // are left to TSql.Rewrite.
         internal static bool Applies(string sql)
         {
             List<string> t = Tokens(sql);
             for (int i = 0; i < t.Count; i++)
             {
-                if (Is(t[i], "WHILE")) return true;
+                if (Is(t[i], "WHILE") || Is(t[i], "IF") || Is(t[i], "ALTER") || Is(t[i], "sp_rename")) return true;
                 if (Is(t[i], "DECLARE") && i + 2 < t.Count && t[i + 1].StartsWith("@") && !Is(t[i + 2], "TABLE")) return true;
             }
             return false;
@@ -80,9 +83,9 @@ namespace Microsoft.Data.SqlClient
                 s.Body = Parse(t, ref i, true);
                 return s;
             }
-            if (Is(t[i], "WHILE"))
+            if (Is(t[i], "WHILE") || Is(t[i], "IF"))
             {
-                s.Kind = "WHILE";
+                s.Kind = t[i].ToUpperInvariant();
                 i++;
                 int depth = 0;
                 while (i < t.Count && !(depth == 0 && (Is(t[i], "BEGIN") || (Starters.Contains(t[i]) && !Is(t[i], "SELECT")))))
@@ -91,6 +94,13 @@ namespace Microsoft.Data.SqlClient
                     s.Tokens.Add(t[i++]);
                 }
                 s.Body.Add(ParseOne(t, ref i));
+                int next = i;
+                while (next < t.Count && t[next] == ";") next++;
+                if (s.Kind == "IF" && next < t.Count && Is(t[next], "ELSE"))
+                {
+                    i = next + 1;
+                    s.Else.Add(ParseOne(t, ref i));
+                }
                 return s;
             }
             if (Is(t[i], "DECLARE"))
@@ -113,7 +123,8 @@ namespace Microsoft.Data.SqlClient
         }
 
         // The rest of a statement: up to ';' or the next statement keyword outside parentheses. A
-        // SELECT continues an INSERT or a UNION; CASE .. END is part of the statement.
+        // SELECT continues an INSERT or a UNION, DELETE or UPDATE an ON, the ALTER or DROP after ALTER
+        // TABLE name an ALTER TABLE; CASE .. END is part of the statement.
         private static Statement Rest(List<string> t, ref int i, Statement s)
         {
             int depth = 0, cases = 0;
@@ -122,7 +133,9 @@ namespace Microsoft.Data.SqlClient
                 string w = t[i];
                 if (depth == 0 && cases == 0 && (w == ";" || (Starters.Contains(w) && s.Tokens.Count > 0
                     && !(Is(w, "SELECT") && (Is(s.Tokens[0], "INSERT") || Is(s.Tokens.Last(), "UNION") || Is(s.Tokens.Last(), "ALL")))
-                    && !(Is(w, "SET") && Is(s.Tokens[0], "UPDATE") && !(i + 1 < t.Count && t[i + 1].StartsWith("@"))))))
+                    && !(Is(w, "SET") && Is(s.Tokens[0], "UPDATE") && !(i + 1 < t.Count && t[i + 1].StartsWith("@")))
+                    && !Is(s.Tokens.Last(), "ON")
+                    && !((Is(w, "ALTER") || Is(w, "DROP")) && Is(s.Tokens[0], "ALTER") && s.Tokens.Count(k => Is(k, "ALTER") || Is(k, "DROP") || Is(k, "ADD")) == 1))))
                     break;
                 if (w == "(") depth++;
                 else if (w == ")") depth--;
@@ -149,15 +162,24 @@ namespace Microsoft.Data.SqlClient
                         Execute(connection, s.Body, variables, timeout);
                         break;
                     case "WHILE":
-                        while (Convert.ToInt64(Scalar(connection, "SELECT CASE WHEN " + Text(s.Tokens) + " THEN 1 ELSE 0 END", variables, timeout)) == 1)
+                        while (True(connection, s.Tokens, variables, timeout))
                             Execute(connection, s.Body, variables, timeout);
                         break;
+                    case "IF":
+                        Execute(connection, True(connection, s.Tokens, variables, timeout) ? s.Body : s.Else, variables, timeout);
+                        break;
                     default:
-                        Scalar(connection, Sql(s.Tokens), variables, timeout);
+                        if (Is(s.Tokens[0], "ALTER") || s.Tokens.Any(w => Is(w, "sp_rename")))
+                            TSqlAlter.Run(connection, s.Tokens, timeout);
+                        else
+                            Scalar(connection, Sql(s.Tokens), variables, timeout);
                         break;
                 }
             }
         }
+
+        private static bool True(SqliteConnection connection, List<string> condition, Dictionary<string, object> variables, int timeout) =>
+            Convert.ToInt64(Scalar(connection, "SELECT CASE WHEN " + Text(condition) + " THEN 1 ELSE 0 END", variables, timeout)) == 1;
 
         // A statement in SQLite's terms: SELECT .. INTO #t FROM .. becomes CREATE TEMP TABLE .. AS
         // SELECT .., "name = expression" items become "expression AS name".
