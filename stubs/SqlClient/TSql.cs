@@ -153,7 +153,7 @@ namespace Microsoft.Data.SqlClient
                     Blank(t, i, last);
                     t.Insert(End(t, i), " LIMIT " + count);
                 }
-                else if (Is(w, "UPDATE") && Update(t, i, End(t, i)) is string update)
+                else if (Is(w, "UPDATE") && (Previous(t, i) < 0 || At(t, Previous(t, i)) == ";") && Update(t, i, End(t, i)) is string update)
                 {
                     Blank(t, i, End(t, i) - 1);
                     t[i] = update;
@@ -177,7 +177,7 @@ namespace Microsoft.Data.SqlClient
             return string.Concat(t);
         }
 
-        // UPDATE [TOP (n)] target SET .. [FROM ..] [WHERE ..] (tokens start to end): the target's rows
+        // A statement UPDATE [TOP (n)] target SET .. [FROM ..] [WHERE ..] (tokens start to end): the target's rows
         // that the FROM and WHERE select, at most n of them, by rowid; the target is a table or an alias
         // in the FROM. Null for an UPDATE without TOP and FROM, which SQLite runs as it is.
         private static string Update(List<string> t, int start, int end)
