@@ -26,7 +26,7 @@ namespace Microsoft.Data.SqlClient
                 List<string> args = Split(t.Skip(2).ToList()).Select(a => a.Last().Trim('\'')).ToList();
                 string[] names = args[0].Split('.').Select(Name).ToArray();
                 if (args.Count > 2 && Is(args[2], "COLUMN"))
-                    Rebuild(connection, names[names.Length - 2], timeout, items => items.Select(item => Is(Name(Words(item)[0]), names.Last()) ? Quote(args[1]) + item.Substring(Words(item)[0].Length) : item).ToList(), names.Last(), args[1]);
+                    Rebuild(connection, names[names.Length - 2], timeout, items => items.Select(item => Is(Name(TSqlBatch.Tokens(item)[0]), names.Last()) ? Quote(args[1]) + item.Substring(TSqlBatch.Tokens(item)[0].Length) : item).ToList(), names.Last(), args[1]);
                 else
                     Execute(connection, "ALTER TABLE " + Quote(names.Last()) + " RENAME TO " + Quote(args[1]), timeout);
                 return;
@@ -42,11 +42,11 @@ namespace Microsoft.Data.SqlClient
             else if (action == "ADD")
                 Rebuild(connection, table, timeout, items => items.Concat(new[] { Join(t.Skip(k + 1)) }).ToList(), check: check);
             else if (action == "DROP" && what == "COLUMN")
-                Rebuild(connection, table, timeout, items => items.Where(item => !Is(Name(Words(item)[0]), name)).ToList(), check: check);
+                Rebuild(connection, table, timeout, items => items.Where(item => !Is(Name(TSqlBatch.Tokens(item)[0]), name)).ToList(), check: check);
             else if (action == "DROP")
                 Rebuild(connection, table, timeout, items => items.Where(item => !Constraint(item, name)).ToList(), check: check);
             else if (action == "ALTER")
-                Rebuild(connection, table, timeout, items => items.Select(item => Is(Name(Words(item)[0]), name) ? Column(Words(item), t.Skip(k + 3).ToList()) : item).ToList(), check: check);
+                Rebuild(connection, table, timeout, items => items.Select(item => Is(Name(TSqlBatch.Tokens(item)[0]), name) ? Column(TSqlBatch.Tokens(item), t.Skip(k + 3).ToList()) : item).ToList(), check: check);
             else if (!Definition(connection, table, timeout).Any(item => Constraint(item, name)))
                 throw new SqlException(4917, "Constraint '" + name + "' does not exist.");
         }
@@ -66,7 +66,7 @@ namespace Microsoft.Data.SqlClient
         private static void Rebuild(SqliteConnection c, string table, int timeout, Func<List<string>, List<string>> edit, string from = null, string to = null, bool check = true)
         {
             List<string> items = edit(Definition(c, table, timeout));
-            var columns = items.Select(Words).Where(w => !Regex.IsMatch(w[0], "^(CONSTRAINT|PRIMARY|UNIQUE|CHECK|FOREIGN)$", RegexOptions.IgnoreCase)).Select(w => Name(w[0])).ToList();
+            var columns = items.Select(TSqlBatch.Tokens).Where(w => !Regex.IsMatch(w[0], "^(CONSTRAINT|PRIMARY|UNIQUE|CHECK|FOREIGN)$", RegexOptions.IgnoreCase)).Select(w => Name(w[0])).ToList();
             string q = Quote(table), p = "'" + table.Replace("'", "''") + "'";
             Execute(c, "PRAGMA foreign_keys=OFF; PRAGMA legacy_alter_table=ON; BEGIN", timeout);
             try
@@ -76,7 +76,7 @@ namespace Microsoft.Data.SqlClient
                 using (SqliteDataReader reader = command.ExecuteReader())
                     while (reader.Read())
                         others.Add(reader.GetString(0));
-                bool identity = items.Any(item => Words(item).Any(w => Is(w, "AUTOINCREMENT")));
+                bool identity = items.Any(item => TSqlBatch.Tokens(item).Any(w => Is(w, "AUTOINCREMENT")));
                 object next = identity ? Scalar(c, "SELECT seq FROM sqlite_sequence WHERE name = " + p, timeout) : null;
                 Execute(c, "CREATE TABLE tt_rebuild (" + string.Join(", ", items) + ")", timeout);
                 Execute(c, "INSERT INTO tt_rebuild (" + string.Join(", ", columns.Select(Quote)) + ") SELECT "
@@ -108,19 +108,12 @@ namespace Microsoft.Data.SqlClient
                 ?? throw new SqlException(4902, "Cannot find the object \"" + table + "\" because it does not exist or you do not have permissions.");
             List<string> tokens = TSql.Token.Matches(sql).Cast<Match>().Select(m => m.Value).ToList();
             int open = tokens.IndexOf("(");
-            var items = new List<string> { "" };
-            for (int i = open + 1, depth = 0; i < tokens.Count && !(tokens[i] == ")" && depth == 0); i++)
-            {
-                depth += tokens[i] == "(" ? 1 : tokens[i] == ")" ? -1 : 0;
-                if (tokens[i] == "," && depth == 0) items.Add("");
-                else items[items.Count - 1] += tokens[i];
-            }
-            return items.Select(item => item.Trim()).ToList();
+            return Split(tokens.Skip(open + 1).Take(tokens.LastIndexOf(")") - open - 1).ToList()).Select(item => string.Concat(item).Trim()).ToList();
         }
 
         private static bool Constraint(string item, string name)
         {
-            List<string> w = Words(item);
+            List<string> w = TSqlBatch.Tokens(item);
             return w.Count > 1 && Is(w[0], "CONSTRAINT") && Is(Name(w[1]), name);
         }
 
@@ -137,9 +130,6 @@ namespace Microsoft.Data.SqlClient
             }
             return parts;
         }
-
-        private static List<string> Words(string text) =>
-            TSql.Token.Matches(text).Cast<Match>().Select(m => m.Value).Where(s => s.Trim() != "" && !s.StartsWith("--") && !s.StartsWith("/*")).ToList();
 
         // Tokens as text, without blanks inside or before parentheses and before commas.
         private static string Join(IEnumerable<string> t) => Regex.Replace(Regex.Replace(string.Join(" ", t), @" ?\( ?", "("), @" ([),])", "$1");

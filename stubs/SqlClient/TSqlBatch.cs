@@ -54,7 +54,7 @@ namespace Microsoft.Data.SqlClient
             return (int)((long)Scalar(connection, "SELECT total_changes()", null, timeout) - before);
         }
 
-        private static List<string> Tokens(string sql) =>
+        internal static List<string> Tokens(string sql) =>
             TSql.Token.Matches(sql ?? "").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value)
                 .Where(s => s.Trim() != "" && !s.StartsWith("--") && !s.StartsWith("/*")).ToList();
 
