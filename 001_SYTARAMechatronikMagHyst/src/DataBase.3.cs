@@ -637,9 +637,10 @@ namespace SYTARA.Mechatronik.MagHyst
             }
 
             CopyTreeNodeProperties(measuringClipboardObject.SourceTreeNode, measuringTreeNode);
-            // Setting the GUID after the property copy ensures the new GUID wins over anything the
-            // copy sets.
+            // Setting the GUID and the name after the property copy ensures the stored values win
+            // over anything the copy sets.
             measuringTreeNode.DataBaseGUID = newModulGUID;
+            measuringTreeNode.Text = measureRow["Display"].ToString();
 
             treeNode.Nodes.Add(measuringTreeNode);
 
@@ -698,6 +699,7 @@ namespace SYTARA.Mechatronik.MagHyst
 
                 mRow["ModuleGUID"] = newModulGUID;
                 mRow["CharacteristicGUID"] = newCharGuid;
+                mRow["IsPermanent"] = measureRow["IsPermanent"];
 
                 asTable2.Rows.Add(mRow);
             }
@@ -767,7 +769,7 @@ namespace SYTARA.Mechatronik.MagHyst
                     // is subtracted. For example, column 1 = 2 and column 2 = 131077 give 131077 −
                     // 131072 = 5. The product fits in int only while column 1 stays between −32768
                     // and 32767.
-                    dsAsChart.Tables[0].Rows.Add(new object[] { neueCharGuid, mRow[1], Convert.ToInt32(mRow[2]) - Convert.ToInt32(mRow[1])*65536, mRow[3],mRow[4],mRow[5]});
+                    dsAsChart.Tables[0].Rows.Add(new object[] { neueCharGuid, mRow[1], Convert.ToInt32(mRow[2]) - Convert.ToInt32(mRow[1])*65536, measureRow["IsPermanent"],mRow[4],mRow[5]});
                 }
 
                 using (SqlConnection sCN = new SqlConnection(ConnectionString))
