@@ -314,6 +314,10 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 							p.bridgeBalancingSamples2 = Convert.ToUInt16(MyDataSet.Tables[0].Rows[0]["BridgeBalancingSamples2"], NumberFormatInfo.InvariantInfo);
                         if (MyDataSet.Tables[0].Rows[0]["MeasurementTimeout"].ToString() != "")
                             p.measurementTimeout = Convert.ToDecimal(MyDataSet.Tables[0].Rows[0]["MeasurementTimeout"], NumberFormatInfo.InvariantInfo);
+                        if (MyDataSet.Tables[0].Rows[0]["CoilWindings"].ToString() != "")
+                            p.CoilWindings = Convert.ToUInt32(MyDataSet.Tables[0].Rows[0]["CoilWindings"], NumberFormatInfo.InvariantInfo);
+                        if (MyDataSet.Tables[0].Rows[0]["NominalVoltage"].ToString() != "")
+                            p.NominalVoltageValue = Convert.ToDecimal(MyDataSet.Tables[0].Rows[0]["NominalVoltage"], NumberFormatInfo.InvariantInfo);
 
                     }
 					DB.Close();
