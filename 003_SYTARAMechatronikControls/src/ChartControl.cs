@@ -1009,8 +1009,11 @@ namespace SYTARA.Mechatronik.Controls
 			
 			// index mitgeben
 			int nummer = chart.Series.IndexOf (selectedSeries);
+			// Only dropped curves have an entry in originalCollection; they stand at the end.
+			int firstDropped = seriesCollection.Count - originalCollection.Count;
+			if (nummer >= firstDropped)
+				originalCollection.RemoveAt (nummer - firstDropped);
 			seriesCollection.RemoveAt (nummer);
-			originalCollection.RemoveAt (nummer);
 			chart.Series.Remove (selectedSeries);
 		}
 						
