@@ -406,9 +406,9 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             // The setting must be "True" or "False", otherwise Convert throws.
             if (!Convert.ToBoolean(userSettings["showCompleteDBPath"].ToString()))
             {
-                // Only the last path segment is kept, so "a\b\c.mdf" becomes "c.mdf". A path
-                // without a backslash leaves DBName empty.
-                string[] DBNameSplitted = DataBase.GetDatabaseFilePathFromConnectionString().Split('\\');
+                // Only the last path segment is kept, so "a\b\c.mdf" or "a/b/c.mdf" becomes
+                // "c.mdf". A path without a separator leaves DBName empty.
+                string[] DBNameSplitted = DataBase.GetDatabaseFilePathFromConnectionString().Split('\\', '/');
                 if (DBNameSplitted.Length > 1)
                 {
                     DBName = DBNameSplitted[DBNameSplitted.Length - 1];

@@ -358,12 +358,12 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
             // get the database filename
             var DBFilePath = "";
-            // With the full path turned off, only the file name after the last backslash is shown,
-            // e.g. "D:\Data\Measure.mdf" becomes "Measure.mdf". A path without a backslash leaves
-            // the name empty.
+            // With the full path turned off, only the file name after the last backslash or slash
+            // is shown, e.g. "D:\Data\Measure.mdf" becomes "Measure.mdf". A path without a
+            // separator leaves the name empty.
             if (!Convert.ToBoolean(this.userSettings["showCompleteDBPath"].ToString()))
             {
-                var FilePath = DataBase.GetDatabaseFilePathFromConnectionString().Split('\\');
+                var FilePath = DataBase.GetDatabaseFilePathFromConnectionString().Split('\\', '/');
                 if (FilePath.Length > 1)
                     DBFilePath = FilePath[FilePath.Length - 1];
             }
