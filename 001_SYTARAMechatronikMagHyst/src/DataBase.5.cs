@@ -332,8 +332,8 @@ namespace SYTARA.Mechatronik.MagHyst
             return returnValue;
         }
         /// <summary>
-        /// Segment 1 counts series 0, and segment 2 counts series 0 and 1. Any other segment leaves
-        /// the IN list empty, the SQL fails, and 0 is returned.
+        /// Segment k counts series 0 to k-1 of I(t). Segment 0 leaves the IN list empty, the SQL
+        /// fails, and 0 is returned.
         /// </summary>
         internal static int GetCurveStartPoint(string measurementGUID, int segment)
         {
@@ -346,6 +346,9 @@ namespace SYTARA.Mechatronik.MagHyst
                     break;
                 case 2:
                     startPoint = "0,1";
+                    break;
+                default:
+                    startPoint = string.Join(",", System.Linq.Enumerable.Range(0, segment));
                     break;
             }
             SqlConnection connection = new(ConnectionString);
