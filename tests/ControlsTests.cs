@@ -208,7 +208,7 @@ namespace MagHyst.Tests
             Assert.Equal(-5, chart.Chart.Axis(Nevron.Chart.StandardAxis.PrimaryX).ViewRange.Begin);
         }
 
-        // Job 25: Export in the chart's context menu, answered with a .txt and then a .png file name.
+        // Job 25: Export in the chart's context menu, answered with a .txt and then a .png file name; then the curve deleted.
         [Fact]
         public void ExportInTheChartMenuWritesTheCurveAsTextAndAsAPicture()
         {
@@ -243,6 +243,12 @@ namespace MagHyst.Tests
                 Assert.Equal(new Size(800, 600), picture.Size);
             File.Delete(file + ".txt");
             File.Delete(file + ".png");
+
+            // "Delete curve" in the series menu of a chart whose curves were not dropped into it (a curve panel).
+            typeof(ChartControl).GetField("selectedSeries", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(chart, chart.Chart.Series[0]);
+            typeof(ChartControl).GetMethod("deleteSeriesCommand_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chart, new object[] { null, null });
+            Assert.Empty(chart.SeriesCollection);
+            Assert.Equal(0, chart.Chart.Series.Count);
         }
 
         private static object Field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

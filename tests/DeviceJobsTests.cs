@@ -366,6 +366,15 @@ namespace MagHyst.Tests
                 Assert.Equal(321L, Convert.ToInt64(Sql("SELECT PrimaryWindingCount FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(node))));
                 Assert.Equal("Fe", Sql("SELECT value FROM Metadata WHERE measurement_guid=@p0 AND parameter='Material'", DataBaseGuid(node)));
             }
+
+            // A measurement's own coil windings and nominal voltage are loaded when it is selected
+            // and stored again when it is left.
+            TreeNode own = measuring.Nodes[1];
+            Sql("UPDATE Measurements SET CoilWindings=123, NominalVoltage=24.5 WHERE ModuleGUID=@p0", DataBaseGuid(own));
+            tree.SelectedNode = own;
+            tree.SelectedNode = source;
+            Assert.Equal(123.0, Convert.ToDouble(Sql("SELECT CoilWindings FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(own))));
+            Assert.Equal(24.5, Convert.ToDouble(Sql("SELECT NominalVoltage FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(own))));
         }
 
         // Job 20: a measured hysteresis copied from its context menu and pasted with its curves on
@@ -390,7 +399,14 @@ namespace MagHyst.Tests
                 Assert.Equal(source.Nodes.Cast<TreeNode>().Select(n => n.Text), copy.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 Assert.Equal(Points(source, "Psi(i)"), Points(copy, "Psi(i)"));
                 Assert.Equal(copy.Parent == saved, Convert.ToBoolean(Sql("SELECT IsPermanent FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(copy))));
+                Assert.Equal(Sql("SELECT Display FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(copy)), copy.Text);
             }
+
+            // The saved copy read back from the database keeps its curves.
+            Guid savedCopy = DataBaseGuid(saved.LastNode);
+            Invoke(tree, "ReloadDBNodes");
+            TreeNode reloaded = tree.Nodes[0].Nodes[1].Nodes.Cast<TreeNode>().Single(n => DataBaseGuid(n) == savedCopy);
+            Assert.Equal(source.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t), reloaded.Nodes.Cast<TreeNode>().Select(n => n.Text).OrderBy(t => t));
         }
 
         [Fact]

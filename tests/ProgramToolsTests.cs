@@ -137,7 +137,9 @@ namespace MagHyst.Tests
             string folder = Path.Combine(AppData, "sheets");
             Main.userSettings["DatasheetPath"] = folder;
             Main.userSettings["DatasheetFormat"] = ".pdf";
+            Main.userSettings["showCompleteDBPath"] = "False";
             Main.userSettings.Save();
+            string databaseRow = "class=\"wert\">" + Path.GetFileName(ConnectionString.Split('=', ';')[3]) + "</td>";
 
             ProjectTree tree = new ProjectTree();
             tree.FillTreeView();
@@ -148,6 +150,7 @@ namespace MagHyst.Tests
             string html = (string)panel.GetType().GetField("datasheetContent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel);
             Assert.Contains("Ring 7", html);
             Assert.Contains("data:image/png;base64", html);
+            Assert.Contains(databaseRow, html);
 
             Call(tree, "SaveDatasheetCommand_Click", null, null);
             string pdf = null;
@@ -166,6 +169,7 @@ namespace MagHyst.Tests
             string srmHtml = (string)srmPanel.GetType().GetField("datasheetContent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(srmPanel);
             Assert.Contains("<td class=\"wert\">10</td>", srmHtml);
             Assert.Contains("t<sub>3</sub></td><td class=\"wert\">20</td>", srmHtml);
+            Assert.Contains(databaseRow, srmHtml);
         }
 
         // Job 31: Phi(Theta) from Psi(i) and the coil's windings, a new curve beside it.
@@ -362,9 +366,10 @@ namespace MagHyst.Tests
             Curve(srm, "U(t)", 0, 24, 1, 24);
             Curve(srm, "I(t)", 0, 0, 1, 1.5);
             Guid series = Measurement("Coil series", 1, project);
-            Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s,Option4=100 WHERE ModuleGUID=@g", "@s", "12@50\n6@50", "@g", series);
+            Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s,Option4=100 WHERE ModuleGUID=@g", "@s", "12@50\n6@50\n0@50", "@g", series);
             Curve(series, "U(t)", 0, 12, 1, 6);
-            Curve(series, "I(t)", 0, 0.25, 1, -2, 2, 1);
+            // One point a step: series 0, 1 and 2 start at samples 0, 1 and 2.
+            Sql("UPDATE Charts2 SET SeriesID=Counter WHERE id=(SELECT CharacteristicID FROM Characteristic2 WHERE CharacteristicGUID=@c)", "@c", Curve(series, "I(t)", 0, 0.25, 1, -2, 2, 1));
             Guid reference = Measurement("Reference", 0, project);
             Curve(reference, "B(H)", -10, -1, 10, 1);
 
@@ -382,13 +387,15 @@ namespace MagHyst.Tests
                     Assert.Equal("modular", PgScalar(c, "SELECT pvalue FROM maghyst_project_parameter WHERE project_id=" + id + " AND parameter='source'"));
                     Assert.Equal(3L, PgScalar(c, "SELECT COUNT(*) FROM \"" + id + "_result\" WHERE typ='measurement'"));
                     Assert.Equal("15:42:10", PgScalar(c, "SELECT to_char(mtime,'HH24:MI:SS') FROM \"" + id + "_result\" WHERE typ='measurement' AND identifier='Coil series'"));
-                    Assert.Equal("12@50;6@50", PgScalar(c, "SELECT pvalue FROM \"" + id + "_template_parameter\" WHERE parameter='series'"));
+                    Assert.Equal("12@50;6@50;0@50", PgScalar(c, "SELECT pvalue FROM \"" + id + "_template_parameter\" WHERE parameter='series'"));
                     Assert.Equal(1L, PgScalar(c, "SELECT COUNT(*) FROM \"" + id + "_characteristic\" WHERE typ='reference'"));
 
                     string seriesResult = " FROM \"" + id + "_result\" r JOIN \"" + id + "_result_value\" v ON v.result_id=r.id WHERE r.identifier='Coil series' AND r.typ='measurement' AND v.channel='ch4'";
                     int[] samples = (int[])PgScalar(c, "SELECT rvalues" + seriesResult);
                     double scale = double.Parse((string)PgScalar(c, "SELECT p.pvalue FROM \"" + id + "_result_parameter\" p JOIN \"" + id + "_result\" r ON p.result_id=r.id WHERE r.identifier='Coil series' AND r.typ='measurement' AND p.parameter='ADC_ch4_scale'"), CultureInfo.InvariantCulture);
                     Assert.Equal(new[] { 0.25, -2, 1 }, samples.Select(s => Math.Round((s - 1000000000) * scale, 6)));
+                    string startPoints = "SELECT string_agg(p.pvalue, ',' ORDER BY p.parameter) FROM \"" + id + "_result_parameter\" p JOIN \"" + id + "_result\" r ON p.result_id=r.id WHERE r.identifier='Coil series' AND r.typ='measurement' AND p.parameter LIKE 'curveStartPoint%'";
+                    Assert.Equal("0,1,2", PgScalar(c, startPoints));
                 }
             });
         }
