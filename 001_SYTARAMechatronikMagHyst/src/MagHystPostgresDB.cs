@@ -212,9 +212,11 @@ namespace SYTARA.Mechatronik.MagHyst
             // Segment 0 always starts at sample 0; later segments come from
             // DataBase.GetCurveStartPoint.
             insertResultParameter(measurementGUID, "curveStartPoint_1", getCurveStartPoint(row.Key.ToString(), 1).ToString());
-            // A multi-step series has a start point for each further segment that holds points.
-            for (int k = 2; getCurveStartPoint(row.Key.ToString(), k + 1) > getCurveStartPoint(row.Key.ToString(), k); k++)
-                insertResultParameter(measurementGUID, "curveStartPoint_" + k, getCurveStartPoint(row.Key.ToString(), k).ToString());
+            // A multi-step series has a start point for each further segment that holds points,
+            // i.e. whose next start point lies beyond its own; each start point is queried once.
+            int startPoint = getCurveStartPoint(row.Key.ToString(), 2);
+            for (int k = 2, nextStartPoint; (nextStartPoint = getCurveStartPoint(row.Key.ToString(), k + 1)) > startPoint; k++, startPoint = nextStartPoint)
+                insertResultParameter(measurementGUID, "curveStartPoint_" + k, startPoint.ToString());
             insertResultParameter(measurementGUID, "MethodTemplateID", methodTemplateID);
 
             // The scale and offset written here are the ones used to encode the samples in
