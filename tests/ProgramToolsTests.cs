@@ -368,8 +368,10 @@ namespace MagHyst.Tests
             Guid series = Measurement("Coil series", 1, project);
             Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s,Option4=100 WHERE ModuleGUID=@g", "@s", "12@50\n6@50\n0@50", "@g", series);
             Curve(series, "U(t)", 0, 12, 1, 6);
-            // One point a step: series 0, 1 and 2 start at samples 0, 1 and 2.
-            Sql("UPDATE Charts2 SET SeriesID=Counter WHERE id=(SELECT CharacteristicID FROM Characteristic2 WHERE CharacteristicGUID=@c)", "@c", Curve(series, "I(t)", 0, 0.25, 1, -2, 2, 1));
+            // One point a step, then 32767 more of -2 in step 1: series 0, 1 and 2 start at samples 0, 1 and 32769.
+            Guid seriesCurrent = Curve(series, "I(t)", 0, 0.25, 1, -2, 2, 1);
+            Sql("UPDATE Charts2 SET SeriesID=Counter WHERE id=(SELECT CharacteristicID FROM Characteristic2 WHERE CharacteristicGUID=@c)", "@c", seriesCurrent);
+            Sql("WITH n(i) AS (SELECT 2 UNION ALL SELECT i+1 FROM n WHERE i<32768) INSERT INTO Charts2(id,SeriesID,Counter,xValue,yValue) SELECT CharacteristicID,1,i,1,-2 FROM n,Characteristic2 WHERE CharacteristicGUID=@c", "@c", seriesCurrent);
             Guid reference = Measurement("Reference", 0, project);
             Curve(reference, "B(H)", -10, -1, 10, 1);
 
@@ -393,9 +395,9 @@ namespace MagHyst.Tests
                     string seriesResult = " FROM \"" + id + "_result\" r JOIN \"" + id + "_result_value\" v ON v.result_id=r.id WHERE r.identifier='Coil series' AND r.typ='measurement' AND v.channel='ch4'";
                     int[] samples = (int[])PgScalar(c, "SELECT rvalues" + seriesResult);
                     double scale = double.Parse((string)PgScalar(c, "SELECT p.pvalue FROM \"" + id + "_result_parameter\" p JOIN \"" + id + "_result\" r ON p.result_id=r.id WHERE r.identifier='Coil series' AND r.typ='measurement' AND p.parameter='ADC_ch4_scale'"), CultureInfo.InvariantCulture);
-                    Assert.Equal(new[] { 0.25, -2, 1 }, samples.Select(s => Math.Round((s - 1000000000) * scale, 6)));
+                    Assert.Equal(new[] { 0.25, -2, 1 }, samples.Select(s => Math.Round((s - 1000000000) * scale, 6)).Distinct());
                     string startPoints = "SELECT string_agg(p.pvalue, ',' ORDER BY p.parameter) FROM \"" + id + "_result_parameter\" p JOIN \"" + id + "_result\" r ON p.result_id=r.id WHERE r.identifier='Coil series' AND r.typ='measurement' AND p.parameter LIKE 'curveStartPoint%'";
-                    Assert.Equal("0,1,2", PgScalar(c, startPoints));
+                    Assert.Equal("0,1,32769", PgScalar(c, startPoints));
                 }
             });
         }

@@ -361,7 +361,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 command.CommandText = "SELECT COUNT(1) AS curvePoint_1 FROM Charts WHERE ChartsGUID=(SELECT CharacteristicGUID FROM Characteristic WHERE ModuleGUID=@guid AND Display='I(t)') AND SeriesID IN (" + startPoint + ")";
                 command.Parameters.AddWithValue("@guid", measurementGUID);
                 connection.Open();
-                returnValue = Convert.ToInt16(command.ExecuteScalar());
+                returnValue = Convert.ToInt32(command.ExecuteScalar());
             }
             catch (Exception ex)
             {
