@@ -107,7 +107,8 @@ namespace SYTARA.Mechatronik.MagHyst
                             // isChildNode only affects the legacy timestamp naming, which then
                             // takes the folder name and dates from the parent module.
                             fileName = getFileName(childNode as BaseTreeNode, true);
-                            Export_Node(childNode as BaseTreeNode);
+                            if (fileName.Length > 0)
+                                Export_Node(childNode as BaseTreeNode);
                         }
                     }
                 }
@@ -320,10 +321,11 @@ namespace SYTARA.Mechatronik.MagHyst
             string decimalSeperator = Convert.ToString(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
             CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = userSettings["DecimalSymbol"].ToString();
 
-            // Always UTF-8 without a BOM; the AsciiEncoding setting is not applied here.
-            StreamWriter writer = new StreamWriter(fileName, false, new UTF8Encoding(false));
+            StreamWriter writer = null;
             try
             {
+                // Always UTF-8 without a BOM; the AsciiEncoding setting is not applied here.
+                writer = new StreamWriter(fileName, false, new UTF8Encoding(false));
                 switch (exportFormat)
                 {
                     case "multicolumn": count = writeMultiColumnTxtExportFile(writer, node); break;
@@ -344,6 +346,8 @@ namespace SYTARA.Mechatronik.MagHyst
             }
             catch (Exception ex)
             {
+                if (writer != null)
+                    writer.Close();
                 IMessageService messageService = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
                 if (messageService != null)
                 {
@@ -374,7 +378,17 @@ namespace SYTARA.Mechatronik.MagHyst
             }
             catch (NotSupportedException)
             {
+                CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = decimalSeperator;
                 messageService.Add(enumMessageTypes.Error, LocalText.getLocalString("String339"), "", "");
+                return;
+            }
+            catch (Exception ex)
+            {
+                if (messageService != null)
+                {
+                    messageService.Add(enumMessageTypes.Error, LocalText.getLocalString("String130") + " :" + ex.ToString(), ex.Message, "");
+                }
+                CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = decimalSeperator;
                 return;
             }
 
@@ -383,7 +397,20 @@ namespace SYTARA.Mechatronik.MagHyst
             // dialog.
             if (fileName.EndsWith("tab"))
             {
-                count = writeMaxwellExportFile(writer, node);
+                try
+                {
+                    count = writeMaxwellExportFile(writer, node);
+                }
+                catch (Exception ex)
+                {
+                    writer.Close();
+                    if (messageService != null)
+                    {
+                        messageService.Add(enumMessageTypes.Error, LocalText.getLocalString("String130") + " :" + ex.ToString(), ex.Message, "");
+                    }
+                    CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator = decimalSeperator;
+                    return;
+                }
                 writer.Close();
 
                 // Exactly 1000 rows produces a warning instead of the info message.
@@ -438,6 +465,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 }
                 catch (Exception ex)
                 {
+                    writer.Close();
                     if (messageService != null)
                     {
                         messageService.Add(enumMessageTypes.Error, LocalText.getLocalString("String130") + " :" + ex.ToString(), ex.Message, "");
@@ -3244,10 +3272,9 @@ namespace SYTARA.Mechatronik.MagHyst
                 }
                 int i = 1;
                 // The segment counts come from the child named literally "U(t)", not from a
-                // localized name. Without that child, Calc_H_B is null and the foreach throws
-                // NullReferenceException, so such a child must exist whenever the header is
-                // enabled.
+                // localized name. Without that child, no segment counts are written.
                 bool hasMagnetCalcChar = exportCharacteristics.TryGetValue(characteristicDiffrenceLegend, out SeriesCollection Calc_H_B);
+                if (hasMagnetCalcChar)
                 foreach (Series serie in Calc_H_B)
                 {
                     writer.WriteLine(String.Format(LocalText.getLocalString("String306"), meansure) + " " + i + ": " + valueSeparator + (serie.X.Count).ToString());
