@@ -720,7 +720,7 @@ namespace SYTARA.Mechatronik.MagHyst
                         // segments.
                         float newOffsetY = (dyDiff * dPsisSegmentEntry.Value) / ysSegment[dPsisSegmentEntry.Key];
                         yOffset += newOffsetY;
-                        characteristicData[dPsisSegmentEntry.Key][i].Y += yOffset + newOffsetY;
+                        characteristicData[dPsisSegmentEntry.Key][i].Y += yOffset;
                     }
                 }
             }
