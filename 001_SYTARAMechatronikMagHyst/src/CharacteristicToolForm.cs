@@ -89,16 +89,17 @@ namespace SYTARA.Mechatronik.MagHyst
 			else
 				this.nCommandForeground.Properties.ImageIndex = 0;
 
+			// The stored HideCurve0 value is the inverse of the command's checked state. Both keys
+			// must exist, because a missing one makes the indexer return null.
+			this.nCommandHideCurve0.Checked		= !Convert.ToBoolean( ((Hashtable)userSettings)[ "HideCurve0" ].ToString() );
+			this.nCommandRotateColors.Checked	= Convert.ToBoolean( ((Hashtable)userSettings)[ "AutoColor" ].ToString() );
+			this.chartControl1.AutoSeriesColor	= this.nCommandRotateColors.Checked;
+
 			// Checked uses image 2 and unchecked uses image 3.
 			if( this.nCommandRotateColors.Checked )
 				this.nCommandRotateColors.Properties.ImageIndex = 2;
 			else
 				this.nCommandRotateColors.Properties.ImageIndex = 3;
-
-			// The stored HideCurve0 value is the inverse of the command's checked state. Both keys
-			// must exist, because a missing one makes the indexer return null.
-			this.nCommandHideCurve0.Checked		= !Convert.ToBoolean( ((Hashtable)userSettings)[ "HideCurve0" ].ToString() );
-			this.nCommandRotateColors.Checked	= Convert.ToBoolean( ((Hashtable)userSettings)[ "AutoColor" ].ToString() );
 		}
 
 		private void chartControl1_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
