@@ -407,7 +407,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			saveFileDialog.Title = LocalText.getLocalString("String272");
 			saveFileDialog.OverwritePrompt = true;
 			saveFileDialog.FilterIndex = 2;
-			saveFileDialog.FileName = GetProjectNameForID(projectID);
+			saveFileDialog.FileName = projectID == "all" ? "" : GetProjectNameForID(projectID);
 			saveFileDialog.ShowDialog();
 			if (saveFileDialog.FileName != "")
 			{
