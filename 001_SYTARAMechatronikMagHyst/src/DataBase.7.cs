@@ -1264,9 +1264,9 @@ namespace SYTARA.Mechatronik.MagHyst
 				{
 					// Rows named with the Greek letter get the spelled-out 'Psi(i)' that the 2109
 					// step already uses.
-					command.CommandText = "UPDATE Characteristic SET Display='Psi(i)' WHERE Display='Ψ(i)'";
+					command.CommandText = "UPDATE Characteristic SET Display='Psi(i)' WHERE Display=N'Ψ(i)'";
 					command.ExecuteNonQuery();
-					command.CommandText = "UPDATE Characteristic SET Title='Psi(i)' WHERE Title='Ψ(i)'";
+					command.CommandText = "UPDATE Characteristic SET Title='Psi(i)' WHERE Title=N'Ψ(i)'";
 					command.ExecuteNonQuery();
 					command.CommandText = "UPDATE Characteristic SET Display='H(t)' WHERE Display='Feldstärke A/m(t)-Kennlinie'";
 					command.ExecuteNonQuery();
