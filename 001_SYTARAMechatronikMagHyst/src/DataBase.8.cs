@@ -37,7 +37,7 @@ namespace SYTARA.Mechatronik.MagHyst
                     }
                     else if (rChar2["Display"].ToString() == "B(H)-Kennlinie")
                     {
-                        rChar2["Display"] = "B(t)";
+                        rChar2["Display"] = "B(H)";
                         rChar2["Title"] = rChar2["Display"];
                     }
                     else if (rChar2["Display"].ToString() == "Phi(Theta)-Kennlinie")
