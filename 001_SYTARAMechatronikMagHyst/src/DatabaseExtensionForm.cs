@@ -36,8 +36,12 @@ namespace SYTARA.Mechatronik.MagHyst
 
         private void BgWorkerTransfer_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
-            // Finalization runs only when the user did not stop and nothing is left to transfer.
-            if (!forceStop && DataBase.GetPointsToTransfer() == 0)
+            // Finalization runs only when no error occurred, the user did not stop and nothing is left to transfer.
+            if (e.Error != null)
+            {
+                MessageBox.Show(e.Error.Message, LocalText.getLocalString("String379"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else if (!forceStop && DataBase.GetPointsToTransfer() == 0)
             {
                 Cursor.Current = Cursors.WaitCursor;
                 this.CancelDatabaseExtensionButton.Enabled = false;
