@@ -168,7 +168,8 @@ namespace SYTARA.Mechatronik.MagHyst
             {
                 // SqlConnection throws ArgumentException for a malformed connection string, for
                 // example one built from a value with stray quotes.
-                MessageBox.Show(ex.Message, LocalText.getLocalString("String214"));
+                errorMessage = ex.Message;
+                MessageBox.Show(errorMessage, LocalText.getLocalString("String214"));
             }
 
 
