@@ -116,8 +116,8 @@ namespace SYTARA.Mechatronik.MagHyst
 			connectionsTable.Columns.Add("Password");
 
 			userSettings.LoadData();
-			// Only ids from 0 to Count - 1 are checked; ids freed by delete are skipped.
-			for (short i = 0; i < userSettings.Count; i++)
+			// Every id the dictionary key type can hold is checked; ids freed by delete are skipped.
+			for (short i = 0; i < short.MaxValue; i++)
 			{
 				if (userSettings.Contains("DB" + i.ToString() + "Server"))
 				{
