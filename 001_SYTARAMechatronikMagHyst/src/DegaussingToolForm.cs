@@ -41,6 +41,7 @@ namespace SYTARA.Mechatronik.MagHyst
 		private LinkLabel HowToLinkLabel;
 		private LinkLabel linkLabel1;
 		private readonly myString LocalText = new myString();
+		private bool degaussingRunning;
 
 		/// <summary>
 		/// When no MainForm instance is available, nothing is subscribed and ppt stays unset, so
@@ -141,6 +142,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			            
             // The button is re-enabled here and not at the end of ButtonStart_Click. A run
             // therefore stays locked until the module sends a hint.
+            degaussingRunning = false;
             buttonStart.Text = LocalText.getLocalString("String45");
 			buttonStart.Enabled = true;
 		}
@@ -161,6 +163,7 @@ namespace SYTARA.Mechatronik.MagHyst
 
 			// Disabled before any DoEvents call so a second click cannot start a second run while
 			// messages are pumped.
+			degaussingRunning = true;
 			buttonStart.Text = LocalText.getLocalString("String47");
 			buttonStart.Enabled = false;
 
@@ -200,6 +203,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			// only once the module sets the flag back to 0.
 			while (ppt.DegaussingProbeFlag != 0)
 				Application.DoEvents();
+			degaussingRunning = false;
 
 			// stop observer
 			_MainForm.QSMStartButtonStatus = true;
@@ -275,7 +279,8 @@ namespace SYTARA.Mechatronik.MagHyst
 				&& numericUpDown_t.IsError == false
 				&& numericUpDownUmax.IsError == false
 				&& offsetVoltage.IsError == false
-				&& decayFactor.IsError == false)
+				&& decayFactor.IsError == false
+				&& !degaussingRunning)
 			{
 				buttonStart.Enabled = true;
 			}
