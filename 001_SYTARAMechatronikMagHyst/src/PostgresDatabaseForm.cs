@@ -67,10 +67,11 @@ namespace SYTARA.Mechatronik.MagHyst
         /// </summary>
         private void databaseTest_Click(object sender, EventArgs e)
         {
-            if (db == null)
+            if (db != null)
             {
-                db = new MagHystPostgresDB(databaseServer.Text, databaseDatabase.Text, databaseUsername.Text, databasePassword.Text);
+                db.close();
             }
+            db = new MagHystPostgresDB(databaseServer.Text, databaseDatabase.Text, databaseUsername.Text, databasePassword.Text);
             try
             {
                 if (db.connectionTest())
