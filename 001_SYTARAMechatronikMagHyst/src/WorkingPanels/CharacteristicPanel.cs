@@ -202,10 +202,11 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             partOfDataSheetCheckBox.Validated -= new System.EventHandler(this.PartOfDataSheetCheckBox_Validated);
             closeCheckBox.CheckedChanged -= new System.EventHandler(this.CloseCheckBox_CheckedChanged);
             centerCheckBox.CheckedChanged -= new System.EventHandler(this.CenterCheckBox_CheckedChanged);
+            filterCheckBox.CheckedChanged -= new System.EventHandler(this.FilterCheckBox_CheckedChanged);
 
             // The handlers were detached above because setting these controls from the row would
-            // otherwise save the same values back. For the close and center boxes it would also
-            // reload the panel from inside this load.
+            // otherwise save the same values back. For the close, center and filter boxes it would
+            // also reload the panel from inside this load.
             if (row != null)
             {
                 commentTextBox.Text = (row["Comment"]).ToString();
@@ -219,6 +220,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             partOfDataSheetCheckBox.Validated += new System.EventHandler(this.PartOfDataSheetCheckBox_Validated);
             closeCheckBox.CheckedChanged += new System.EventHandler(this.CloseCheckBox_CheckedChanged);
             centerCheckBox.CheckedChanged += new System.EventHandler(this.CenterCheckBox_CheckedChanged);
+            filterCheckBox.CheckedChanged += new System.EventHandler(this.FilterCheckBox_CheckedChanged);
             
             // Exact text match: only the node titled "B(H)" offers filtering.
             if (treeNode.Text == "B(H)")
