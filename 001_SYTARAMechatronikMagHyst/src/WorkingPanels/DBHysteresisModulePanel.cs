@@ -123,6 +123,12 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
         /// </summary>
         private void BgWorkerSaveDataSheet_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                var ms = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
+                ms?.Add(enumMessageTypes.ERROR, e.Error.Message, "", "");
+            }
+
             if (DatasheetQueue.Count > 0)
             {
                 bgWorkerSaveDataSheet.RunWorkerAsync(DatasheetQueue.Dequeue());
@@ -353,6 +359,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
             // A new browser replaces whatever the panel showed; the print handlers use this
             // instance.
+            webBrowser1?.Dispose();
             webBrowser1 = new()
             {
                 AllowNavigation = false,
