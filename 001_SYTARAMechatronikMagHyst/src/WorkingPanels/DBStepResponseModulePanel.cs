@@ -104,6 +104,12 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
         private void BgWorkerSaveDataSheet_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                var ms = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
+                ms?.Add(enumMessageTypes.ERROR, e.Error.Message, "", "");
+            }
+
             // Chains the next queued job after each finished one. The queue drains one entry per
             // completion.
             if (this.DatasheetQueue.Count > 0)
@@ -310,6 +316,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             var service = ObjectFactory.CreateInstance(typeof(IStatusbarService), "IStatusbarService") as IStatusbarService;
             service?.WaitingBarEndWaiting();
 
+            this.webBrowser1?.Dispose();
             this.webBrowser1 = new WebBrowser
             {
                 AllowNavigation = false,
@@ -324,8 +331,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                 WebBrowserShortcutsEnabled = false,
             };
 
-            // The previous browser control is removed, and a new one becomes the target for print,
-            // preview and page setup.
+            // The previous browser control was disposed above, and the new one becomes the target
+            // for print, preview and page setup.
             this.Controls.Clear();
             this.Controls.Add(this.webBrowser1);
 
