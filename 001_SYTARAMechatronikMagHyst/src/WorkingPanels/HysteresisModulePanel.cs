@@ -556,8 +556,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         if (mainForm.writeTimingLog)
                             mainForm.tlog.AddEntry("Ende Brückenabgleich");
 
-                        // Slave checking stays off while the measurement runs; the stop branch and
-                        // WriteDataToDatabase start it again.
+                        // Slave checking stays off while the measurement runs; the stop branch, the
+                        // failed-start branch below and WriteDataToDatabase start it again.
                         mainForm.communicationModule.StopSlaveCheck();
                         // The button is re-enabled before StartMeasurement so that a second click
                         // reaches the stop branch.
@@ -582,6 +582,10 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         {
                             if (sb != null)
                                 sb.ProgressBarValue(0);
+                            mainForm.communicationModule.StartSlaveCheck();
+                            mainForm.mainModule.DisconnectOutput();
+                            SkipRelais_Disconnect = false;
+                            this.startMeasurement = false;
                         }
                     }
                     else
