@@ -264,8 +264,8 @@ namespace SYTARA.Mechatronik.MagHyst.CM
                 }
             }
             // Otherwise the controller gets 250 ms and is read once more. A state other than
-            // M_READY at that point does not fail the connect. The table is loaded only if the
-            // state is M_READY.
+            // M_READY at that point does not fail the connect; a failed read does. The table is
+            // loaded only if the state is M_READY.
             System.Threading.Thread.Sleep(250);
             if(ReadReadyStatus())
             {
@@ -275,6 +275,8 @@ namespace SYTARA.Mechatronik.MagHyst.CM
                         return false; 
                 }
             }
+            else
+                return false;
 
             connected = true;
             return true;
@@ -527,6 +529,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             this.serviceForm.Height = serviceDialog.Height+35;
             this.serviceForm.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ServiceForm_FormClosing);
             
+            this.serialPort = serialPort;
             this.modbusMaster = ModbusSerialMaster.CreateRtu(serialPort);
             connected = false;
         }
