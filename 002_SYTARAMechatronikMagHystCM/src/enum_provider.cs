@@ -35,13 +35,12 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             // including other German ones, uses the English table.
             if    (System.Windows.Forms.Application.CurrentCulture.Name == "de-DE")
             {
-                // Hashtable returns null for a missing key, so ToString throws for any label not
-                // in the table.
-                str = hashstrings_de[label].ToString();
+                // Hashtable returns null for a missing key; the label itself is then shown.
+                str = (hashstrings_de[label] ?? label).ToString();
             }
             else
             {
-                str = hashstrings_en[label].ToString();
+                str = (hashstrings_en[label] ?? label).ToString();
             }
             return str;
         }
@@ -76,11 +75,11 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             // text.
             if    (System.Windows.Forms.Application.CurrentCulture.Name == "de-DE")
             {
-                str = hashstrings_de[label].ToString();
+                str = (hashstrings_de[label] ?? label).ToString();
             }
             else
             {
-                str = hashstrings_en[label].ToString();
+                str = (hashstrings_en[label] ?? label).ToString();
             }
             return str;
         }
@@ -113,11 +112,11 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             // Same exact de-DE check. Any other culture gets the English text.
             if    (System.Windows.Forms.Application.CurrentCulture.Name == "de-DE")
             {
-                str = hashstrings_de[label].ToString();
+                str = (hashstrings_de[label] ?? label).ToString();
             }
             else
             {
-                str = hashstrings_en[label].ToString();
+                str = (hashstrings_en[label] ?? label).ToString();
             }
             return str;
         }
