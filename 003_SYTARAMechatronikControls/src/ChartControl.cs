@@ -550,7 +550,16 @@ namespace SYTARA.Mechatronik.Controls
 		public SeriesCollection SeriesCollection
 		{
 			get {return seriesCollection;}
-			set {seriesCollection = value;}
+			set {
+				if (seriesCollection != null)
+					seriesCollection.PropertyChanged -= new PropertyChangedEventHandler (series_PropertyChanged);
+				seriesCollection = value;
+				if (seriesCollection != null)
+				{
+					seriesCollection.PropertyChanged += new PropertyChangedEventHandler (series_PropertyChanged);
+					UpdateSeries ();
+				}
+			}
 		}
 		
 		public List<SeriesCollection> OriginalCollection
