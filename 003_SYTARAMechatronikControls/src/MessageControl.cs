@@ -478,7 +478,10 @@ public partial class MessageControl : UserControl, IMessageService, INotifyPrope
             stringToClipboard += item.SubItems[1].Text + "\t" + item.SubItems[2].Text + "\t" + item.SubItems[3].Text + "\n";
         }
 
-        Clipboard.SetText(stringToClipboard, TextDataFormat.Text);
+        if (stringToClipboard.Length > 0)
+        {
+            Clipboard.SetText(stringToClipboard, TextDataFormat.Text);
+        }
         if (OnCopy != null)
         {
             OnCopy(this, null);
