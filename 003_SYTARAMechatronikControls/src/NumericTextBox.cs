@@ -160,6 +160,7 @@ namespace SYTARA.Mechatronik.Controls
       // Empty text is not allowed here, so it becomes "0" with the cursor after it.
       if ((this.Text == "") && (this.allowEmptyText == false))
       {
+        this.intern = false;
         this.Text = "0";
         this.SelectionStart = 1;
       }
@@ -194,6 +195,10 @@ namespace SYTARA.Mechatronik.Controls
             {
               // zu viele Nachkommastellen
               boundOut = System.Convert.ToDecimal(this.Text.Substring(0, this.Text.Length - nachkomma + this.decimalPlaces));
+              if ((boundOut < System.Decimal.Zero) && (this.allowNegativeTextValue == false))
+              {
+                boundOut = -boundOut;
+              }
               // Extra digits are either kept and flagged as an error, or removed from the text.
               // When removing, the cursor moves one place because one digit is gone.
               if (allowWrongDigits == true)
@@ -298,7 +303,7 @@ namespace SYTARA.Mechatronik.Controls
             // Keine Fehler o.ä. angezeigt
             if (this.isError == false)
             {
-              this.BackColor = this.BackColor;
+              base.BackColor = this.backColor;
               base.ForeColor = this.foreColor;
             }
           }
@@ -678,6 +683,7 @@ namespace SYTARA.Mechatronik.Controls
       }
       set
       {
+        this.backColor = value;
         base.BackColor = value;
       }
     }
