@@ -1022,8 +1022,8 @@ namespace SYTARA.Mechatronik.Controls
 			int firstDropped = seriesCollection.Count - originalCollection.Count;
 			if (nummer >= firstDropped)
 				originalCollection.RemoveAt (nummer - firstDropped);
+			// RemoveAt raises "Remove", and UpdateSeries redraws the chart without the curve.
 			seriesCollection.RemoveAt (nummer);
-			chart.Series.Remove (selectedSeries);
 		}
 						
 		

@@ -33,15 +33,40 @@ public class SeriesCollection : Collection<Series>, INotifyPropertyChanged
 }
 
     /// <summary>
-    /// These methods hide the base ones with new, so calls through Collection&lt;Series&gt; or
-    /// IList skip the event wiring and notifications.
+    /// These methods hide the base ones with new; the event wiring and notifications live in the
+    /// overridden item methods, so calls through Collection&lt;Series&gt; or IList get them too.
     /// </summary>
     public new void Add(Series item)
 {
 	base.Add(item);
+}
+
+    protected override void InsertItem(int index, Series item)
+{
+	base.InsertItem(index, item);
 	// Each added series forwards its own changes under the series' property name.
 	item.PropertyChanged += series_PropertyChanged;
 	OnPropertyChanged("Add");
+}
+
+    protected override void RemoveItem(int index)
+{
+	Series item = this[index];
+	base.RemoveItem(index);
+	item.PropertyChanged -= series_PropertyChanged;
+	OnPropertyChanged("Remove");
+}
+
+    protected override void ClearItems()
+{
+	// Handlers are detached before base.ClearItems, while the items are still reachable.
+	foreach (Series series in this)
+	{
+		series.PropertyChanged -= series_PropertyChanged;
+	}
+
+	base.ClearItems();
+	OnPropertyChanged("Clear");
 }
 
     private void series_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -52,24 +77,13 @@ public class SeriesCollection : Collection<Series>, INotifyPropertyChanged
     public new bool Remove(Series item)
 {
 	bool result = base.Remove(item);
-	// Runs even when the item was not in the collection; removing a handler that was never added
-	// does nothing.
-	item.PropertyChanged -= series_PropertyChanged;
-	OnPropertyChanged("Remove");
     return result;
 
 }
 
     public new void Clear()
 {
-	// Handlers are detached before base.Clear, while the items are still reachable.
-	foreach (Series series in this)
-	{
-		series.PropertyChanged -= series_PropertyChanged;
-	}
-
 	base.Clear();
-	OnPropertyChanged("Clear");
 }
     #endregion
     #region Events
