@@ -134,7 +134,7 @@ namespace SYTARA.Mechatronik.Controls
 
             // Called with null arguments only to recalculate the info panel width.
             Statusbar_SizeChanged(null, null);
-            return Panels.Count - 2;
+            return Panels.Count - 3;
         }
 
         // adds a custom status bar panel with text and automatic width
@@ -147,7 +147,7 @@ namespace SYTARA.Mechatronik.Controls
             Panels.Insert(Panels.Count - 2, customPanel);
 
             Statusbar_SizeChanged(null, null);
-            return Panels.Count - 2;
+            return Panels.Count - 3;
         }
 
         public object GetPanelByName(string name)
