@@ -173,7 +173,7 @@ namespace SYTARA.Mechatronik.Functions
             }
 
             // Perform conversion to string
-            for (ushort i = dataIndex; i < data.Length && i < dataLength; i++)
+            for (ushort i = dataIndex; i < data.Length && i < dataIndex + dataLength; i++)
             {
                 // Retrieve two characters from a single register
                 byte temp = (byte)data[i];
