@@ -527,7 +527,7 @@ namespace SYTARA.Mechatronik.Functions
                     if (isBackslash)
                     {
                         // escaped character
-                        regexString += "[";
+                        regexString += @"\[";
                         isBackslash = false;
                     }
                     else
@@ -542,7 +542,7 @@ namespace SYTARA.Mechatronik.Functions
                     if (isBackslash)
                     {
                         // escaped character
-                        regexString += "]";
+                        regexString += @"\]";
                         isBackslash = false;
                     }
                     else
@@ -569,7 +569,7 @@ namespace SYTARA.Mechatronik.Functions
                         {
                             // add non conversion character
                             isBackslash = false;
-                            regexString += ch;
+                            regexString += Regex.Escape(ch.ToString());
                         }
                     }
                 }
@@ -638,8 +638,8 @@ namespace SYTARA.Mechatronik.Functions
             MatchCollection patternMatches = Regex.Matches(this["autoNamingPattern"].ToString(), @"\[[^\\]*?\]");
 
             String regexNumberPattern = @"(-?\d+(\" + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + @"\d+)?)";
-            // This also finds numbers inside blocks; they are only skipped because the scan jumps
-            // ahead past block starts.
+            // This also finds numbers inside blocks; they are skipped by advancing the counter past
+            // matches behind the scan position.
             MatchCollection numberMatches = Regex.Matches(this["autoNamingPattern"].ToString(), regexNumberPattern);
 
             int countTogether = 0;
@@ -654,6 +654,8 @@ namespace SYTARA.Mechatronik.Functions
             // go through whole string and search matches for layering algorithm
             for (int i = 0; i < this["autoNamingPattern"].ToString().Length; i++)
             {
+                while (countNumberMatches < numberMatches.Count && numberMatches[countNumberMatches].Index < i)
+                    countNumberMatches = countNumberMatches + 1;
                 if (countPatternMatches < patternMatches.Count && patternMatches[countPatternMatches].Index == i)
                 {
                     // conversion found
@@ -697,9 +699,9 @@ namespace SYTARA.Mechatronik.Functions
 
                     countTogether = countTogether + 1;
                     countPatternMatches = countPatternMatches + 1;
-                    // Scanning resumes at the block start plus its inner length. For "[1:1:000]"
-                    // at index 0 (inner length 7), the next index checked is 7.
-                    i += currentConvert.Length - 1;
+                    // Scanning resumes just after the closing ']'. For "[1:1:000]"
+                    // at index 0 (inner length 7), the next index checked is 9.
+                    i += currentConvert.Length + 1;
                 }
                 else if (countNumberMatches < numberMatches.Count && numberMatches[countNumberMatches].Index == i)
                 {
