@@ -528,7 +528,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         {
             // Shunt current is the offset-corrected ADC voltage divided by gain times rm. The sign
             // is inverted, so codes above the offset give a negative current.
-            return -(ADC_Value - offset.Offset_ADC_I_V1 - (offset.Offset_ADC_I_V256 / 256 * (dac_Res / DAC_A_Value - 1))) * adc_V_per_Bit / (rm * dac_Res / DAC_A_Value);
+            return -(ADC_Value - offset.Offset_ADC_I_V1 - (offset.Offset_ADC_I_V256 / 256.0 * ((double)dac_Res / DAC_A_Value - 1))) * adc_V_per_Bit / (rm * dac_Res / DAC_A_Value);
         }
         public ushort CalcDAC_A_Value(double CurrentAmp)
         {
@@ -565,7 +565,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             // Inverting summing stage: U_DAC = VRefp2_5 × R1/R2 − GK × (1 + R1/R2), scaled to
             // counts and shifted by offset − 32768. With R1 = R2, GK = −1 V and offset 0: 13107.2
             // × 4.5 − 32768 ≈ 26214. The cast truncates.
-            ushort DAC_C_Value = (ushort)(
+            double DAC_C_Value = (
 
                 (this.dac_Res / vRef5) *
                 (vRefp2_5 * r1_LE / r2_LE -
@@ -585,7 +585,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                     throw new System.Exception(Localtext.getLocalString("String3"));
                 }
 
-            return DAC_C_Value;
+            return (ushort)DAC_C_Value;
         }
         public double CalcGK_VoltageByDAC_C_Value(ushort DAC_C_Value, ushort offsetDAC_C)
         {
