@@ -41,11 +41,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			// German ones included, uses the English table.
 			if (Application.CurrentCulture.Name == "de-DE")
 			{
-				ls = hashstrings_de[label].ToString();
+				ls = (hashstrings_de[label] ?? label).ToString();
 			}
 			else
 			{
-				ls = hashstrings_en[label].ToString();
+				ls = (hashstrings_en[label] ?? label).ToString();
 			}
 			return ls;
 		}
@@ -73,11 +73,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			string ls;
 			if (Application.CurrentCulture.Name == "de-DE")
 			{
-				ls = hashstrings_de[label].ToString();
+				ls = (hashstrings_de[label] ?? label).ToString();
 			}
 			else
 			{
-				ls = hashstrings_en[label].ToString();
+				ls = (hashstrings_en[label] ?? label).ToString();
 			}
 			return ls;
 		}
@@ -105,11 +105,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			string ls;
 			if (Application.CurrentCulture.Name == "de-DE")
 			{
-				ls = hashstrings_de[label].ToString();
+				ls = (hashstrings_de[label] ?? label).ToString();
 			}
 			else
 			{
-				ls = hashstrings_en[label].ToString();
+				ls = (hashstrings_en[label] ?? label).ToString();
 			}
 			return ls;
 		}
