@@ -647,12 +647,12 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// </summary>
         public bool WriteParameters()
         {
-            bool returnWert;
+            bool returnWert = false;
 
             if (CheckHardwareMainModule)
             {
                 // Prüfung auf fehlerfreie Eingaben
-                readyStatus = ((parameter.CheckParameters() & ParameterError.noError) == 0);
+                readyStatus = (parameter.CheckParameters() == ParameterError.noError);
                 returnWert = readyStatus;
 
                 if (returnWert)
@@ -780,13 +780,14 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                     }
                     catch (Exception)
                     {
+                        returnWert = false;
                     }
                 }
             }
 
-            // The method returns true even when the check fails, the bridge is unbalanced or a
-            // write throws, because exceptions are swallowed above.
-            return (true);
+            // The method returns false when the check fails, the bridge is unbalanced or a
+            // write throws.
+            return (returnWert);
         }
 
         public void CalcBridgeBalancing(double current)
