@@ -1364,10 +1364,10 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             // counts as 0.
             var version = hm.ParamHM.ModuleVersionSW.Split(new char[] { 'V', 'v', '.' }, StringSplitOptions.RemoveEmptyEntries);
             Byte.TryParse(version[0], out byte firmware_version_major);
-            Byte.TryParse(version[1], out byte firmware_version_minor);
+            Byte.TryParse(version.Length > 1 ? version[1] : "", out byte firmware_version_minor);
             // The click toggles between feedback switch 0 ("V") and 3 ("A"), but only when this
             // firmware check passes. Otherwise it does nothing.
-            if (firmware_version_major >= 1 && firmware_version_minor >= 8)
+            if (firmware_version_major > 1 || (firmware_version_major == 1 && firmware_version_minor >= 8))
             {
                 if (label_i.Text == "A")
                 {
@@ -1411,10 +1411,10 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 if (version.Length > 0)
                 {
                     Byte.TryParse(version[0], out firmware_version_major);
-                    Byte.TryParse(version[1], out firmware_version_minor);
+                    if (version.Length > 1) Byte.TryParse(version[1], out firmware_version_minor);
                 }
 
-                if (firmware_version_major >= 1 && firmware_version_minor >= 8)
+                if (firmware_version_major > 1 || (firmware_version_major == 1 && firmware_version_minor >= 8))
                 {
                     parameter.bridgeBalancingDelay = (ushort)bridgeTimeTextBox.Value;
                     parameter.bridgeBalancingSamples1 = (ushort)bridgeSamples1TextBox.Value;
@@ -1679,10 +1679,10 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 if (version.Length > 0)
                 {
                     Byte.TryParse(version[0], out firmware_version_major);
-                    Byte.TryParse(version[1], out firmware_version_minor);
+                    if (version.Length > 1) Byte.TryParse(version[1], out firmware_version_minor);
                 }
                 // Delay input is enabled only when this firmware check passes.
-                if (firmware_version_major >= 1 && firmware_version_minor >= 8)
+                if (firmware_version_major > 1 || (firmware_version_major == 1 && firmware_version_minor >= 8))
                 {
                     this.bridgeTimeTextBox.Enabled = this.bridgeCurrentTextBox.Enabled;
                     this.label_t.Enabled = this.bridgeCurrentTextBox.Enabled;
@@ -1791,9 +1791,9 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             if (version.Length > 0)
             {
                 Byte.TryParse(version[0], out firmware_version_major);
-                Byte.TryParse(version[1], out firmware_version_minor);
+                if (version.Length > 1) Byte.TryParse(version[1], out firmware_version_minor);
             }
-            if (firmware_version_major >= 1 && firmware_version_minor >= 8)
+            if (firmware_version_major > 1 || (firmware_version_major == 1 && firmware_version_minor >= 8))
             {
                 label_i.Text = "V";
                 parameter.bridgeBalancingFeedbackSwitch = 0;
