@@ -33,7 +33,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
 		private void Initialize()
 		{
-			CalcFunctionsHM calcFunctions = new CalcFunctionsHM(hm.ParamHM);
+			calcFunctions = new CalcFunctionsHM(hm.ParamHM);
 			moConnection = MessobjectConnection.Primary;
 			moGraph = MessobjectGraph.Psi_I | MessobjectGraph.Phi_Theta | MessobjectGraph.B_H;
 			moTyp = MessobjectTyp.Magnet;
@@ -695,6 +695,19 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 						dataIndex++;
 					}
 				}
+			}
+			return dataIndex;
+		}
+		private int ChartDataIndexForB_H()
+		{
+			int dataIndex = 0;
+			if((moGraph & MessobjectGraph.Psi_I) == MessobjectGraph.Psi_I)
+			{
+				dataIndex++;
+			}
+			if((moGraph & MessobjectGraph.Phi_Theta) == MessobjectGraph.Phi_Theta)
+			{
+				dataIndex++;
 			}
 			return dataIndex;
 		}
@@ -1746,7 +1759,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 				data.Add(nk);
 				data.Add(gko);
 				data.Add(gku);
-				this.chartData[1].Data = data;
+				this.chartData[(moGraph & MessobjectGraph.Psi_I) == MessobjectGraph.Psi_I ? 1 : 0].Data = data;
 			}
 			if((moGraph & MessobjectGraph.B_H) == MessobjectGraph.B_H)
 			{
@@ -1781,7 +1794,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 				data.Add(nk);
 				data.Add(gko);
 				data.Add(gku);
-				this.chartData[2].Data = data;
+				this.chartData[ChartDataIndexForB_H()].Data = data;
 				// Copies are passed because CalcBrHcBmaxHmax shifts the points, and the displayed
 				// curves must stay unchanged.
 				CalcBrHcBmaxHmax((PointF[])nk.Clone(), (PointF[])gko.Clone(), (PointF[])gku.Clone());
@@ -1906,7 +1919,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 		}
 
 		/// <summary>
-		/// Adds a J-H chart from chart 2 using J = B - mu0 * H. The last point of each branch is
+		/// Adds a J-H chart from the B-H chart using J = B - mu0 * H. The last point of each branch is
 		/// not copied.
 		/// </summary>
 		public void J_H()
@@ -1917,7 +1930,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			}
 			chartData.Add(new ChartProperties());
 			int chartNumber = chartData.Count - 1;
-			int canvasCount = chartData[2].Data.Count;
+			int bhIndex = ChartDataIndexForB_H();
+			int canvasCount = chartData[bhIndex].Data.Count;
 			chartData[chartNumber].Data = new ArrayList(canvasCount);
 			chartData[chartNumber].ChartTitle = LocalText.getLocalString("String139");
 			chartData[chartNumber].NameUnitMathX = new string[] { LocalText.getLocalString("String87"), LocalText.getLocalString("String87"), LocalText.getLocalString("String87") };
@@ -1934,12 +1948,12 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			chartData[chartNumber].ChartType = "Hysteresis";
 			for(int i = 0; i < canvasCount; i++)
 			{
-				int length = (chartData[2].Data[i] as System.Drawing.PointF[]).Length - 1;
+				int length = Math.Max(0, (chartData[bhIndex].Data[i] as System.Drawing.PointF[]).Length - 1);
 				chartData[chartNumber].Data.Add(new PointF[length]);
 				for(int j = 0; j < length; j++)
 				{
-					(chartData[chartNumber].Data[i] as System.Drawing.PointF[])[j].X = (chartData[2].Data[i] as System.Drawing.PointF[])[j].X;
-					(chartData[chartNumber].Data[i] as System.Drawing.PointF[])[j].Y = (chartData[2].Data[i] as System.Drawing.PointF[])[j].Y - (float)(Math.PI * 4 * 1e-7) * (chartData[2].Data[i] as System.Drawing.PointF[])[j].X;
+					(chartData[chartNumber].Data[i] as System.Drawing.PointF[])[j].X = (chartData[bhIndex].Data[i] as System.Drawing.PointF[])[j].X;
+					(chartData[chartNumber].Data[i] as System.Drawing.PointF[])[j].Y = (chartData[bhIndex].Data[i] as System.Drawing.PointF[])[j].Y - (float)(Math.PI * 4 * 1e-7) * (chartData[bhIndex].Data[i] as System.Drawing.PointF[])[j].X;
 				}
 			}
 		}
