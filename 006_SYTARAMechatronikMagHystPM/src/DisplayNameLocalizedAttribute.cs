@@ -34,11 +34,11 @@ namespace SYTARA.Mechatronik.MagHyst.PM
             // other German variants, uses English.
             if (System.Windows.Forms.Application.CurrentCulture.Name == "de-DE")
             {
-                myLString = hashstrings_de[label].ToString();
+                myLString = (hashstrings_de[label] ?? label).ToString();
             }
             else
             {
-                myLString = hashstrings_en[label].ToString();
+                myLString = (hashstrings_en[label] ?? label).ToString();
             }
 
              return myLString;
