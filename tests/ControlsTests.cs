@@ -68,6 +68,11 @@ namespace MagHyst.Tests
             Assert.True(box.IsError);
             Assert.Equal(7m, box.Value);
             Assert.Equal("1x", box.Text);
+            Assert.Equal(box.ErrorBackColor, box.BackColor);
+
+            box.Text = "3";
+
+            Assert.Equal(SystemColors.Window, box.BackColor);
         }
 
         [Fact]

@@ -545,6 +545,14 @@ namespace MagHyst.Tests
             Answer("Open", all);
             Menu("importMeasurementsToolStripMenuItem");
             Assert.Equal(3, SavedNode.Nodes.Count);
+
+            // an export from before version 2112 calls the curve "B(H)-Kennlinie"; the import renames it
+            string old = Path.Combine(dir, "old.mml");
+            File.WriteAllText(old, File.ReadAllText(single).Replace("<Value>" + Db("GetDBVersion") + "</Value>", "<Value>2111</Value>")
+                .Replace("<Display>B(H)</Display>", "<Display>B(H)-Kennlinie</Display>"));
+            Answer("Open", old);
+            Menu("importMeasurementsToolStripMenuItem");
+            Assert.Equal(4, Count("SELECT count(*) FROM Characteristic2 WHERE Display='B(H)'"));
         }
 
         [Fact]
@@ -570,6 +578,7 @@ namespace MagHyst.Tests
                 return;
             Start(NewFile("ascii"));
             AddMeasurement("Ascii", true, "B(H)", "Psi(i)", "U(t)");
+            AddMeasurement("NoU", true, "B(H)", "Psi(i)");
             Reload();
             TreeView tree = SavedNode.TreeView;
             TreeNode module = SavedNode.Nodes[0];
@@ -589,6 +598,13 @@ namespace MagHyst.Tests
                 Call(tree, "ExportASCIICommand_Click", null, null);
                 Assert.True(new FileInfo(Path.Combine(export, format + ".txt")).Length > 0);
             }
+            // a measurement without a U(t) curve has no segment counts to write
+            tree.SelectedNode = SavedNode.Nodes.Cast<TreeNode>().Single(n => n.Text == "NoU");
+            Settings(("AsciiFormatSelect", "multicolumn"));
+            int before = Messages().Count;
+            Answer("Save", Path.Combine(export, "nou.txt"));
+            Call(tree, "ExportASCIICommand_Click", null, null);
+            Assert.Equal(new[] { "NoU: " + Points + " Zeilen exportiert." }, Messages().Skip(before));
             Settings(("AsciiFormatSelect", "legacy"));
             tree.SelectedNode = module.Nodes.Cast<TreeNode>().Single(n => n.Text == "B(H)");
             Answer("Save", Path.Combine(export, "maxwell.tab"));

@@ -52,6 +52,13 @@ namespace MagHyst.Tests
             Assert.True(settings.NamingPatternIsValid("Probe_[10:5:00]"));
             Assert.False(settings.NamingPatternIsValid("[1:2:3:4]"));
             Assert.False(settings.NamingPatternIsValid("[a]"));
+
+            // each block gets its own slot; escaped brackets are literal text
+            settings["autoNamingPattern"] = "[5]_[7]";
+            settings.ExtractAutoNamingParameters(out decimal[] start, out decimal[] step, out string[] format);
+            Assert.Equal(new[] { 5m, 7m }, new[] { start[0], start[1] });
+            settings["autoNamingPattern"] = @"Probe\[[5]\]";
+            Assert.Matches(settings.ConvertNamingPatternInRegex(), "Probe[005]");
         }
 
         private static string FindFile(string name)

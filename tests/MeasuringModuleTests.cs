@@ -235,6 +235,9 @@ namespace MagHyst.Tests
             p.WindingSecondary = 0;
             p.CurrentMaximum = 20;
             Assert.Equal(ParameterError.minWS | ParameterError.maxImax, p.CheckParameters());
+            // such a set is not written to the module
+            mm.bridgeManual = true;
+            Assert.False(mm.WriteParameters());
         }
 
         [Fact]
