@@ -213,7 +213,7 @@ namespace MagHyst.Tests
             Assert.Equal(-5, chart.Chart.Axis(Nevron.Chart.StandardAxis.PrimaryX).ViewRange.Begin);
         }
 
-        // Job 25: Export in the chart's context menu, answered with a .txt and then a .png file name; then the curve deleted.
+        // Export in the chart's context menu, answered with a .txt and then a .png file name; then the curve deleted.
         [Fact]
         public void ExportInTheChartMenuWritesTheCurveAsTextAndAsAPicture()
         {

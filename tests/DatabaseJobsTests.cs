@@ -18,7 +18,7 @@ using Xunit;
 namespace MagHyst.Tests
 {
     /// <summary>
-    /// Part 001: the database and project jobs (issue 8) run as the menus, the tree and the panels run
+    /// Part 001: the database and project jobs run as the menus, the tree and the panels run
     /// them, on fresh copies of the empty project database, through the SQL Server stand-in.
     /// </summary>
     [Collection("MainProgram")]
@@ -375,7 +375,7 @@ namespace MagHyst.Tests
             Assert.Empty(SavedNode.Nodes);
         }
 
-        // Job 32: a saved curve of three series dragged with the mouse (xdotool) from the tree into the characteristic tool
+        // A saved curve of three series dragged with the mouse (xdotool) from the tree into the characteristic tool
         // (curve 0 hidden by default), then Hide curve 0 in the tool's menu switched off.
         [Fact]
         public void CurveDraggedIntoTheCharacteristicToolAndCurveZeroShownAgain()

@@ -186,7 +186,7 @@ namespace MagHyst.Tests
             }
         }
 
-        // Jobs 40 and 41 (admin, Service menu): DAC A set in the measuring module's service dialog is
+        // Admin, Service menu: DAC A set in the measuring module's service dialog is
         // read back as UWord16 in the communication module's service dialog.
         [Fact]
         public void ServiceDialogsWriteARegisterAndReadItBack()
@@ -338,7 +338,7 @@ namespace MagHyst.Tests
             Assert.True(Points(node, "Psi(i)") > 1000);
         }
 
-        // Job 18: the parameters of a measurement (a winding count edited, a metadata row) copied from
+        // The parameters of a measurement (a winding count edited, a metadata row) copied from
         // its context menu and pasted on "current measurements", then copied and pasted at once with F3.
         [Fact]
         public void ParametersArePastedIntoNewMeasurementsFromTheMenuAndWithF3()
@@ -377,7 +377,7 @@ namespace MagHyst.Tests
             Assert.Equal(24.5, Convert.ToDouble(Sql("SELECT NominalVoltage FROM Measurements WHERE ModuleGUID=@p0", DataBaseGuid(own))));
         }
 
-        // Job 20: a measured hysteresis copied from its context menu and pasted with its curves on
+        // A measured hysteresis copied from its context menu and pasted with its curves on
         // "current measurements" and on "saved measurements".
         [Fact]
         public void MeasurementIsPastedWithItsCurvesAsCurrentAndAsSaved()

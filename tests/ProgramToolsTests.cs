@@ -126,7 +126,7 @@ namespace MagHyst.Tests
             return null;
         }
 
-        // Job 27: the datasheet of a saved hysteresis measurement, then Save datasheet as PDF; the steps of a saved series.
+        // The datasheet of a saved hysteresis measurement, then Save datasheet as PDF; the steps of a saved series.
         [Fact]
         public void DatasheetOfAStoredMeasurementIsBuiltAndSavedAsPdf()
         {
@@ -172,7 +172,7 @@ namespace MagHyst.Tests
             Assert.Contains(databaseRow, srmHtml);
         }
 
-        // Job 31: Phi(Theta) from Psi(i) and the coil's windings, a new curve beside it.
+        // Phi(Theta) from Psi(i) and the coil's windings, a new curve beside it.
         [Fact]
         public void PhiThetaIsComputedFromPsiAndTheWindings()
         {
@@ -193,7 +193,7 @@ namespace MagHyst.Tests
             Assert.Contains(tree.SelectedNode.Parent.Nodes.Cast<TreeNode>(), n => n.Text == Text("String13"));
         }
 
-        // Job 31 (admin): L(i) of a hysteresis measurement, the slope of Psi(i) over blocks of 30 points.
+        // Admin: L(i) of a hysteresis measurement, the slope of Psi(i) over blocks of 30 points.
         [Fact]
         public void InductanceIsTheSlopeOfPsiOverBlocksOfThirtyPoints()
         {
@@ -217,7 +217,7 @@ namespace MagHyst.Tests
             Assert.All(points.Rows.Cast<DataRow>(), r => Assert.Equal(0.002, Convert.ToDouble(r[1]), 6));
         }
 
-        // Job 31 (admin): R(t) of a step-response series from its two R segments (2 and 3 Ohm, the
+        // Admin: R(t) of a step-response series from its two R segments (2 and 3 Ohm, the
         // first segment's start taken back over its energy), then Uind = U - I R(t) and Psi = sum Uind dt.
         [Fact]
         public void DynamicResistanceOfASeriesGivesUindAndPsi()
@@ -249,7 +249,7 @@ namespace MagHyst.Tests
             Assert.Equal(new[] { 0, 0.0015, 0.0025, 0.003, 0.005, 0.0065, 0.0075, 0.008 }, points.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDouble(r[1]), 6)));
         }
 
-        // Job 26: Print on a saved curve, answered OK, goes to the default printer (CUPS' PDF printer in .ci/run).
+        // Print on a saved curve, answered OK, goes to the default printer (CUPS' PDF printer in .ci/run).
         [Fact]
         public void PrintingACurveSendsAJobToThePrinter()
         {
@@ -286,8 +286,8 @@ namespace MagHyst.Tests
             }
         }
 
-        // Job 45 (admin): a two-column text file becomes a saved measurement with that one curve, which the curve
-        // panel shows and Psi(i) <-> Psi(U) (job 43) converts with the x values kept.
+        // Admin: a two-column text file becomes a saved measurement with that one curve, which the curve
+        // panel shows and Psi(i) <-> Psi(U) converts with the x values kept.
         [Fact]
         public void ReferenceImportStoresTheCurveOfATextFile()
         {
@@ -351,7 +351,7 @@ namespace MagHyst.Tests
             }
         }
 
-        // Job 44: projects with hysteresis, step-response, multi step-response and reference measurements.
+        // Projects with hysteresis, step-response, multi step-response and reference measurements.
         [Fact]
         public void TransferToPostgresCopiesAProjectIntoAFreshDatabase()
         {
@@ -471,7 +471,7 @@ namespace MagHyst.Tests
             return shown;
         }
 
-        // Job 38: the server's version against the program's (1.0.0.0), part by part.
+        // The server's version against the program's (1.0.0.0), part by part.
         [Fact]
         public void UpdateCheckComparesTheServersVersionWithTheProgram()
         {
