@@ -1,6 +1,6 @@
 -- Empty MagHyst project database at DB version 2212, in SQLite's dialect, for the SqlClient stand-in
--- (stubs/SqlClient). Written from the T-SQL that DataBase.CheckDatabase (Database.2.cs) and
--- DataBase.UpdateDB (DataBase.7.cs) run on a new SQL Server database. Build: sqlite3 MaghystEmpty.mdf < MaghystEmpty.sql
+-- (stubs/SqlClient). Written from the T-SQL that DataBase.CheckDatabase (DataBase.CheckDatabase.cs) and
+-- DataBase.UpdateDB (DataBase.UpdateDB.cs) run on a new SQL Server database. Build: sqlite3 MaghystEmpty.mdf < MaghystEmpty.sql
 -- SQL Server types keep their names, so values come back with SqlClient's CLR types (uniqueidentifier stored
 -- as text). Text columns compare case-insensitively as under SQL Server's default collation. IDENTITY
 -- columns are INTEGER PRIMARY KEY AUTOINCREMENT; CharacteristicID and Charts2.id are int (DBLimit 32).
