@@ -76,9 +76,7 @@ public class SeriesCollection : Collection<Series>, INotifyPropertyChanged
 
     public new bool Remove(Series item)
 {
-	bool result = base.Remove(item);
-    return result;
-
+	return base.Remove(item);
 }
 
     public new void Clear()
