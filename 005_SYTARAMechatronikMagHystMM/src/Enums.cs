@@ -118,7 +118,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
     }
 
     /// <summary>
-    /// Module type numbers of the module table (ParameterPanelTime uses the literals 2 and 3).
+    /// Module type numbers of the module table (2 and 3), as MainModule and ParameterPanelTime ask for them.
     /// </summary>
     public enum ModuleTypeNumber : ushort
     {

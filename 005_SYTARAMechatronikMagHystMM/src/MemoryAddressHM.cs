@@ -3,7 +3,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
     /// <summary>
     /// Modbus start addresses of the main module (HM, type number 2), read and written after the slave
     /// select. The device treats a start address as one object, so addresses are listed, not ranges.
-    /// Fixed by the literals of ParameterPanelTime: 107, 108, 113, 115-119, 200, 1001, 1005, 1006, 1008,
+    /// Fixed by the former literals of ParameterPanelTime: 107, 108, 113, 115-119, 200, 1001, 1005, 1006, 1008,
     /// 1020, 10000. The others are chosen here once; the device stand-in answers at the same values.
     /// </summary>
     public enum MemoryAddressHM : ushort

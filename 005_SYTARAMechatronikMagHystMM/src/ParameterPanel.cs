@@ -1498,7 +1498,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         private void OnHintEvent(object sender, EventMessageEventArgs e)
         {
             // Only hint type 103 is handled here. It brings the bridge result back to this panel.
-            if ((int)e.Message.Typ == 103)
+            if ((int)e.Message.Typ == (int)EventMessageHM.E_BRIDGE_BALANCING)
             {
                 IMessageService message = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
 
@@ -1923,32 +1923,32 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             // Reads 36 registers from address 1001. Fourteen 16-bit offsets occupy indices 0..13,
             // and eleven floats of two registers each occupy 14..35.
             ModbusDataConvert modbusDataConvert = new ModbusDataConvert();
-            modbusDataConvert.Data = km.ReadDataBlock((UInt16)hm.ParamHM.SerialNumber, 1001, 36);
-            calcFunctions.Offset.Offset_ADC_UOUT = modbusDataConvert.ToUInt16(0);
-            calcFunctions.Offset.Offset_ADC_USEK = modbusDataConvert.ToUInt16(1);
-            calcFunctions.Offset.Offset_ADC_UPRIM_V1 = modbusDataConvert.ToUInt16(2);
-            calcFunctions.Offset.Offset_ADC_UPRIM_V256 = modbusDataConvert.ToUInt16(3);
-            calcFunctions.Offset.Offset_ADC_I_V1 = modbusDataConvert.ToUInt16(4);
-            calcFunctions.Offset.Offset_ADC_I_V256 = modbusDataConvert.ToUInt16(5);
-            calcFunctions.Offset.Offset_ADC_HALL = modbusDataConvert.ToUInt16(6);
-            calcFunctions.Offset.Offset_ADC_IN1 = modbusDataConvert.ToUInt16(7);
-            calcFunctions.Offset.Offset_ADC_GND = modbusDataConvert.ToUInt16(8);
-            calcFunctions.Offset.Offset_RK_UOUT = modbusDataConvert.ToUInt16(9);
-            calcFunctions.Offset.Offset_RK_USEK = modbusDataConvert.ToUInt16(10);
-            calcFunctions.Offset.Offset_RK_UPRIM_V1 = modbusDataConvert.ToUInt16(11);
-            calcFunctions.Offset.Offset_RK_UPRIM_V256 = modbusDataConvert.ToUInt16(12);
-            calcFunctions.Offset.Offset_RK_I = modbusDataConvert.ToUInt16(13);
-            calcFunctions.Offset.Factor_ADC_UOUT = modbusDataConvert.ToSingle(14);
-            calcFunctions.Offset.Factor_ADC_USEK = modbusDataConvert.ToSingle(16);
-            calcFunctions.Offset.Factor_ADC_UPRIM = modbusDataConvert.ToSingle(18);
-            calcFunctions.Offset.Factor_ADC_I = modbusDataConvert.ToSingle(20);
-            calcFunctions.Offset.Factor_ADC_HALL = modbusDataConvert.ToSingle(22);
-            calcFunctions.Offset.Factor_ADC_IN1 = modbusDataConvert.ToSingle(24);
-            calcFunctions.Offset.Factor_ADC_GND = modbusDataConvert.ToSingle(26);
-            calcFunctions.Offset.Factor_RK_UOUT = modbusDataConvert.ToSingle(28);
-            calcFunctions.Offset.Factor_RK_USEK = modbusDataConvert.ToSingle(30);
-            calcFunctions.Offset.Factor_RK_UPRIM = modbusDataConvert.ToSingle(32);
-            calcFunctions.Offset.Factor_RK_I = modbusDataConvert.ToSingle(34);
+            modbusDataConvert.Data = km.ReadDataBlock((UInt16)hm.ParamHM.SerialNumber, (ushort)MemoryAddressHM.OFFSET_ADC_UOUT, 36);
+            calcFunctions.Offset.Offset_ADC_UOUT = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_UOut);
+            calcFunctions.Offset.Offset_ADC_USEK = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_USek);
+            calcFunctions.Offset.Offset_ADC_UPRIM_V1 = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_Uprim_V1);
+            calcFunctions.Offset.Offset_ADC_UPRIM_V256 = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_Uprim_V256);
+            calcFunctions.Offset.Offset_ADC_I_V1 = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_I_V1);
+            calcFunctions.Offset.Offset_ADC_I_V256 = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_I_V256);
+            calcFunctions.Offset.Offset_ADC_HALL = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_Hall);
+            calcFunctions.Offset.Offset_ADC_IN1 = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_U_IN1);
+            calcFunctions.Offset.Offset_ADC_GND = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_U_GND);
+            calcFunctions.Offset.Offset_RK_UOUT = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.RK_UOut);
+            calcFunctions.Offset.Offset_RK_USEK = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.RK_USek);
+            calcFunctions.Offset.Offset_RK_UPRIM_V1 = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.RK_Uprim_V1);
+            calcFunctions.Offset.Offset_RK_UPRIM_V256 = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.RK_Uprim_V256);
+            calcFunctions.Offset.Offset_RK_I = modbusDataConvert.ToUInt16((ushort)OffsetAddressHM.RK_I);
+            calcFunctions.Offset.Factor_ADC_UOUT = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_UOut);
+            calcFunctions.Offset.Factor_ADC_USEK = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_USek);
+            calcFunctions.Offset.Factor_ADC_UPRIM = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_Uprim);
+            calcFunctions.Offset.Factor_ADC_I = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_I);
+            calcFunctions.Offset.Factor_ADC_HALL = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_Hall);
+            calcFunctions.Offset.Factor_ADC_IN1 = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_U_IN1);
+            calcFunctions.Offset.Factor_ADC_GND = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_U_GND);
+            calcFunctions.Offset.Factor_RK_UOUT = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_UOut);
+            calcFunctions.Offset.Factor_RK_USEK = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_USek);
+            calcFunctions.Offset.Factor_RK_UPRIM = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_Uprim);
+            calcFunctions.Offset.Factor_RK_I = modbusDataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_I);
 
             // Implausible offsets only raise a warning. Defaults replace them in admin mode only.
             if (calcFunctions.Offset.OffsetError())

@@ -81,7 +81,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         {
             // Module parameters are re-read on every call, so the returned values follow the
             // current module list.
-            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2) ;
+            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.SYTARA_K_MagHyst_HM) ;
             if (CheckHardwareMainModule)
                 return paramHM[0].ModuleVersionSW;
             else
@@ -90,7 +90,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
         string IModule.GetVersionHardware(byte ModulNumber)
         {
-            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2) ;
+            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.SYTARA_K_MagHyst_HM) ;
             if (CheckHardwareMainModule)
                 return paramHM[0].ModuleVersionHW;
             else
@@ -99,7 +99,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
         string IModule.GetNameModule(byte ModulNumber)
         {
-            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2) ;
+            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.SYTARA_K_MagHyst_HM) ;
             if (CheckHardwareMainModule)
                 return paramHM[0].ModuleName;
             else
@@ -108,7 +108,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
         string IModule.GetDescriptionHardware(byte ModulNumber)
         {
-            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2) ;
+            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.SYTARA_K_MagHyst_HM) ;
             if (CheckHardwareMainModule)
                 return paramHM[0].ModuleDescription;
             else
@@ -122,7 +122,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
         uint IModule.GetHardwareSerial(byte ModulNumber)
         {
-            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2) ;
+            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.SYTARA_K_MagHyst_HM) ;
             if (CheckHardwareMainModule)
                 return paramHM[0].SerialNumber;
             else
@@ -324,7 +324,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
             dataConvert.Add(dataPoints);
 
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)1005, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.SET_TIMING_CH0, dataConvert.Data);
         }
 
         /// <summary>
@@ -352,7 +352,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
             dataConvert.Add(dataPoints);
 
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)1005, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.SET_TIMING_CH0, dataConvert.Data);
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
             dataConvert.Add(dataPoints);
 
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)1005, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.SET_TIMING_CH0, dataConvert.Data);
         }
 
         /// <summary>
@@ -402,11 +402,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ushort dac_dt = (ushort)(Dt * 1E6);
             dataConvert.Add(dac_dt);
             (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,
-                (ushort)1020, dataConvert.Data);
+                (ushort)MemoryAddressHM.TIME_STEP_us, dataConvert.Data);
             dataConvert.Clear();
 
             dataConvert.Add((ushort)2);
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)108, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.SEL_STEP_NUMBER, dataConvert.Data);
             dataConvert.Clear();
 
             // The current limits are ADC counts for +i_max and −i_max at the present amplifier
@@ -419,7 +419,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 calibrationIMax = 500;
 
             dataConvert.Add(calibrationIMax);
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)119, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.ADC_I_MAX_STEP, dataConvert.Data);
             dataConvert.Clear();
 
             ushort calibrationIMin = calcFunctions.CalcI_ADC(i_Amp_DAC_A_Value, -i_max);
@@ -430,7 +430,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
             dataConvert.Add(calibrationIMin);
             (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,
-                (ushort)118, dataConvert.Data);
+                (ushort)MemoryAddressHM.ADC_I_MIN_STEP, dataConvert.Data);
             dataConvert.Clear();
 
             int modulesSetOnMainModule = 0;
@@ -831,39 +831,39 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ModbusDataConvert dataConvert = new ModbusDataConvert();
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)1001, (ushort)36);
+                (ushort)MemoryAddressHM.OFFSET_ADC_UOUT, (ushort)36);
 
-            calcFunctions.Offset.Offset_ADC_UOUT = dataConvert.ToUInt16((ushort)0);
-            calcFunctions.Offset.Offset_ADC_USEK = dataConvert.ToUInt16((ushort)1);
+            calcFunctions.Offset.Offset_ADC_UOUT = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_UOut);
+            calcFunctions.Offset.Offset_ADC_USEK = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_USek);
 
             // Only the first USEK offset is captured. It is the fallback used when the offset
             // option is off.
             if (calibrationChannel1Offset == 0)
                 calibrationChannel1Offset = calcFunctions.Offset.Offset_ADC_USEK;
 
-            calcFunctions.Offset.Offset_ADC_UPRIM_V1 = dataConvert.ToUInt16((ushort)2);
-            calcFunctions.Offset.Offset_ADC_UPRIM_V256 = dataConvert.ToUInt16((ushort)3);
-            calcFunctions.Offset.Offset_ADC_I_V1 = dataConvert.ToUInt16((ushort)4);
-            calcFunctions.Offset.Offset_ADC_I_V256 = dataConvert.ToUInt16((ushort)5);
-            calcFunctions.Offset.Offset_ADC_HALL = dataConvert.ToUInt16((ushort)6);
-            calcFunctions.Offset.Offset_ADC_IN1 = dataConvert.ToUInt16((ushort)7);
-            calcFunctions.Offset.Offset_ADC_GND = dataConvert.ToUInt16((ushort)8);
-            calcFunctions.Offset.Offset_RK_UOUT = dataConvert.ToUInt16((ushort)9);
-            calcFunctions.Offset.Offset_RK_USEK = dataConvert.ToUInt16((ushort)10);
-            calcFunctions.Offset.Offset_RK_UPRIM_V1 = dataConvert.ToUInt16((ushort)11);
-            calcFunctions.Offset.Offset_RK_UPRIM_V256 = dataConvert.ToUInt16((ushort)12);
-            calcFunctions.Offset.Offset_RK_I = dataConvert.ToUInt16((ushort)13);
-            calcFunctions.Offset.Factor_ADC_UOUT = dataConvert.ToSingle((ushort)14);
-            calcFunctions.Offset.Factor_ADC_USEK = dataConvert.ToSingle((ushort)16);
-            calcFunctions.Offset.Factor_ADC_UPRIM = dataConvert.ToSingle((ushort)18);
-            calcFunctions.Offset.Factor_ADC_I = dataConvert.ToSingle((ushort)20);
-            calcFunctions.Offset.Factor_ADC_HALL = dataConvert.ToSingle((ushort)22);
-            calcFunctions.Offset.Factor_ADC_IN1 = dataConvert.ToSingle((ushort)24);
-            calcFunctions.Offset.Factor_ADC_GND = dataConvert.ToSingle((ushort)26);
-            calcFunctions.Offset.Factor_RK_UOUT = dataConvert.ToSingle((ushort)28);
-            calcFunctions.Offset.Factor_RK_USEK = dataConvert.ToSingle((ushort)30);
-            calcFunctions.Offset.Factor_RK_UPRIM = dataConvert.ToSingle((ushort)32);
-            calcFunctions.Offset.Factor_RK_I = dataConvert.ToSingle((ushort)34);
+            calcFunctions.Offset.Offset_ADC_UPRIM_V1 = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_Uprim_V1);
+            calcFunctions.Offset.Offset_ADC_UPRIM_V256 = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_Uprim_V256);
+            calcFunctions.Offset.Offset_ADC_I_V1 = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_I_V1);
+            calcFunctions.Offset.Offset_ADC_I_V256 = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_I_V256);
+            calcFunctions.Offset.Offset_ADC_HALL = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_Hall);
+            calcFunctions.Offset.Offset_ADC_IN1 = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_U_IN1);
+            calcFunctions.Offset.Offset_ADC_GND = dataConvert.ToUInt16((ushort)OffsetAddressHM.ADC_U_GND);
+            calcFunctions.Offset.Offset_RK_UOUT = dataConvert.ToUInt16((ushort)OffsetAddressHM.RK_UOut);
+            calcFunctions.Offset.Offset_RK_USEK = dataConvert.ToUInt16((ushort)OffsetAddressHM.RK_USek);
+            calcFunctions.Offset.Offset_RK_UPRIM_V1 = dataConvert.ToUInt16((ushort)OffsetAddressHM.RK_Uprim_V1);
+            calcFunctions.Offset.Offset_RK_UPRIM_V256 = dataConvert.ToUInt16((ushort)OffsetAddressHM.RK_Uprim_V256);
+            calcFunctions.Offset.Offset_RK_I = dataConvert.ToUInt16((ushort)OffsetAddressHM.RK_I);
+            calcFunctions.Offset.Factor_ADC_UOUT = dataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_UOut);
+            calcFunctions.Offset.Factor_ADC_USEK = dataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_USek);
+            calcFunctions.Offset.Factor_ADC_UPRIM = dataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_Uprim);
+            calcFunctions.Offset.Factor_ADC_I = dataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_I);
+            calcFunctions.Offset.Factor_ADC_HALL = dataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_Hall);
+            calcFunctions.Offset.Factor_ADC_IN1 = dataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_U_IN1);
+            calcFunctions.Offset.Factor_ADC_GND = dataConvert.ToSingle((ushort)OffsetAddressHM.F_ADC_U_GND);
+            calcFunctions.Offset.Factor_RK_UOUT = dataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_UOut);
+            calcFunctions.Offset.Factor_RK_USEK = dataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_USek);
+            calcFunctions.Offset.Factor_RK_UPRIM = dataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_Uprim);
+            calcFunctions.Offset.Factor_RK_I = dataConvert.ToSingle((ushort)OffsetAddressHM.F_RK_I);
 
 
             if (calcFunctions.Offset.OffsetError())
@@ -884,7 +884,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ModbusDataConvert dataConvert = new ModbusDataConvert();
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)113, (ushort)16);
+                (ushort)MemoryAddressHM.AVAILABLE_MEASURE_CHANNEL, (ushort)16);
 
             for (ushort i = 0; i < dataConvert.Data.Length; i++)
                 this.availableMeasureChannels[i] = (byte)dataConvert.ToUInt16(i);
@@ -899,17 +899,17 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ModbusDataConvert dataConvert = new ModbusDataConvert();
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)115, (ushort)1);
+                (ushort)MemoryAddressHM.MIN_DT, (ushort)1);
             min_dt_us = dataConvert.ToUInt16((ushort)0);
             dataConvert.Clear();
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)116, (ushort)1);
+                (ushort)MemoryAddressHM.MIN_DT_PER_CHANNEL, (ushort)1);
             min_dt_perChannel_us = dataConvert.ToUInt16((ushort)0);
             dataConvert.Clear();
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)117, (ushort)1);
+                (ushort)MemoryAddressHM.MAX_DT, (ushort)1);
             max_dt_us = dataConvert.ToUInt16((ushort)0);
             dataConvert.Clear();
             if (!readyConnect)
@@ -930,8 +930,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// </summary>
         private void OnModuleChanged(object sender, EventMessageEventArgs e)
         {
-            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2) ;
-            paramBM = (km as ICommunicationModule).GetModuleParam((ushort)3) ;
+            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.SYTARA_K_MagHyst_HM) ;
+            paramBM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.BM_IGSPS) ;
 
             if (HardwareMainModuleFound)
             {
@@ -1066,7 +1066,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             if (e != null && (e.Error as HardwareErrorMessage).SerialNumber == paramHM[0].SerialNumber)
             {
                 ModbusDataConvert dataConvert = new ModbusDataConvert();
-                dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber, (ushort)108, (ushort)1);
+                dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.MEASUREMENT_READY, (ushort)1);
                 ushort fmm_mode = dataConvert.ToUInt16((ushort)0);
 
                 if (fmm_mode == 2)
@@ -1208,7 +1208,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ModbusDataConvert dataConvert = new ModbusDataConvert();
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)108, (ushort)1);
+                (ushort)MemoryAddressHM.MEASUREMENT_READY, (ushort)1);
             ushort fmm_mode = dataConvert.ToUInt16((ushort)0);
             if (fmm_mode != 2)
                 return;
@@ -1259,10 +1259,10 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 // then returns that curve's point count as a 32-bit value.
                 dataConvert.Add(iCurve);
                 (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,
-                    (ushort)107, dataConvert.Data);
+                    (ushort)MemoryAddressHM.TRANSFER_CHANNEL, dataConvert.Data);
 
                 dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                    (ushort)1006, (ushort)2);
+                    (ushort)MemoryAddressHM.STEP_NUMBER_LOW, (ushort)2);
                 uint datapoints = dataConvert.ToUInt32((ushort)0) ;
 
                 // Samples arrive interleaved, one per active channel per time step, so a curve
@@ -1718,13 +1718,13 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ModbusDataConvert dataConvert = new ModbusDataConvert() ;
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)200, (ushort)2);
+                (ushort)MemoryAddressHM.READ_ADDRESS_LOW, (ushort)2);
             uint startAddress = dataConvert.ToUInt32((ushort)0);
 
             for (ushort i = 0; i < blocksize / modbusRounds; i++)      // Restzahl im letzten if wird mit Pause ausgelesen da Daten in FRAM kalt geschrieben werden
             {
                 dataConvert.Data = (km as ICommunicationModule).ReadMultipleDataBlocksIncAddress(paramHM[0].SerialNumber,
-                    (ushort)10000, (ushort)modbusRounds, (ushort)(100.0 / blocksize * i * modbusRounds), (ushort)(100.0 / blocksize * (i + 1) * modbusRounds));
+                    (ushort)MemoryAddressHM.ADC_DATA0, (ushort)modbusRounds, (ushort)(100.0 / blocksize * i * modbusRounds), (ushort)(100.0 / blocksize * (i + 1) * modbusRounds));
                 
                 if (dataConvert.Data == null)
                     return null;
@@ -1736,14 +1736,14 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 // start+20000, then start+40000.
                 dataConvert.Add((uint)(startAddress + (i + 1) * modbusRounds));
                 (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,
-                    (ushort)200, dataConvert.Data);
+                    (ushort)MemoryAddressHM.READ_ADDRESS_LOW, dataConvert.Data);
             }
             // A blocksize that is an exact multiple of 20000 is complete after the loop and skips
             // this read. Otherwise only the remainder (blocksize mod 20000) is read, and progress
             // ends at 99.
             if (blocksize != readData.Count)
             {
-                dataConvert.Data = (km as ICommunicationModule).ReadMultipleDataBlocksIncAddress(paramHM[0].SerialNumber, (ushort)10000,
+                dataConvert.Data = (km as ICommunicationModule).ReadMultipleDataBlocksIncAddress(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.ADC_DATA0,
                     (ushort)(blocksize % modbusRounds), (ushort)(100.0 / blocksize * Math.Truncate(blocksize / 20000.0) * modbusRounds), (ushort)99);
                 if (dataConvert.Data == null)
                     return null;
@@ -2157,7 +2157,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// </summary>
         public System.Windows.Forms.UserControl GetParametersDialog(bool ReadOnly)
         {
-            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)2);
+            paramHM = (km as ICommunicationModule).GetModuleParam((ushort)ModuleTypeNumber.SYTARA_K_MagHyst_HM);
 
             if (!HardwareMainModuleFound)
             {
@@ -2224,7 +2224,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ModbusDataConvert dataConvert = new ModbusDataConvert();
 
             dataConvert.Data = (km as ICommunicationModule).ReadDataBlock(paramHM[0].SerialNumber,
-                (ushort)1008, (ushort)1);
+                (ushort)MemoryAddressHM.CALIB_MAX, (ushort)1);
             dac_BridgeBalancing = dataConvert.ToUInt16((ushort)0);
             dataConvert.Clear();
         }
@@ -2374,23 +2374,23 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			ushort dac_dt = (ushort)(Dt * 1E6);
 			dataConvert.Add(dac_dt);
 			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,
-				(ushort)1020, dataConvert.Data);
+				(ushort)MemoryAddressHM.TIME_STEP_us, dataConvert.Data);
 			dataConvert.Clear();
 
 			// Mode 2 in register 108 is the mode in which ReadMeasurementData reads data and
 			// hardware errors are forwarded.
 			dataConvert.Add((ushort)2);
-			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)108, dataConvert.Data);
+			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.SEL_STEP_NUMBER, dataConvert.Data);
 			dataConvert.Clear();
 
 			ushort calibrationIMax = 65000 ;	//measurement at 0 current impossible
 			dataConvert.Add(calibrationIMax);
-			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,(ushort)119, dataConvert.Data);
+			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,(ushort)MemoryAddressHM.ADC_I_MAX_STEP, dataConvert.Data);
 			dataConvert.Clear();
 
 			ushort calibrationIMin = 500 ;	//measurement at 0 current impossible
 			dataConvert.Add(calibrationIMin);
-			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,(ushort)118, dataConvert.Data);
+			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,(ushort)MemoryAddressHM.ADC_I_MIN_STEP, dataConvert.Data);
 			dataConvert.Clear();
 
 			curveNumbers = 0;
@@ -2550,11 +2550,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             ModbusDataConvert dataConvert = new ModbusDataConvert();
 
             dataConvert.Add((ushort)(Dt * 1E6));
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)1020, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.TIME_STEP_us, dataConvert.Data);
             dataConvert.Clear();
 
             dataConvert.Add((ushort)2);
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)108, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.SEL_STEP_NUMBER, dataConvert.Data);
             dataConvert.Clear();
 
             ushort calibrationIMax = this.calcFunctions.test(i_max);
@@ -2564,7 +2564,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 calibrationIMax = 500;
 
             dataConvert.Add(calibrationIMax);
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)119, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.ADC_I_MAX_STEP, dataConvert.Data);
             dataConvert.Clear();
 
             ushort calibrationIMin = this.calcFunctions.CalcI_ADC(i_Amp_DAC_A_Value, -i_max);
@@ -2574,7 +2574,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 calibrationIMin = 500;
 
             dataConvert.Add(calibrationIMin);
-            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)118, dataConvert.Data);
+            (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.ADC_I_MIN_STEP, dataConvert.Data);
             dataConvert.Clear();
 
             curveNumbers = 0;
