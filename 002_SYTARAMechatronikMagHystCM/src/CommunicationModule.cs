@@ -221,7 +221,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             if(WaitForReady())
             {
                 SetMasterSelect();
-                ModbusReadMultipleRegisters(1004,1);
+                ModbusReadMultipleRegisters(AKM.StartMeasurementAdr,AKM.StartMeasurementLen);
             }
         }
         /// <summary>
@@ -232,7 +232,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             // Unlike the start, the stop request is sent without waiting for M_READY, so it can
             // interrupt a running measurement.
             SetMasterSelect();
-            ModbusReadMultipleRegisters(1005,1);
+            ModbusReadMultipleRegisters(AKM.StopMeasurementAdr,AKM.StopMeasurementLen);
         }
         public bool IsConnected()
         {
@@ -447,12 +447,12 @@ namespace SYTARA.Mechatronik.MagHyst.CM
         
         public string GetVersionSoftwareDLL()
         {
-            return "V1.0";
+            return PKM.SoftwareVersionDLL;
         }
 
         public string GetDescriptionSoftware()
         {
-            return "PC communication module establishes a connection between MagHyst device an a host computer.";
+            return PKM.DLLSoftwareDescription;
         }
         
         public string GUID()
@@ -571,7 +571,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             //
             this.timerModbus = new System.Windows.Forms.Timer();
             this.timerModbus.Tick += new System.EventHandler(this.timerModbus_Tick);
-            this.timerModbus.Interval = 200;
+            this.timerModbus.Interval = PKM.ModbusTimer;
             this.timerModbus.Enabled = false;
 
             this.timerStopSlaveCheckTimeout = new System.Windows.Forms.Timer();
@@ -594,7 +594,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
                 return false;
 
             ModbusDataConvert DataConvert = new ModbusDataConvert();
-            DataConvert.Data = this.ModbusReadMultipleRegisters(105,1);
+            DataConvert.Data = this.ModbusReadMultipleRegisters(AKM.ReadyStatusAdr,AKM.ReadyStatusLen);
 
             if(DataConvert.Data==null)
                 return false;
@@ -639,7 +639,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
                 return -1;
 
             ModbusDataConvert DataConvert = new ModbusDataConvert();
-            DataConvert.Data = this.ModbusReadMultipleRegisters(1003,1);
+            DataConvert.Data = this.ModbusReadMultipleRegisters(AKM.SetSlaveCheckAdr,AKM.SetSlaveCheckLen);
 
             if(DataConvert.Data==null)
                 return -1;
@@ -730,9 +730,9 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             {
                 ModbusDataConvert DataConvert = new ModbusDataConvert();
                 
-                DataConvert.Add((ushort)1);
+                DataConvert.Add(PKM.MasterSelect);
 
-                modbusMaster.WriteMultipleRegisters(0x01,0xFFFF,DataConvert.Data);
+                modbusMaster.WriteMultipleRegisters(PKM.ModbusSlaveAddress,AKM.MasterSelectSlaveSerialRWAdr,DataConvert.Data);
                 return true;
             }
             catch(Exception ex)
@@ -758,9 +758,9 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             {
                 ModbusDataConvert DataConvert = new ModbusDataConvert();
                 
-                DataConvert.Add((ushort)0);
+                DataConvert.Add(PKM.SlaveSelect);
                 DataConvert.Add(slaveSerial);
-                modbusMaster.WriteMultipleRegisters(0x01,0xFFFF,DataConvert.Data);
+                modbusMaster.WriteMultipleRegisters(PKM.ModbusSlaveAddress,AKM.MasterSelectSlaveSerialRWAdr,DataConvert.Data);
                 return true;
 
             }
@@ -796,7 +796,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
         private bool ModbusWriteMultipleRegisters(ushort startAddress,ushort[] data)
         {
             // 0xFFFF is the channel-select register and is never a valid data address.
-            if(startAddress==0xFFFF)
+            if(startAddress==AKM.MasterSelectSlaveSerialRWAdr)
             {
                 SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ProgrammingError,LocalText.getLocalString("String6"));
                 errorList.Add(SoftError);
@@ -834,7 +834,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
 
         private ushort[] ModbusReadMultipleRegisters(ushort startAddress,ushort registerCount)
         {
-            if(startAddress== 0xFFFF)
+            if(startAddress== AKM.MasterSelectSlaveSerialRWAdr)
             {
                 SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ProgrammingError,LocalText.getLocalString("String6"));
                 errorList.Add(SoftError);
@@ -877,7 +877,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
         /// </summary>
         private ushort[] ReadMultipleRegistersConstAddress(ushort startAddress,ushort registerCount)
         {
-            if(startAddress== 0xFFFF)
+            if(startAddress== AKM.MasterSelectSlaveSerialRWAdr)
             {
                 SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ProgrammingError,LocalText.getLocalString("String10"));
                 errorList.Add(SoftError);
