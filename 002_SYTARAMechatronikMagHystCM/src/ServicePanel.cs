@@ -49,11 +49,11 @@ namespace SYTARA.Mechatronik.MagHyst.CM
         {
             InitializeComponent();
             km = KM;
-            ((Interfaces.ICommunicationModule)km).OnModuleChanged += new EventMessageEventHandler(OnModuleChanged);
-            ((Interfaces.ICommunicationModule)km).OnHardwareEvent += new EventMessageEventHandler(OnHardwareEvent);
-            ((Interfaces.ICommunicationModule)km).OnHardwareError += new ErrorEventHandler(OnHardwareErrorMessage);
-            ((Interfaces.IModule)km).OnError += new ErrorEventHandler(OnErrorMessage);
-            ((Interfaces.IModule)km).OnHint+=new EventMessageEventHandler(OnHint);
+            km.OnModuleChanged += new EventMessageEventHandler(OnModuleChanged);
+            km.OnHardwareEvent += new EventMessageEventHandler(OnHardwareEvent);
+            km.OnHardwareError += new ErrorEventHandler(OnHardwareErrorMessage);
+            km.OnError += new ErrorEventHandler(OnErrorMessage);
+            km.OnHint+=new EventMessageEventHandler(OnHint);
         }
         private void ServicePanel_Load(object sender, EventArgs e)
         {
@@ -85,16 +85,16 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             // OnHardwareError. Errors of any other type are dropped.
             if (e.Error is HardwareErrorMessage)
             {
-                OnHardwareErrorMessage(sender, new ErrorEventArgs((HardwareErrorMessage)e.Error));
+                OnHardwareErrorMessage(sender, new ErrorEventArgs(e.Error));
             }
             else if (e.Error is SoftwareErrorMessage)
             {
                 // Errors flagged as another type show their raw Typ. All others are cast to
                 // SoftwareErrorTyp so the enum name is shown.
-                if ((e.Error as SoftwareErrorMessage).IsOtherErrorTyp == true)
-                    listBoxError.Items.Insert(0, ((e.Error as SoftwareErrorMessage).Typ.ToString() + (e.Error as SoftwareErrorMessage).GeneralText + (e.Error as SoftwareErrorMessage).DebugText + LocalText.getLocalString("String19") + DateTime.Now.ToString()));
+                if (e.Error.IsOtherErrorTyp == true)
+                    listBoxError.Items.Insert(0, (e.Error.Typ.ToString() + e.Error.GeneralText + e.Error.DebugText + LocalText.getLocalString("String19") + DateTime.Now.ToString()));
                 else
-                    listBoxError.Items.Insert(0, (((SoftwareErrorTyp)(e.Error as SoftwareErrorMessage).Typ)).ToString() + (e.Error as SoftwareErrorMessage).GeneralText + (e.Error as SoftwareErrorMessage).DebugText + LocalText.getLocalString("String19") + DateTime.Now.ToString());
+                    listBoxError.Items.Insert(0, ((SoftwareErrorTyp)e.Error.Typ).ToString() + e.Error.GeneralText + e.Error.DebugText + LocalText.getLocalString("String19") + DateTime.Now.ToString());
             }
         }
         /// <summary>
@@ -135,7 +135,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
                     D.Add((float)numericUpDownData.Value);
                     break;
             }
-            ((Interfaces.ICommunicationModule)km).WriteDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, D.Data);
+            km.WriteDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, D.Data);
         }
 
         private void buttonRead_Click(object sender, EventArgs e)
@@ -150,23 +150,23 @@ namespace SYTARA.Mechatronik.MagHyst.CM
                     // 16-bit types read one register. 32-bit integers and Float read two registers
                     // starting at the address. Results are appended, so this list shows the oldest
                     // first, unlike the error and event lists.
-                    D.Data = ((Interfaces.ICommunicationModule)km).ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 1);
+                    D.Data = km.ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 1);
                     listBoxData.Items.Add(D.ToUInt16(0).ToString());
                     break;
                 case "SWord16":
-                    D.Data = ((Interfaces.ICommunicationModule)km).ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 1);
+                    D.Data = km.ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 1);
                     listBoxData.Items.Add(D.ToInt16(0).ToString());
                     break;
                 case "UWord32":
-                    D.Data = ((Interfaces.ICommunicationModule)km).ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 2);
+                    D.Data = km.ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 2);
                     listBoxData.Items.Add(D.ToUInt32(0).ToString());
                     break;
                 case "SWord32":
-                    D.Data = ((Interfaces.ICommunicationModule)km).ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 2);
+                    D.Data = km.ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 2);
                     listBoxData.Items.Add(D.ToInt32(0).ToString());
                     break;
                 case "Float":
-                    D.Data = ((Interfaces.ICommunicationModule)km).ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 2);
+                    D.Data = km.ReadDataBlock((uint)numericUpDownSeriel.Value, (ushort)numericUpDownAddress.Value, 2);
                     listBoxData.Items.Add(D.ToSingle(0).ToString());
                     break;
             }

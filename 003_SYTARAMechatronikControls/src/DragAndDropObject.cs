@@ -92,8 +92,8 @@ namespace SYTARA.Mechatronik.Controls
 			// These key names must match the ones written in GetObjectData.
 			applicationID = (int)     info.GetValue("applicationID", typeof(int));
 			chartID       = (Guid)    info.GetValue("chartID", typeof(Guid));
-			series        = (object)  info.GetValue("series", typeof(object));
-			originalData  = (object)  info.GetValue("originalData", typeof(object));
+			series        = info.GetValue("series", typeof(object));
+			originalData  = info.GetValue("originalData", typeof(object));
 			description   = (string)  info.GetValue("description", typeof(string));
 		}
 

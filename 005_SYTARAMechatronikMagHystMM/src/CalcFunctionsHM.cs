@@ -353,7 +353,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         // for testing purposes we calculate results with custom value of ADC_UOUT (ADC_UOUT isn't mixed with other Values)
         public double CalcADC_UOUT(ushort ADC_Value, double offsetADC_UOUT)
         {
-            return ((double)(ADC_Value - offsetADC_UOUT) * offset.Factor_ADC_UOUT); // 65.11 V/65536
+            return ((ADC_Value - offsetADC_UOUT) * offset.Factor_ADC_UOUT); // 65.11 V/65536
         }
         public double CalcADC_USEK(ushort ADC_Value)
         {
@@ -362,7 +362,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         // for testing purposes we calculate results with custom value of ADC_USEK ( ADC_USEK isn't mixed with other Values)
         public double CalcADC_USEK(ushort ADC_Value, double customOffsetValue)
         {
-            return ((double)(ADC_Value - customOffsetValue) * offset.Factor_ADC_USEK); // 10.24 V/32768
+            return ((ADC_Value - customOffsetValue) * offset.Factor_ADC_USEK); // 10.24 V/32768
         }
         public double CalcADC_UPRIM(ushort ADC_Value, ushort DAC_bridge_balancing)
         {
@@ -373,7 +373,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         // for testing purposes we calculate results with custom value of ADC_UPRIM (ADC_UPRIM isn't mixed with other Values)
         public double CalcADC_UPRIM(ushort ADC_Value, double offsetUprim)
         {
-            return ((double)(ADC_Value - offsetUprim) * Offset.Factor_ADC_UPRIM); // 32.768 V/32768
+            return ((ADC_Value - offsetUprim) * Offset.Factor_ADC_UPRIM); // 32.768 V/32768
         }
         public double CalcADC_HallVoltage(ushort ADC_Value)
         {
@@ -394,7 +394,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         {
             // Sign is inverted: codes above offsetValue give a negative voltage. Example: offset
             // 1000, code 0 gives 1000 × 76.3 µV ≈ 0.0763 V.
-            return ((double)offsetValue - ADC_Value) * this.adc_V_per_Bit;
+            return (offsetValue - ADC_Value) * this.adc_V_per_Bit;
         }
         public double CalcADC_I(ushort DAC_A_Value, ushort ADC_Value)
         {

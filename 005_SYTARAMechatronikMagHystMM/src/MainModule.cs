@@ -426,18 +426,18 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             m.Add((Int16)parameter.Offset.Offset_RK_I);
 
             // Abfrage und Konvertierung, konvertiert zu Single/32bit
-            m.Add((float)parameter.Offset.Factor_ADC_UOUT);
-            m.Add((float)parameter.Offset.Factor_ADC_USEK);
-            m.Add((float)parameter.Offset.Factor_ADC_UPRIM);
-            m.Add((float)parameter.Offset.Factor_ADC_I);
-            m.Add((float)parameter.Offset.Factor_ADC_HALL);
-            m.Add((float)parameter.Offset.Factor_ADC_IN1);
-            m.Add((float)parameter.Offset.Factor_ADC_GND);
+            m.Add(parameter.Offset.Factor_ADC_UOUT);
+            m.Add(parameter.Offset.Factor_ADC_USEK);
+            m.Add(parameter.Offset.Factor_ADC_UPRIM);
+            m.Add(parameter.Offset.Factor_ADC_I);
+            m.Add(parameter.Offset.Factor_ADC_HALL);
+            m.Add(parameter.Offset.Factor_ADC_IN1);
+            m.Add(parameter.Offset.Factor_ADC_GND);
 
-            m.Add((float)parameter.Offset.Factor_RK_UOUT);
-            m.Add((float)parameter.Offset.Factor_RK_USEK);
-            m.Add((float)parameter.Offset.Factor_RK_UPRIM);
-            m.Add((float)parameter.Offset.Factor_RK_I);
+            m.Add(parameter.Offset.Factor_RK_UOUT);
+            m.Add(parameter.Offset.Factor_RK_USEK);
+            m.Add(parameter.Offset.Factor_RK_UPRIM);
+            m.Add(parameter.Offset.Factor_RK_I);
 
             // 36 Register beschreiben
             km.WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.OFFSET_ADC_UOUT, m.Data);
@@ -1140,7 +1140,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 // they are dropped here.
                 if (m.ToUInt16(0) == 1)
                 {
-                    switch ((ErrorMessageHM)((HardwareErrorMessage)e.Error).Typ)
+                    switch ((ErrorMessageHM)e.Error.Typ)
                     {
                         case ErrorMessageHM.GE_CURRENT_CHECK:
                             text = LocalText.getLocalString("String55");
@@ -1187,7 +1187,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 }
 
                 // Einfügen des Hardwaretextes in das Errorobjekt
-                    if (text != "") ((ErrorMessage)((HardwareErrorMessage)e.Error)).DebugText = text;
+                    if (text != "") e.Error.DebugText = text;
                     if (onError != null) onError(this, e);
                 }
             }

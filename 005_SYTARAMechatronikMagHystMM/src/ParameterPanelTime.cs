@@ -1071,22 +1071,22 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
                 if (fmm_mode == 2)
                 {
-                    switch ((e.Error as HardwareErrorMessage).Typ)
+                    switch (e.Error.Typ)
                     {
-                        case (int)ErrorMessageHM.GE_CURRENT_CHECK: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String55"); break;
-                        case (int)ErrorMessageHM.GE_MAX_CURRENT_TO_HIGH: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String56"); break;
-                        case (int)ErrorMessageHM.GE_MIN_CURRENT_TO_HIGH: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String57"); break;
-                        case (int)ErrorMessageHM.GE_MEASUREMENT_TOO_LONG: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String58"); break;
-                        case (int)ErrorMessageHM.GE_OFFSET_U: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String59"); break;
-                        case (int)ErrorMessageHM.GE_SEK_VOLTAGE_TO_HIGH: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String60"); break;
-                        case (int)ErrorMessageHM.GE_WRITE_FLASH: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String61"); break;
-                        case (int)ErrorMessageHM.GE_MIN_CURRENT_NOT_REACHED: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String62"); break;
-                        case (int)ErrorMessageHM.GE_MAX_CURRENT_NOT_REACHED: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String63"); break;
-                        case (int)ErrorMessageHM.GE_TIMER: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String64"); break;
-                        case (int)ErrorMessageHM.GE_SRAM: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String65"); break;
-                        case (int)ErrorMessageHM.GE_TEMPERATURE_TOO_HIGH: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String66"); break;
-                        case (int)ErrorMessageHM.GE_POWER_LIMIT: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String214"); break;
-                        case (int)ErrorMessageHM.GE_ENERGY_LIMIT: (e.Error as HardwareErrorMessage).DebugText = LocalText.getLocalString("String215"); break;
+                        case (int)ErrorMessageHM.GE_CURRENT_CHECK: e.Error.DebugText = LocalText.getLocalString("String55"); break;
+                        case (int)ErrorMessageHM.GE_MAX_CURRENT_TO_HIGH: e.Error.DebugText = LocalText.getLocalString("String56"); break;
+                        case (int)ErrorMessageHM.GE_MIN_CURRENT_TO_HIGH: e.Error.DebugText = LocalText.getLocalString("String57"); break;
+                        case (int)ErrorMessageHM.GE_MEASUREMENT_TOO_LONG: e.Error.DebugText = LocalText.getLocalString("String58"); break;
+                        case (int)ErrorMessageHM.GE_OFFSET_U: e.Error.DebugText = LocalText.getLocalString("String59"); break;
+                        case (int)ErrorMessageHM.GE_SEK_VOLTAGE_TO_HIGH: e.Error.DebugText = LocalText.getLocalString("String60"); break;
+                        case (int)ErrorMessageHM.GE_WRITE_FLASH: e.Error.DebugText = LocalText.getLocalString("String61"); break;
+                        case (int)ErrorMessageHM.GE_MIN_CURRENT_NOT_REACHED: e.Error.DebugText = LocalText.getLocalString("String62"); break;
+                        case (int)ErrorMessageHM.GE_MAX_CURRENT_NOT_REACHED: e.Error.DebugText = LocalText.getLocalString("String63"); break;
+                        case (int)ErrorMessageHM.GE_TIMER: e.Error.DebugText = LocalText.getLocalString("String64"); break;
+                        case (int)ErrorMessageHM.GE_SRAM: e.Error.DebugText = LocalText.getLocalString("String65"); break;
+                        case (int)ErrorMessageHM.GE_TEMPERATURE_TOO_HIGH: e.Error.DebugText = LocalText.getLocalString("String66"); break;
+                        case (int)ErrorMessageHM.GE_POWER_LIMIT: e.Error.DebugText = LocalText.getLocalString("String214"); break;
+                        case (int)ErrorMessageHM.GE_ENERGY_LIMIT: e.Error.DebugText = LocalText.getLocalString("String215"); break;
                     }
                     if (onError != null)
                         onError(this, e);
@@ -2624,7 +2624,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         /// </summary>
         public double FluxVoltage(double current)//Flussdichte
         {
-            double d = N * U_T * Math.Log((double)(current / I_s));
+            double d = N * U_T * Math.Log(current / I_s);
             if (Double.IsNaN(d))
                 return 0;
             else

@@ -133,7 +133,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			userSettings.LoadData();
 			try
 			{
-				return (float)(((rm * calcFunctions.R9_LE) / calcFunctions.R10_LE * calcFunctions.DAC_Res / (double)dac_b_Value) - rm - (Convert.ToDouble(((Hashtable)userSettings)["InternalResistance"].ToString()) / 1000));
+				return (float)(((rm * calcFunctions.R9_LE) / calcFunctions.R10_LE * calcFunctions.DAC_Res / (double)dac_b_Value) - rm - (Convert.ToDouble(userSettings["InternalResistance"].ToString()) / 1000));
 			}
 			catch(Exception e)
 			{
@@ -153,7 +153,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 		public ushort CalcDAC_bridge_balancingByRi(double ri)
 		{
 			userSettings.LoadData();
-			double result = ((rm / (rm + ri + (Convert.ToDouble(((Hashtable)userSettings)["InternalResistance"].ToString()) / 1000))) * calcFunctions.R9_LE / calcFunctions.R10_LE) * calcFunctions.DAC_Res;
+			double result = ((rm / (rm + ri + (Convert.ToDouble(userSettings["InternalResistance"].ToString()) / 1000))) * calcFunctions.R9_LE / calcFunctions.R10_LE) * calcFunctions.DAC_Res;
 			if(result < 0)
 			{
 				return 0;
@@ -1085,8 +1085,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 					fluxDensityValueGKu = 0;
 					fieldStrengthValueGKu = 0;
 				}
-				MaxFluxDensity = (double)(fluxDensityValueGKo - fluxDensityValueGKu) / 2;
-				MaxFieldStrength = (double)(fieldStrengthValueGKo - fieldStrengthValueGKu) / 2;
+				MaxFluxDensity = (fluxDensityValueGKo - fluxDensityValueGKu) / 2;
+				MaxFieldStrength = (fieldStrengthValueGKo - fieldStrengthValueGKu) / 2;
 				// Polarisation J = B - mu0 * H, with mu0 = 4*pi*1e-7.
 				MaxMagneticPolarisation = MaxFluxDensity - MaxFieldStrength * 4 * Math.PI * 1e-7;
 			}
@@ -2165,7 +2165,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 			parameterDialog.ReadOnly(ReadOnly);
 			// The GUI is loaded from the parameters only when the main module hardware check
 			// reports true.
-			if(((MainModule)hm).CheckHardwareMainModule == true)
+			if(hm.CheckHardwareMainModule == true)
 			{
 				parameterDialog.SetParametersToGUI();
 			}

@@ -99,7 +99,7 @@ namespace SYTARA.Mechatronik.MagHyst.PM
             // Each getter refreshes the cached parameters, and only the first entry is read; null
             // yields "" or 0.
             paramNM = KM.GetModuleParam(moduleTypNumber);
-            if (paramNM != null) s = (string)paramNM[0].ModuleVersionSW; else s = "";
+            if (paramNM != null) s = paramNM[0].ModuleVersionSW; else s = "";
 
             return s;
         }
@@ -109,7 +109,7 @@ namespace SYTARA.Mechatronik.MagHyst.PM
             string s;
 
             paramNM = KM.GetModuleParam(moduleTypNumber);
-            if (paramNM != null) s = (string)paramNM[0].ModuleVersionHW; else s = "";
+            if (paramNM != null) s = paramNM[0].ModuleVersionHW; else s = "";
 
             return s;
         }
@@ -119,7 +119,7 @@ namespace SYTARA.Mechatronik.MagHyst.PM
             string s;
 
             paramNM = KM.GetModuleParam(moduleTypNumber);
-            if (paramNM != null) s = (string)paramNM[0].ModuleName; else s = "";
+            if (paramNM != null) s = paramNM[0].ModuleName; else s = "";
 
             return s;
         }
@@ -129,7 +129,7 @@ namespace SYTARA.Mechatronik.MagHyst.PM
             string s;
 
             paramNM = KM.GetModuleParam(moduleTypNumber);
-            if (paramNM != null) s = (string)paramNM[0].ModuleDescription; else s = "";
+            if (paramNM != null) s = paramNM[0].ModuleDescription; else s = "";
 
             return s;
         }
@@ -144,7 +144,7 @@ namespace SYTARA.Mechatronik.MagHyst.PM
             uint s;
 
             paramNM = KM.GetModuleParam(moduleTypNumber);
-            if (paramNM != null) s = (uint)paramNM[0].SerialNumber; else s = 0;
+            if (paramNM != null) s = paramNM[0].SerialNumber; else s = 0;
 
             return s;
         }
