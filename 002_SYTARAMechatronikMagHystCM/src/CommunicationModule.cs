@@ -737,8 +737,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             }
             catch(Exception ex)
             {
-                string str = LocalText.getLocalString("String3");
-                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,str,ex);
+                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,LocalText.getLocalString("String3"),ex);
                 errorList.Add(SoftError);
                 if(onError!=null)
                     onError(this,new ErrorEventArgs(SoftError));
@@ -822,8 +821,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             }
             catch(Exception ex)
             {
-                string str = LocalText.getLocalString("String8");
-                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,str,ex);
+                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,LocalText.getLocalString("String8"),ex);
                 errorList.Add(SoftError);
                 if(onError!=null)
                     onError(this,new ErrorEventArgs(SoftError));
@@ -860,8 +858,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             }
             catch(Exception ex)
             {
-                string str = LocalText.getLocalString("String9");
-                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,str,ex);
+                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,LocalText.getLocalString("String9"),ex);
                 errorList.Add(SoftError);
                 if(onError!=null)
                     onError(this,new ErrorEventArgs(SoftError));
@@ -915,8 +912,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
                 // returned.
                 if(registerCount != DataConvert.Data.Length)
                 {
-                    string str = LocalText.getLocalString("String11");
-                    SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,str);
+                    SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,LocalText.getLocalString("String11"));
                     errorList.Add(SoftError);
                     if(onError!=null)
                         onError(this,new ErrorEventArgs(SoftError));
@@ -926,8 +922,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             }
             catch(Exception ex)
             {
-                string str = LocalText.getLocalString("String12");
-                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,str,ex);
+                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,LocalText.getLocalString("String12"),ex);
                 errorList.Add(SoftError);
                 if(onError!=null)
                     onError(this,new ErrorEventArgs(SoftError));
@@ -990,8 +985,7 @@ namespace SYTARA.Mechatronik.MagHyst.CM
             }
             catch(Exception ex)
             {
-                string str = LocalText.getLocalString("String13");
-                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,str,ex);
+                SoftwareErrorMessage SoftError = new SoftwareErrorMessage(SoftwareErrorTyp.ModbusError,LocalText.getLocalString("String13"),ex);
                 errorList.Add(SoftError);
                 if(onError!=null)
                     onError(this,new ErrorEventArgs(SoftError));

@@ -660,8 +660,7 @@ namespace SYTARA.Mechatronik.Controls
 						}
 						else
 						{
-							Color c = new Color ();
-							c = RandomColor (); // gebe eine zufällige Farbe wenn alle vordefiniert sind
+							Color c = RandomColor (); // gebe eine zufällige Farbe wenn alle vordefiniert sind
 							s.BorderStyle.Color = c;
 							s.FillStyle = new NColorFillStyle (c);
 						}
@@ -1072,8 +1071,7 @@ namespace SYTARA.Mechatronik.Controls
 				this.OnBeforeChildDialog(this);
 
 			//Add the series properties element into the property form and show it
-			ChartPropertiesWrapper chartPropertiesWrapper = new ChartPropertiesWrapper (nChartControl);
-			this.propertyForm.PropertyWrapper = chartPropertiesWrapper;
+			this.propertyForm.PropertyWrapper = new ChartPropertiesWrapper (nChartControl);
 			this.propertyForm.ShowDialog ();
 	
 			if(this.OnAfterChildDialog != null)
@@ -1142,8 +1140,7 @@ namespace SYTARA.Mechatronik.Controls
 				this.OnBeforeChildDialog(this);
 			
 			//Add the series properties element into the property form and show it
-			LabelPropertiesWrapper labelPropertiesWrapper  = new LabelPropertiesWrapper (this.Header);
-			this.propertyForm.PropertyWrapper = labelPropertiesWrapper;
+			this.propertyForm.PropertyWrapper = new LabelPropertiesWrapper (this.Header);
 			                 
 			this.propertyForm.ShowDialog ();
 

@@ -568,9 +568,8 @@ public partial class MessageControl : UserControl, IMessageService, INotifyPrope
 
 
             stringToClipboard += "********************************\r\n";
-            enumMessageTypes enums = (enumMessageTypes)item.ImageIndex;
 
-            stringToClipboard += enums.ToString() + "\r\n";
+            stringToClipboard += ((enumMessageTypes)item.ImageIndex).ToString() + "\r\n";
 
             stringToClipboard += item.SubItems[1].Text + "\r\n";
             stringToClipboard += item.SubItems[2].Text + "\r\n";

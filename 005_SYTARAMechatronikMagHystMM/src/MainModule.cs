@@ -162,11 +162,9 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         {
             get
             {
-                string h;
                 if (paramHM == null)
                 {
-                    h = LocalText.getLocalString("String5");
-                    SoftwareErrorMessage errSW = new SoftwareErrorMessage(SoftwareErrorTyp.notInitialized, h);
+                    SoftwareErrorMessage errSW = new SoftwareErrorMessage(SoftwareErrorTyp.notInitialized, LocalText.getLocalString("String5"));
                     if (onError != null) onError(this, new ErrorEventArgs(errSW));
                     return (false);
                 }
@@ -701,11 +699,9 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                         }
 
                         // Zeitintervalle für Messpunkt rechnen und setzen
-                        ushort tempInterval;
                         // SamplingTime is in seconds and the register takes microseconds: 0.00025
                         // s becomes 250. The ushort cast wraps values above 65535 µs.
-                        tempInterval = (ushort)(parameter.SamplingTime * 1000000);
-                        m.Add(tempInterval);
+                        m.Add((ushort)(parameter.SamplingTime * 1000000));
 
                         km.WriteDataBlock(paramHM[0].SerialNumber, (ushort)MemoryAddressHM.TIME_STEP_us, m.Data);
                         m.Clear();

@@ -399,8 +399,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             // The sampling time is sent in whole microseconds, and the cast truncates. Example:
             // 0.1 ms in the box is Dt 0.0001 s, which is sent as 100. The box maximum of 4 ms is
             // 4000, which fits a ushort.
-            ushort dac_dt = (ushort)(Dt * 1E6);
-            dataConvert.Add(dac_dt);
+            dataConvert.Add((ushort)(Dt * 1E6));
             (km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,
                 (ushort)MemoryAddressHM.TIME_STEP_us, dataConvert.Data);
             dataConvert.Clear();
@@ -454,10 +453,9 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             //Serie Aktiv --> Openlinie Programmierung
             if (seriesUsed == true)
             {
-                string[] MultiSRMTextBoxLines = MultiSRMTextBox.Lines;
-                foreach (string lines in MultiSRMTextBoxLines)
+                foreach (string line in MultiSRMTextBox.Lines)
                 {
-                    if (lines.Trim().Length > 0)
+                    if (line.Trim().Length > 0)
                     {
                         // '+', '@' and ';' are interchangeable separators in a series line. Two
                         // fields, "value;ms", or four fields with "R" as the third, give an
@@ -466,7 +464,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                         // segment with channel word 3; anything else sets a voltage segment. The
                         // duration in ms becomes round(ms / 1000 / Dt) points. Example: "I;0.5;20"
                         // with Dt 0.00005 s gives 400 points.
-                        string[] sections = lines.Split(new char[] { '+', '@', ';' });
+                        string[] sections = line.Split(new char[] { '+', '@', ';' });
                         try
                         {
                             if (sections.Length == 2 || (sections.Length == 4 && sections[2].ToString() == "R"))
@@ -522,7 +520,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                             // curves already written by a line that failed partway.
                             IMessageService m = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
                             if (m != null)
-                                m.Add(enumMessageTypes.Error, "Segmentdefinition nicht gültig! Zeile: " + lines, "", "");
+                                m.Add(enumMessageTypes.Error, "Segmentdefinition nicht gültig! Zeile: " + line, "", "");
                         }
                     }
                 }
@@ -585,12 +583,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             bool isValid = true;
             if (seriesUsed == true)
             {
-                string[] MultiSRMTextBoxLines = MultiSRMTextBox.Lines;
-                foreach (string lines in MultiSRMTextBoxLines)
+                foreach (string line in MultiSRMTextBox.Lines)
                 {
-                    if (lines.Trim().Length > 0)
+                    if (line.Trim().Length > 0)
                     {
-                        string[] sections = lines.Split(new char[] { '+', '@', ';' });
+                        string[] sections = line.Split(new char[] { '+', '@', ';' });
                         try
                         {
                             if (sections.Length == 2 || (sections.Length == 4 && sections[2].ToString() == "R"))
@@ -613,7 +610,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                             isValid = false;
                             IMessageService m = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
                             if (m != null)
-                                m.Add(enumMessageTypes.Error, "Segmentdefinition nicht gültig! Zeile: " + lines, "", "");
+                                m.Add(enumMessageTypes.Error, "Segmentdefinition nicht gültig! Zeile: " + line, "", "");
                         }
                     }
                 }
@@ -643,10 +640,9 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             {
                 if (paramHM == null)
                 {
-                    string ErrorText = LocalText.getLocalString("String101");
-                    SoftwareErrorMessage ErrorMessage = new SoftwareErrorMessage(SoftwareErrorTyp.ErrorModuleNotFound, ErrorText);
+                    SoftwareErrorMessage error = new SoftwareErrorMessage(SoftwareErrorTyp.ErrorModuleNotFound, LocalText.getLocalString("String101"));
                     if (onError != null)
-                        onError(this, new ErrorEventArgs(ErrorMessage));
+                        onError(this, new ErrorEventArgs(error));
                     return false;
                 }
                 return true;
@@ -2371,8 +2367,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
 			ModbusDataConvert dataConvert = new ModbusDataConvert() ;
 
-			ushort dac_dt = (ushort)(Dt * 1E6);
-			dataConvert.Add(dac_dt);
+			dataConvert.Add((ushort)(Dt * 1E6));
 			(km as ICommunicationModule).WriteDataBlock(paramHM[0].SerialNumber,
 				(ushort)MemoryAddressHM.TIME_STEP_us, dataConvert.Data);
 			dataConvert.Clear();
