@@ -612,17 +612,17 @@ namespace SYTARA.Mechatronik.MagHyst.CM
         /// </summary>
         private bool WaitForReady()
         {
-            byte TryCunter = 5;
+            byte tryCounter = 5;
             do
             {
                 if(!ReadReadyStatus())
                     return false;
 
-                TryCunter-- ;
+                tryCounter-- ;
                 if(hardwareStateMachine != KMHardwareStatemachineTyp.M_READY)
                     System.Threading.Thread.Sleep(100);
             }
-            while(hardwareStateMachine != KMHardwareStatemachineTyp.M_READY && TryCunter>0);
+            while(hardwareStateMachine != KMHardwareStatemachineTyp.M_READY && tryCounter>0);
             
             if(hardwareStateMachine != KMHardwareStatemachineTyp.M_READY)
                 return false;

@@ -272,18 +272,18 @@ namespace SYTARA.Mechatronik.Controls
 			{
 				// Links rectangle zooming to the primary X and Y axes. Zooming out does not reset
 				// the axes, and the aspect ratio is not kept.
-				NRangeSelection con = new NRangeSelection ();
-				Chart.RangeSelections.Add (con);
+				NRangeSelection rangeSelection = new NRangeSelection ();
+				Chart.RangeSelections.Add (rangeSelection);
 				// Set range selection properties
 				{
-					con.MinHorizontalPageSize = 0;
-					con.MinVerticalPageSize = 0;
-					con.ZoomOutResetsAxis = false;
-					con.HorizontalAxisId = (int)StandardAxis.PrimaryX;
-					con.VerticalAxisId = (int)StandardAxis.PrimaryY;
-					con.PreserveAspectRatio = false;
-					con.HorizontalValueSnapper = null;
-					con.VerticalValueSnapper = null;
+					rangeSelection.MinHorizontalPageSize = 0;
+					rangeSelection.MinVerticalPageSize = 0;
+					rangeSelection.ZoomOutResetsAxis = false;
+					rangeSelection.HorizontalAxisId = (int)StandardAxis.PrimaryX;
+					rangeSelection.VerticalAxisId = (int)StandardAxis.PrimaryY;
+					rangeSelection.PreserveAspectRatio = false;
+					rangeSelection.HorizontalValueSnapper = null;
+					rangeSelection.VerticalValueSnapper = null;
 				}
 			}
 			

@@ -354,8 +354,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                         // Prüfung ob Defaultwerte geschrieben werden müssen
             if (ofs.OffsetError())
             {
-                IMessageService i = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
-                if (i != null) i.Add(enumMessageTypes.Information, LocalText.getLocalString("String6"), LocalText.getLocalString("String7"), DateTime.Now.ToString());
+                IMessageService messageService = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
+                if (messageService != null) messageService.Add(enumMessageTypes.Information, LocalText.getLocalString("String6"), LocalText.getLocalString("String7"), DateTime.Now.ToString());
 
                 string[] commandLineArgs = Environment.GetCommandLineArgs();
                 foreach(string args in commandLineArgs)
@@ -550,8 +550,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
         {
             if (!CheckHardwareMainModule)
             {
-                IMessageService i = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
-                if (i != null) i.Add(enumMessageTypes.Information, LocalText.getLocalString("String8"), "", DateTime.Now.ToString());
+                IMessageService messageService = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
+                if (messageService != null) messageService.Add(enumMessageTypes.Information, LocalText.getLocalString("String8"), "", DateTime.Now.ToString());
                 return;
             }
             else

@@ -491,11 +491,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             //backcolor
             SetdefaultBackColors();
 
-            ParameterError prameters = parameter.CheckParameters();
+            ParameterError parameterErrors = parameter.CheckParameters();
 
             if (createErrorMessage)
             {
-                ParameterErrorMessage(prameters);
+                ParameterErrorMessage(parameterErrors);
             }
 
             // Runs after CheckParameters, so the error flags refer to the values as entered rather
@@ -553,14 +553,14 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                         // A range error on I_min or I_max disables resistance measurement only
                         // while the custom reference current is off. With a custom current the
                         // boxes are still coloured, but the button stays usable.
-                        if ((int)(prameters & (ParameterError.minImin)) != 0 || (int)(prameters & (ParameterError.maxImin)) != 0)
+                        if ((int)(parameterErrors & (ParameterError.minImin)) != 0 || (int)(parameterErrors & (ParameterError.maxImin)) != 0)
                         {
                             this.numericUpDownImin.BackColor = warningColor;
                             if (this.customRefCurrentCheckBox.Checked == false)
                                 Resistance_measure_on_1 = false;
                         }
                         Resistance_measure_on_2 = true;
-                        if ((int)(prameters & (ParameterError.minImax)) != 0 || (int)(prameters & (ParameterError.maxImax)) != 0)
+                        if ((int)(parameterErrors & (ParameterError.minImax)) != 0 || (int)(parameterErrors & (ParameterError.maxImax)) != 0)
                         {
                             this.numericUpDownImax.BackColor = this.warningColor;
                             if (this.customRefCurrentCheckBox.Checked == false)
@@ -579,20 +579,20 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 catch { }
             }
 
-            if (((int)(prameters & ParameterError.min_dPsi_dt) != 0) || ((int)(prameters & ParameterError.max_dPsi_dt) != 0))
+            if (((int)(parameterErrors & ParameterError.min_dPsi_dt) != 0) || ((int)(parameterErrors & ParameterError.max_dPsi_dt) != 0))
                 this.numericUpDown_dPsi_dt.BackColor = this.errorColor;
 
-            if (((int)(prameters & ParameterError.min_bridge) != 0) || ((int)(prameters & ParameterError.max_bridge) != 0))
+            if (((int)(parameterErrors & ParameterError.min_bridge) != 0) || ((int)(parameterErrors & ParameterError.max_bridge) != 0))
                 this.numericUpDown_Bridge.BackColor = this.errorColor;
 
             // The DAC value is parsed from its text, so a value outside 0..65535 throws here.
-            ushort tmp = Convert.ToUInt16(hm.BridgeBalancing.ToString());
+            ushort bridgeDac = Convert.ToUInt16(hm.BridgeBalancing.ToString());
             // Compares the DAC against limit (1024 unless --reslimit is given). With 1024, values
             // up to 819 (below 819.2) get the error colour and 820..1023 the warning colour. This
             // overrides the colour set just above.
-            if (tmp < limit)
+            if (bridgeDac < limit)
             {
-                if (tmp < limit * 0.8)
+                if (bridgeDac < limit * 0.8)
                     numericUpDown_Bridge.BackColor = errorColor;
                 else
                     numericUpDown_Bridge.BackColor = warningColor;
@@ -629,7 +629,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
             // Only errors reported by CheckParameters make this false. The warning colours set
             // here do not affect the result.
-            return prameters == ParameterError.noError;
+            return parameterErrors == ParameterError.noError;
         }
 
         /// <summary>
@@ -641,24 +641,24 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             //backcolor
             SetDefaultGeometryBackColors();
 
-            ParameterError prameters = parameter.CheckParameters();
+            ParameterError parameterErrors = parameter.CheckParameters();
 
             if (createErrorMessage)
             {
-                ParameterErrorMessage(prameters);
+                ParameterErrorMessage(parameterErrors);
             }
 
             // Geometry errors are shown only for connections that show geometry. The primary
             // connection hides these boxes.
             if (this.radioButtonAMess.Checked || this.radioButtonASek.Checked || this.radioButtonAMess2.Checked)
             {
-                if (((int)(prameters & ParameterError.minDA) != 0) || ((int)(prameters & ParameterError.DI_larger_DA) != 0))
+                if (((int)(parameterErrors & ParameterError.minDA) != 0) || ((int)(parameterErrors & ParameterError.DI_larger_DA) != 0))
                     this.numericUpDownDA.BackColor = this.errorColor;
 
-                if (((int)(prameters & ParameterError.minDI) != 0) || ((int)(prameters & ParameterError.DI_larger_DA) != 0))
+                if (((int)(parameterErrors & ParameterError.minDI) != 0) || ((int)(parameterErrors & ParameterError.DI_larger_DA) != 0))
                     this.numericUpDownDI.BackColor = this.errorColor;
 
-                if (((int)(prameters & ParameterError.minH) != 0))
+                if (((int)(parameterErrors & ParameterError.minH) != 0))
                     this.numericUpDownH.BackColor = this.errorColor;
 
             }
@@ -676,7 +676,7 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             }
 
             // Returns the overall parameter result, not only the geometry part.
-            return prameters == ParameterError.noError;
+            return parameterErrors == ParameterError.noError;
         }
 
         private void CheckSamplingTime()

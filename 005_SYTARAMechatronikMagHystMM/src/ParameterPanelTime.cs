@@ -864,8 +864,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
             if (calcFunctions.Offset.OffsetError())
             {
-                IMessageService e = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService ;
-                if (e != null) e.Add(enumMessageTypes.Warning, LocalText.getLocalString("String102"), "", DateTime.Now.ToString());
+                IMessageService messageService = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService ;
+                if (messageService != null) messageService.Add(enumMessageTypes.Warning, LocalText.getLocalString("String102"), "", DateTime.Now.ToString());
                 // Admin mode replaces faulty offsets with defaults after the warning. Otherwise
                 // the values read are kept.
                 if (adminMode)
@@ -1173,14 +1173,14 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
 	        SetGuiToParameter();
             
-            MainModule mmm = ObjectFactory.CreateInstance(typeof(MainModule), "MainModule") as MainModule;
-            if (mmm != null)
-                if (mmm.Relais_closed == true)
-		            mmm.DisconnectOutput();
+            MainModule mainModule = ObjectFactory.CreateInstance(typeof(MainModule), "MainModule") as MainModule;
+            if (mainModule != null)
+                if (mainModule.Relais_closed == true)
+		            mainModule.DisconnectOutput();
 
-            IStatusbarService w = ObjectFactory.CreateInstance(typeof(IStatusbarService), "IStatusbarService") as IStatusbarService ;
-            if (w != null)
-	            w.WaitingBarEndWaiting();
+            IStatusbarService statusbarService = ObjectFactory.CreateInstance(typeof(IStatusbarService), "IStatusbarService") as IStatusbarService ;
+            if (statusbarService != null)
+	            statusbarService.WaitingBarEndWaiting();
 
 	        degaussingProbeFlag = (ushort)0;
 	        checkProbeFlag = 0;
@@ -1209,8 +1209,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             if (fmm_mode != 2)
                 return;
 
-            IStatusbarService w = ObjectFactory.CreateInstance(typeof(IStatusbarService), "IStatusbarService") as IStatusbarService ;
-            IMessageService e = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService ;
+            IStatusbarService statusbarService = ObjectFactory.CreateInstance(typeof(IStatusbarService), "IStatusbarService") as IStatusbarService ;
+            IMessageService messageService = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService ;
 
             chartData.Clear();
 
@@ -1243,12 +1243,12 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 // warning, and the flux computation only sees the curves that were read.
                 if (iCurve > 50)
                 {
-                    e.Add(enumMessageTypes.Warning, LocalText.getLocalString("String217"), "", "");
+                    messageService.Add(enumMessageTypes.Warning, LocalText.getLocalString("String217"), "", "");
                     break ;
                 }
-                if (w != null)
+                if (statusbarService != null)
                 {
-                    w.ProgressBarText(LocalText.getLocalString("String104") + ": " + (iCurve+1).ToString() + "/" + this.curveNumbers.ToString());
+                    statusbarService.ProgressBarText(LocalText.getLocalString("String104") + ": " + (iCurve+1).ToString() + "/" + this.curveNumbers.ToString());
                 }
                 dataConvert.Clear();
                 // The curve index is written to register 107 to select the curve. Register 1006
@@ -1442,10 +1442,10 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                     measureCounter++;
                 }
 
-                if (w != null)
+                if (statusbarService != null)
                 {
                     if (iCurve == 0 || iCurve > 50 || iCurve == curveNumbers)
-                        w.ProgressBarValue(100);
+                        statusbarService.ProgressBarValue(100);
                 }
             }
             //Berechnung Flussdichte
@@ -1513,11 +1513,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 waitForOffsetAdjustment = false;
 
                 //anzeige der Messergebnisse im Meldungsfenster
-                if (e != null)
+                if (messageService != null)
                 {
                     if (adminMode)
                     {
-                        string e_text;
+                        string messageText;
                         // The first report in admin mode, or any report while a stored old value
                         // is zero, shows absolute offsets only. Later reports add the change
                         // against the previous run in per mille, ((new / old) − 1) × 1000.
@@ -1527,11 +1527,11 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                             // Without a U prim result, the USEK offset fills the three primary
                             // slots of the message text.
                             if (offsetUprim != 0)
-                                e_text = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUprim.ToString("0.##"), offsetUprim_V1.ToString("0.##"), offsetUprim_V256.ToString("0.##"));
+                                messageText = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUprim.ToString("0.##"), offsetUprim_V1.ToString("0.##"), offsetUprim_V256.ToString("0.##"));
                             else
-                                e_text = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"));
+                                messageText = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"));
 
-                            e.Add(enumMessageTypes.Information, e_text, "", "");
+                            messageService.Add(enumMessageTypes.Information, messageText, "", "");
 
                             old_offsetI = offsetI;
                             old_offsetUout = offsetUout;
@@ -1550,13 +1550,13 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                             double t_offsetUout = ((offsetUout / old_offsetUout) - 1) * 1000;
 
                             if ((ushort)offsetUprim != 0)
-                                e_text = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUprim.ToString("0.##"), offsetUprim_V1.ToString("0.##"), offsetUprim_V256.ToString("0.##"))
+                                messageText = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUprim.ToString("0.##"), offsetUprim_V1.ToString("0.##"), offsetUprim_V256.ToString("0.##"))
                                     + " \r\n" + string.Format(LocalText.getLocalString("String108"), t_offsetUout.ToString("0.###"), t_offsetI.ToString("0.###"), t_offsetUprim.ToString("0.###"), t_offsetUprim_V1.ToString("0.###"), t_offsetUprim_V256.ToString("0.###"));
                             else
-                                e_text = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"))
+                                messageText = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"), offsetUsek.ToString("0.##"))
                                     + " \r\n" + string.Format(LocalText.getLocalString("String108"), t_offsetUout.ToString("0.###"), t_offsetI.ToString("0.###"), t_offsetUsek.ToString("0.###"), t_offsetUsek.ToString("0.###"), t_offsetUsek.ToString("0.###"));
 
-                            e.Add(enumMessageTypes.Information, e_text, "", "");
+                            messageService.Add(enumMessageTypes.Information, messageText, "", "");
 
                             old_offsetUout = offsetUout;
                             old_offsetI = offsetI;
@@ -1568,8 +1568,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                     }
                     else //kein Adminmodus --> nur minimale Meldung
                     {
-                        string e_text = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUprim.ToString("0.##"), offsetUprim_V1.ToString("0.##"), offsetUprim_V256.ToString("0.##"));
-                        e.Add(enumMessageTypes.Information, e_text, "", "");
+                        string messageText = string.Format(LocalText.getLocalString("String107"), offsetUout.ToString("0.##"), offsetI.ToString("0.##"), offsetUprim.ToString("0.##"), offsetUprim_V1.ToString("0.##"), offsetUprim_V256.ToString("0.##"));
+                        messageService.Add(enumMessageTypes.Information, messageText, "", "");
                     }
 
                 }
@@ -2405,9 +2405,9 @@ namespace SYTARA.Mechatronik.MagHyst.MM
 
 		    // The output relay is opened and the slave check stopped before starting. The slave
 		    // check is started again by the offset-ready event handlers and by the timeout timer.
-		    MainModule mmm = ObjectFactory.CreateInstance(typeof(MainModule), "MainModule") as MainModule;
-		    if (mmm.Relais_closed == true)
-			    mmm.DisconnectOutput();
+		    MainModule mainModule = ObjectFactory.CreateInstance(typeof(MainModule), "MainModule") as MainModule;
+		    if (mainModule.Relais_closed == true)
+			    mainModule.DisconnectOutput();
             (km as ICommunicationModule).StopSlaveCheck() ;
 			(km as ICommunicationModule).StartMeasurement();
         }
@@ -2605,8 +2605,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
             if (iss != null)
                 iss.WaitingBarBeginWaiting(LocalText.getLocalString("String133"));
 
-            MainModule mmm = ObjectFactory.CreateInstance(typeof(MainModule), "MainModule") as MainModule;
-            mmm.ConnectOutput();
+            MainModule mainModule = ObjectFactory.CreateInstance(typeof(MainModule), "MainModule") as MainModule;
+            mainModule.ConnectOutput();
 
             (km as ICommunicationModule).StopSlaveCheck() ;
             (km as ICommunicationModule).StartMeasurement();
