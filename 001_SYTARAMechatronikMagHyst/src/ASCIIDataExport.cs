@@ -2362,7 +2362,7 @@ namespace SYTARA.Mechatronik.MagHyst
                         writer.WriteLine(LocalText.getLocalString("String153") + ": \t" + ((float)row2["InternalResistance"]).ToString("0.###") + " Ohm");
                     }
                     count++;
-                    if ((int)row2["ChoseConnection"] == 1)
+                    if ((MessTyp)row2["ChoseConnection"] == MessTyp.Magnetsystem)
                     {
                         if (row2["MeasuredResistance"].ToString() == "")
                         {
@@ -2374,7 +2374,7 @@ namespace SYTARA.Mechatronik.MagHyst
                         }
                     }
                     count++;
-                    if ((int)row2["ChoseConnection"] != 1)
+                    if ((MessTyp)row2["ChoseConnection"] != MessTyp.Magnetsystem)
                     {
                         if (row2["RemanenceFluxDensity"].ToString() != "")
                         {
@@ -2674,9 +2674,9 @@ namespace SYTARA.Mechatronik.MagHyst
                     meansure = "QSM";
                     // MH parameters
                     writer.WriteLine("«« " + LocalText.getLocalString("String137") + " »»");
-                    // (int) unboxing requires ChoseConnection to hold an Int32. Value 1 skips the
+                    // The MessTyp unboxing requires ChoseConnection to hold an Int32. Magnetsystem skips the
                     // geometry block.
-                    if ((int)infoRow["ChoseConnection"] != 1)
+                    if ((MessTyp)infoRow["ChoseConnection"] != MessTyp.Magnetsystem)
                     {
                         writer.WriteLine(LocalText.getLocalString("String138") + ": \t" + (measurementParameterChanges.ContainsKey("OuterDiameter") ? (Convert.ToDouble(measurementParameterChanges["OuterDiameter"].ToString()) * 1000).ToString("0.## mm") : (((float)infoRow["OuterDiameter"]) * 1000).ToString("0.##") + " mm"));
                         writer.WriteLine(LocalText.getLocalString("String139") + ": \t" + (measurementParameterChanges.ContainsKey("InnerDiameter") ? (Convert.ToDouble(measurementParameterChanges["InnerDiameter"].ToString()) * 1000).ToString("0.## mm") : (((float)infoRow["InnerDiameter"]) * 1000).ToString("0.##") + " mm"));
@@ -2779,7 +2779,7 @@ namespace SYTARA.Mechatronik.MagHyst
                     {
                         writer.WriteLine(LocalText.getLocalString("String153") + ": \t" + ((float)infoRow["InternalResistance"]).ToString("0.###") + " Ohm");
                     }
-                    if ((int)infoRow["ChoseConnection"] == 1)
+                    if ((MessTyp)infoRow["ChoseConnection"] == MessTyp.Magnetsystem)
                     {
                         if (infoRow["MeasuredResistance"].ToString() == "")
                         {
@@ -2790,7 +2790,7 @@ namespace SYTARA.Mechatronik.MagHyst
                             writer.WriteLine(LocalText.getLocalString("String154") + ":" + valueSeparator + RoundNumberValues(infoRow["MeasuredResistance"].ToString(), 3) + " Ohm");
                         }
                     }
-                    if ((int)infoRow["ChoseConnection"] != 1)
+                    if ((MessTyp)infoRow["ChoseConnection"] != MessTyp.Magnetsystem)
                     {
                         if (infoRow["RemanenceFluxDensity"].ToString() != "")
                         {
@@ -3042,7 +3042,7 @@ namespace SYTARA.Mechatronik.MagHyst
                     meansure = "QSM";
                     // MH parameters
                     writer.WriteLine("«« " + LocalText.getLocalString("String137") + " »»");
-                    if ((int)infoRow["ChoseConnection"] != 1)
+                    if ((MessTyp)infoRow["ChoseConnection"] != MessTyp.Magnetsystem)
                     {
                         writer.WriteLine(LocalText.getLocalString("String138") + ": \t" + (measurementParameterChanges.ContainsKey("OuterDiameter") ? (Convert.ToDouble(measurementParameterChanges["OuterDiameter"].ToString()) * 1000).ToString("0.## mm") : (((float)infoRow["OuterDiameter"]) * 1000).ToString("0.##") + " mm"));
                         writer.WriteLine(LocalText.getLocalString("String139") + ": \t" + (measurementParameterChanges.ContainsKey("InnerDiameter") ? (Convert.ToDouble(measurementParameterChanges["InnerDiameter"].ToString()) * 1000).ToString("0.## mm") : (((float)infoRow["InnerDiameter"]) * 1000).ToString("0.##") + " mm"));
@@ -3145,7 +3145,7 @@ namespace SYTARA.Mechatronik.MagHyst
                     {
                         writer.WriteLine(LocalText.getLocalString("String153") + ":" + valueSeparator + ((float)infoRow["InternalResistance"]).ToString("0.###") + " Ohm");
                     }
-                    if ((int)infoRow["ChoseConnection"] == 1)
+                    if ((MessTyp)infoRow["ChoseConnection"] == MessTyp.Magnetsystem)
                     {
                         if (infoRow["MeasuredResistance"].ToString() == "")
                         {
@@ -3156,7 +3156,7 @@ namespace SYTARA.Mechatronik.MagHyst
                             writer.WriteLine(LocalText.getLocalString("String154") + ":" + valueSeparator + RoundNumberValues(infoRow["MeasuredResistance"].ToString(), 3) + " Ohm");
                         }
                     }
-                    if ((int)infoRow["ChoseConnection"] != 1)
+                    if ((MessTyp)infoRow["ChoseConnection"] != MessTyp.Magnetsystem)
                     {
                         if (infoRow["RemanenceFluxDensity"].ToString() != "")
                         {

@@ -43,8 +43,8 @@ namespace SYTARA.Mechatronik.MagHyst.TreeNodes
             // This node type enables InsertDB but neither CalcR nor the print entries.
             CanContextMenuInsertDB = true;
             // Both image indexes are fixed at 12. A restored node uses the saved values.
-            ImageIndex = 12;
-            SelectedImageIndex = 12;
+            ImageIndex = (int)enumTreeNodeImageIndexList.HysteresisModule;
+            SelectedImageIndex = (int)enumTreeNodeImageIndexList.HysteresisModule;
 
             AssociatedDockingPanels.Add(new Guid("{CB6A4022-FEC9-46a4-942B-4FD30BADDFA9}"), "HysteresisModulePanel");
             // This MetaDataPanel GUID is identical across the module nodes. Keep it so when

@@ -420,8 +420,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                     // Kennlinien in DB erstellen
 					foreach (BaseTreeNode b in btn.Nodes)
 					{
-						// Only children of type 8 are carried over as database curves.
-						if ((int)b.CurrentType == 8) // Charakteristik
+						// Only curve children are carried over as database curves.
+						if (b.CurrentType == enumTreeNodeTypes.CharacteristicTreeNode) // Charakteristik
 						{
 							BaseTreeNode dbChar = new DBCharacteristicTreeNode(b.Text, b.DataBaseGUID);
 							CopyTreeNodeProperties(b, dbChar);
