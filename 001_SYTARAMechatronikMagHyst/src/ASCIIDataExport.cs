@@ -2525,7 +2525,7 @@ namespace SYTARA.Mechatronik.MagHyst
 
             SeriesCollection exportCharacteristics;
             
-            CharacteristicManipulation characteristicManipulation = new CharacteristicManipulation(node, DataBase.ReadRow("Characteristic", (node as BaseTreeNode).DataBaseGUID));
+            CharacteristicManipulation characteristicManipulation = new CharacteristicManipulation(node, DataBase.ReadRow("Characteristic", node.DataBaseGUID));
             characteristicManipulation.LoadCalcCharacteristicFromDatabase(out exportCharacteristics);
             // count is raised here to at least the length of the longest segment, so the row loop
             // below reaches every point.
@@ -2607,7 +2607,7 @@ namespace SYTARA.Mechatronik.MagHyst
             String dTime = node.ChangeDate.ToString("dd.MM.yyyy HH:mm");
             String meansure = "";
 
-            CharacteristicManipulation characteristicManipulation = new CharacteristicManipulation(node, DataBase.ReadRow("Characteristic", (node as BaseTreeNode).DataBaseGUID));
+            CharacteristicManipulation characteristicManipulation = new CharacteristicManipulation(node, DataBase.ReadRow("Characteristic", node.DataBaseGUID));
             SeriesCollection exportCharacteristic;
             characteristicManipulation.LoadCalcCharacteristicFromDatabase(out exportCharacteristic);
 

@@ -9,7 +9,6 @@ using System.Data;
 using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Collections;
 
 namespace SYTARA.Mechatronik.MagHyst
 {
@@ -91,8 +90,8 @@ namespace SYTARA.Mechatronik.MagHyst
 
 			// The stored HideCurve0 value is the inverse of the command's checked state. Both keys
 			// must exist, because a missing one makes the indexer return null.
-			this.nCommandHideCurve0.Checked		= !Convert.ToBoolean( ((Hashtable)userSettings)[ "HideCurve0" ].ToString() );
-			this.nCommandRotateColors.Checked	= Convert.ToBoolean( ((Hashtable)userSettings)[ "AutoColor" ].ToString() );
+			this.nCommandHideCurve0.Checked		= !Convert.ToBoolean( userSettings[ "HideCurve0" ].ToString() );
+			this.nCommandRotateColors.Checked	= Convert.ToBoolean( userSettings[ "AutoColor" ].ToString() );
 			this.chartControl1.AutoSeriesColor	= this.nCommandRotateColors.Checked;
 
 			// Checked uses image 2 and unchecked uses image 3.
@@ -111,7 +110,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			// The state is flipped first and then saved inverted, to match the load handler.
 			this.nCommandHideCurve0.Checked = !this.nCommandHideCurve0.Checked;
 			userSettings.LoadData();
-			((Hashtable)userSettings).Add( "HideCurve0", !this.nCommandHideCurve0.Checked );
+			userSettings.Add( "HideCurve0", !this.nCommandHideCurve0.Checked );
 			userSettings.Save();
 			chartControl1.updateHideCurve0Display( this.nCommandHideCurve0.Checked );
 		}

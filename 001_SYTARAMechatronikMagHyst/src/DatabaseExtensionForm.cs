@@ -179,7 +179,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 // already moved before the form opened are excluded. Example: start 1000, done
                 // 3000, total 11000, elapsed 60000 ms gives 60000 * 10000 / 2000 - 60000 = 240000
                 // ms, shown as "4:00".
-                remain = (long)elapsed * (pointsCountTotal - pointsTotalStart) / (pointsDone - pointsTotalStart) - elapsed;
+                remain = elapsed * (pointsCountTotal - pointsTotalStart) / (pointsDone - pointsTotalStart) - elapsed;
             }
             elapsedTime.Text = TimeOutput(elapsed);
             remainingTime.Text = TimeOutput(remain);

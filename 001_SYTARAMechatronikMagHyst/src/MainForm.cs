@@ -11,7 +11,6 @@ using SYTARA.Mechatronik.MagHyst.Properties;
 using SYTARA.Mechatronik.MagHyst.TreeNodes;
 using SYTARA.Mechatronik.MagHyst.WorkingPanels;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
@@ -303,13 +302,13 @@ namespace SYTARA.Mechatronik.MagHyst
 				// even if "open last project" is off.
 				if (File.Exists(temp) && temp.EndsWith(".mdf", true, null))
 				{
-					((Hashtable)userSettings).Add("ConnectionString", LocalConnect(temp));
-					((Hashtable)userSettings).Add("ProjectFileName", temp);
+					userSettings.Add("ConnectionString", LocalConnect(temp));
+					userSettings.Add("ProjectFileName", temp);
 					// If "open last project" was off, it is turned on only for this start.
 					// dbLocalTest makes sure it is switched off again after the file is opened.
-					if (!Convert.ToBoolean(((Hashtable)userSettings)["OpenLastProject"].ToString()))
+					if (!Convert.ToBoolean(userSettings["OpenLastProject"].ToString()))
 					{
-						((Hashtable)userSettings).Add("OpenLastProject", "true");
+						userSettings.Add("OpenLastProject", "true");
 						dbLocalTest = true;
 					}
 					userSettings.Save();
@@ -317,8 +316,8 @@ namespace SYTARA.Mechatronik.MagHyst
 			}
 			// The culture is set before InitializeComponent so the form's resources load in the
 			// stored language. A language switch takes effect only after a restart.
-			Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(((Hashtable)userSettings)["Language"].ToString());
-			Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(((Hashtable)userSettings)["Language"].ToString());
+			Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(userSettings["Language"].ToString());
+			Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(userSettings["Language"].ToString());
 
 			// register this object otherwise switching the language will produce an empty application
 			bool resultOFregistration = ObjectFactory.RegisterInstance(typeof(MainForm), "MainForm", this);
@@ -351,27 +350,27 @@ namespace SYTARA.Mechatronik.MagHyst
 
 			CheckUserSettingsFile();
 
-			if (Convert.ToBoolean(((Hashtable)userSettings)["OpenLastProject"].ToString())) 
+			if (Convert.ToBoolean(userSettings["OpenLastProject"].ToString())) 
 			{
 				if (!DataBase.IsRemoteConnection())
 				{
 					// A stored project file that no longer exists is reported and dropped from the
 					// recent-files list, and the connection string is cleared. An empty file name
 					// is cleared without a message.
-					if (!File.Exists(((Hashtable)userSettings)["ProjectFileName"].ToString()))
+					if (!File.Exists(userSettings["ProjectFileName"].ToString()))
 					{
-						if (((Hashtable)userSettings)["ProjectFileName"].ToString() != "")
+						if (userSettings["ProjectFileName"].ToString() != "")
 						{
 							IMessageService mfs = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
 							if (mfs != null)
-								mfs.Add(enumMessageTypes.Information, LocalText.getLocalString("String51") + " (" + ((Hashtable)userSettings)["ProjectFileName"].ToString() + ")", string.Empty, string.Empty);
-							mostRecentFileManager.RemoveFileName(((Hashtable)userSettings)["ProjectFileName"].ToString());
+								mfs.Add(enumMessageTypes.Information, LocalText.getLocalString("String51") + " (" + userSettings["ProjectFileName"].ToString() + ")", string.Empty, string.Empty);
+							mostRecentFileManager.RemoveFileName(userSettings["ProjectFileName"].ToString());
 						}
 						WipeConnectionString();
 					}
 					else
 					{
-						DataBase.ConnectionString = LocalConnect(((Hashtable)userSettings)["ProjectFileName"].ToString());
+						DataBase.ConnectionString = LocalConnect(userSettings["ProjectFileName"].ToString());
 					}
 					mostRecentFileManager.Update();
 				}
@@ -385,7 +384,7 @@ namespace SYTARA.Mechatronik.MagHyst
 				// it on.
 				if (dbLocalTest)
 				{
-					((Hashtable)userSettings).Add("OpenLastProject", "false");
+					userSettings.Add("OpenLastProject", "false");
 					userSettings.Save();
 				}
 			}
@@ -513,7 +512,7 @@ namespace SYTARA.Mechatronik.MagHyst
 		/// </summary>
 		private void WipeConnectionString()
 		{
-			((Hashtable)userSettings).Add("ConnectionString", "");
+			userSettings.Add("ConnectionString", "");
 			// An empty connection string means no database is open. The tree, the project list and
 			// the database and project menus are cleared and disabled to match.
 			userSettings.Save();
@@ -560,7 +559,7 @@ namespace SYTARA.Mechatronik.MagHyst
 				}
 			}
 			//--- Language Options ---
-			switch (((Hashtable)userSettings)["Language"].ToString())
+			switch (userSettings["Language"].ToString())
 			{
 				case "de-DE":
 					this.deutschToolStripMenuItem.Enabled = false;
@@ -576,14 +575,14 @@ namespace SYTARA.Mechatronik.MagHyst
 
 
 			//--- deleteProjectToolStripMenuItem ---
-			if (((Hashtable)userSettings)["ProjectID"].ToString() == "1")
+			if (userSettings["ProjectID"].ToString() == "1")
 				this.deleteProjectToolStripMenuItem.Enabled = false;
 			else
 				this.deleteProjectToolStripMenuItem.Enabled = true;
 
 
 			//--- ShowAllMeasurements ---
-			if (((Hashtable)userSettings)["ShowAllMeasurements"].ToString() == "1")
+			if (userSettings["ShowAllMeasurements"].ToString() == "1")
 			{
 				this.showAllMeasurementsButton.Image = Resources.icon_alle_messungen_anzeigen_aktiv;
 				this.showAllMeasurementsToolStripMenuItem.Checked = true;
@@ -631,7 +630,7 @@ namespace SYTARA.Mechatronik.MagHyst
 
 				// The stored ProjectID is compared as text with the short key, for example key 3
 				// matches "3". If no key matches, nothing is selected.
-				if (kvp.Key.ToString() == ((Hashtable)userSettings)["ProjectID"].ToString())
+				if (kvp.Key.ToString() == userSettings["ProjectID"].ToString())
 				{
 					// The handler is detached while the stored project is selected. Otherwise the
 					// selection would run ProjectSelectComboBox_SelectedIndexChanged, which asks
@@ -669,24 +668,24 @@ namespace SYTARA.Mechatronik.MagHyst
 			this.userSettings.LoadData();
 			// A damaged settings file is reported once. The flag is reset and the settings are
 			// reloaded with the defaults the storage supplied.
-			if (Convert.ToBoolean(((Hashtable)userSettings)["damagedConfigFile"].ToString()))
+			if (Convert.ToBoolean(userSettings["damagedConfigFile"].ToString()))
 			{
 				IMessageService mfs = ObjectFactory.CreateInstance(typeof(IMessageService), "MessageService") as IMessageService;
 				if (mfs != null)
 					mfs.Add(enumMessageTypes.Warning, LocalText.getLocalString("String55"), string.Empty, string.Empty);
 
-				((Hashtable)userSettings).Add("damagedConfigFile", "false");
+				userSettings.Add("damagedConfigFile", "false");
 				userSettings.Save();
 				userSettings.LoadData();
 			}
 
 			// A folder that cannot be created only produces a warning; startup continues.
-			if (!Directory.Exists(((Hashtable)userSettings)["ExportDataPath"].ToString()))
+			if (!Directory.Exists(userSettings["ExportDataPath"].ToString()))
 			{
 				try
 				{
 					// try to create the directory
-					Directory.CreateDirectory(((Hashtable)userSettings)["ExportDataPath"].ToString());
+					Directory.CreateDirectory(userSettings["ExportDataPath"].ToString());
 				}
 				catch (Exception)
 				{
@@ -695,12 +694,12 @@ namespace SYTARA.Mechatronik.MagHyst
 						mfs.Add(enumMessageTypes.Warning, LocalText.getLocalString("String52"), string.Empty, string.Empty);
 				}
 			}
-			if (!Directory.Exists(((Hashtable)userSettings)["DatasheetPath"].ToString()))
+			if (!Directory.Exists(userSettings["DatasheetPath"].ToString()))
 			{
 				try
 				{
 					// try to create the directory
-					Directory.CreateDirectory(((Hashtable)userSettings)["DatasheetPath"].ToString());
+					Directory.CreateDirectory(userSettings["DatasheetPath"].ToString());
 				}
 				catch (Exception)
 				{
@@ -757,22 +756,22 @@ namespace SYTARA.Mechatronik.MagHyst
 			{
 				// Remote server and database names come from keys built with the current
 				// connection ID. ID "2" reads "DB2Server" and "DB2Database".
-				this.Text = "MagHyst modular - " + LocalText.getLocalString("String208") + ": " + ((Hashtable)userSettings)["DB" + ((Hashtable)userSettings)["currentDBConnectionID"] + "Server"].ToString() + "/" + ((Hashtable)userSettings)["DB" + ((Hashtable)userSettings)["currentDBConnectionID"] + "Database"].ToString() + " - " + LocalText.getLocalString("String209") + ": " + DataBase.GetCurrentProjectName();
-				if (((Hashtable)userSettings)["ShowAllMeasurements"].ToString() == "1")
+				this.Text = "MagHyst modular - " + LocalText.getLocalString("String208") + ": " + userSettings["DB" + userSettings["currentDBConnectionID"] + "Server"].ToString() + "/" + userSettings["DB" + userSettings["currentDBConnectionID"] + "Database"].ToString() + " - " + LocalText.getLocalString("String209") + ": " + DataBase.GetCurrentProjectName();
+				if (userSettings["ShowAllMeasurements"].ToString() == "1")
 					this.Text += " " + LocalText.getLocalString("String207");
 			}
 			else
 			{
 				// An empty project file name shows the "no database" caption without a project
 				// name.
-				if (((Hashtable)userSettings)["ProjectFileName"].ToString() == "")
+				if (userSettings["ProjectFileName"].ToString() == "")
 				{
 					this.Text = "MagHyst modular - " + LocalText.getLocalString("String50");
 				}
 				else
 				{
-					this.Text = "MagHyst modular - " + LocalText.getLocalString("String208") + ": " + ((Hashtable)userSettings)["ProjectFileName"].ToString() + " - " + LocalText.getLocalString("String209") + ": " + DataBase.GetCurrentProjectName();
-					if (((Hashtable)userSettings)["ShowAllMeasurements"].ToString() == "1")
+					this.Text = "MagHyst modular - " + LocalText.getLocalString("String208") + ": " + userSettings["ProjectFileName"].ToString() + " - " + LocalText.getLocalString("String209") + ": " + DataBase.GetCurrentProjectName();
+					if (userSettings["ShowAllMeasurements"].ToString() == "1")
 						this.Text += " " + LocalText.getLocalString("String207");
 				}
 			}
@@ -798,9 +797,9 @@ namespace SYTARA.Mechatronik.MagHyst
 				}
 				else
 				{
-					if (((Hashtable)userSettings)["ProjectFileName"].ToString() != "" || ((Hashtable)userSettings)["ProjectFileName"].ToString() != " ")
+					if (userSettings["ProjectFileName"].ToString() != "" || userSettings["ProjectFileName"].ToString() != " ")
 					{
-						mostRecentFileManager.AddFileName(((Hashtable)userSettings)["ProjectFileName"].ToString());
+						mostRecentFileManager.AddFileName(userSettings["ProjectFileName"].ToString());
 						mostRecentFileManager.Update();
 					}
 					// The current database is detached before the connection string points to the
@@ -808,13 +807,13 @@ namespace SYTARA.Mechatronik.MagHyst
 					DataBase.DetachDataBase();
 
 					userSettings.LoadData();
-					((Hashtable)userSettings).Add("ConnectionString", LocalConnect(filePath));
-					((Hashtable)userSettings).Add("ProjectFileName", filePath);
+					userSettings.Add("ConnectionString", LocalConnect(filePath));
+					userSettings.Add("ProjectFileName", filePath);
 					userSettings.Save();
 					DataBase.ConnectionString = LocalConnect(filePath);
-					if (((Hashtable)userSettings)["ProjectFileName"].ToString() != "" || ((Hashtable)userSettings)["ProjectFileName"].ToString() != " ")
+					if (userSettings["ProjectFileName"].ToString() != "" || userSettings["ProjectFileName"].ToString() != " ")
 					{
-						mostRecentFileManager.AddFileName(((Hashtable)userSettings)["ProjectFileName"].ToString());
+						mostRecentFileManager.AddFileName(userSettings["ProjectFileName"].ToString());
 						mostRecentFileManager.Update();
 						// The menus are enabled only when the new file passes the database check.
 						// Otherwise the connection string is cleared again.
@@ -1074,7 +1073,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			this.Refresh();
 
 			//--- Connect Hardware ---
-			if (Convert.ToBoolean(((Hashtable)userSettings)["AutoConnect"].ToString()))
+			if (Convert.ToBoolean(userSettings["AutoConnect"].ToString()))
 				Connect_MagHyst();
 
 			// Stelle die Combobox sofort leer bzw. lade die bislang vorhanden Geräte
@@ -1161,7 +1160,7 @@ namespace SYTARA.Mechatronik.MagHyst
 					}
 
 					userSettings.LoadData();
-					success = ConnectCommand_Flow(ports[i], ((Hashtable)userSettings)["baudRate"].ToString());
+					success = ConnectCommand_Flow(ports[i], userSettings["baudRate"].ToString());
 					if (success) break;
 				}
 				catch (Exception)
@@ -1321,8 +1320,8 @@ namespace SYTARA.Mechatronik.MagHyst
 			// Cancel in the save question keeps the application open through e.Cancel.
 			if (SaveDataOnExit(true))
 			{
-				if (((Hashtable)userSettings)["ProjectFileName"].ToString() != "" || ((Hashtable)userSettings)["ProjectFileName"].ToString() != " ")
-					mostRecentFileManager.AddFileName(((Hashtable)userSettings)["ProjectFileName"].ToString());
+				if (userSettings["ProjectFileName"].ToString() != "" || userSettings["ProjectFileName"].ToString() != " ")
+					mostRecentFileManager.AddFileName(userSettings["ProjectFileName"].ToString());
 				// The project database is detached when the application closes.
 				DataBase.DetachDataBase();
 				Cursor.Current = Cursors.Default;
@@ -1733,18 +1732,18 @@ namespace SYTARA.Mechatronik.MagHyst
 			}
 
 			// When an express instance is configured, it is used even if LocalDB is installed.
-			if (Convert.ToBoolean(((Hashtable)userSettings)["isExpressInstance"].ToString()))
+			if (Convert.ToBoolean(userSettings["isExpressInstance"].ToString()))
 			{
 				// An empty instance name defaults to SQLEXPRESS and is saved, so the next call
 				// reads it from the settings.
-				if (((Hashtable)userSettings)["InstanceName"].ToString() == "")
+				if (userSettings["InstanceName"].ToString() == "")
 				{
 					userSettings.LoadData();
-					((Hashtable)userSettings).Add("InstanceName", "SQLEXPRESS");
+					userSettings.Add("InstanceName", "SQLEXPRESS");
 					userSettings.Save();
 				}
 				// This attaches the .mdf as a user instance of the named express server.
-				return "Data Source=.\\" + ((Hashtable)userSettings)["InstanceName"].ToString() + ";AttachDbFilename=" + projectname + ";Integrated Security=True;Connect Timeout=30;User Instance=True";
+				return "Data Source=.\\" + userSettings["InstanceName"].ToString() + ";AttachDbFilename=" + projectname + ";Integrated Security=True;Connect Timeout=30;User Instance=True";
 			}
 			else
 			{
@@ -1755,28 +1754,28 @@ namespace SYTARA.Mechatronik.MagHyst
 					{
 						mfs.Add(enumMessageTypes.Information, LocalText.getLocalString("String67"), string.Empty, string.Empty);
 					}
-					if (((Hashtable)userSettings)["InstanceName"].ToString() == "")
+					if (userSettings["InstanceName"].ToString() == "")
 					{
 						userSettings.LoadData();
-						((Hashtable)userSettings).Add("InstanceName", "SQLEXPRESS");
+						userSettings.Add("InstanceName", "SQLEXPRESS");
 						userSettings.Save();
 					}
-					return "Data Source=.\\" + ((Hashtable)userSettings)["InstanceName"].ToString() + ";AttachDbFilename=" + projectname + ";Integrated Security=True;Connect Timeout=30;User Instance=True";
+					return "Data Source=.\\" + userSettings["InstanceName"].ToString() + ";AttachDbFilename=" + projectname + ";Integrated Security=True;Connect Timeout=30;User Instance=True";
 
 				}
 				else
 				{
 					if (mfs != null) mfs.Add(enumMessageTypes.Information, LocalText.getLocalString("String68"), string.Empty, string.Empty);
-					if (((Hashtable)userSettings)["InstanceName"].ToString() == "")
+					if (userSettings["InstanceName"].ToString() == "")
 					{
-						((Hashtable)userSettings).Add("InstanceName", "MSSQLLocalDB");
+						userSettings.Add("InstanceName", "MSSQLLocalDB");
 						userSettings.Save();
 						userSettings.LoadData();
 					}
 					// For the file "p.mdf" and the default instance, this gives
 					// "Server=(localdb)\MSSQLLocalDB;AttachDbFileName=p.mdf;Integrated
 					// Security=true".
-					return "Server=(localdb)\\" + ((Hashtable)userSettings)["InstanceName"].ToString() + ";AttachDbFileName=" + projectname + ";Integrated Security=true";
+					return "Server=(localdb)\\" + userSettings["InstanceName"].ToString() + ";AttachDbFileName=" + projectname + ";Integrated Security=true";
 				}
 			}
 
@@ -1812,7 +1811,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			// Checking the project existence before the tree is filled keeps the tree and toolbar
 			// from using a missing project ID.
 			DataBase.CheckProjectExistence();
-			if (((Hashtable)userSettings)["ProjectID"].ToString() == "1")
+			if (userSettings["ProjectID"].ToString() == "1")
 				this.deleteProjectToolStripMenuItem.Enabled = false;
 			else
 				this.deleteProjectToolStripMenuItem.Enabled = true;
@@ -1942,8 +1941,8 @@ namespace SYTARA.Mechatronik.MagHyst
 						File.Delete(destPath.Substring(0, destPath.Length - 4) + "_log.ldf");
 
 					File.Copy(sourcePath, destPath, true);
-					((Hashtable)userSettings).Add("ConnectionString", LocalConnect(destPath));
-					((Hashtable)userSettings).Add("ProjectFileName", destPath);
+					userSettings.Add("ConnectionString", LocalConnect(destPath));
+					userSettings.Add("ProjectFileName", destPath);
 					userSettings.Save();
 					DataBase.ConnectionString = LocalConnect(destPath);
 					// The measurement bar doubles as the success flag: visible means the new file
@@ -2005,19 +2004,19 @@ namespace SYTARA.Mechatronik.MagHyst
 					if (openDialog.ShowDialog() == DialogResult.OK)
 					{
 						Cursor.Current = Cursors.WaitCursor;
-						if (((Hashtable)userSettings)["ProjectFileName"].ToString() != "" || ((Hashtable)userSettings)["ProjectFileName"].ToString() != " ")
+						if (userSettings["ProjectFileName"].ToString() != "" || userSettings["ProjectFileName"].ToString() != " ")
 						{
-							mostRecentFileManager.AddFileName(((Hashtable)userSettings)["ProjectFileName"].ToString());
+							mostRecentFileManager.AddFileName(userSettings["ProjectFileName"].ToString());
 							mostRecentFileManager.Update();
 						}
-						((Hashtable)userSettings).Add("ProjectFileName", openDialog.FileName);
+						userSettings.Add("ProjectFileName", openDialog.FileName);
 						DataBase.ConnectionString = LocalConnect(openDialog.FileName);
-						((Hashtable)userSettings).Add("ConnectionString", DataBase.ConnectionString);
+						userSettings.Add("ConnectionString", DataBase.ConnectionString);
 						userSettings.Save();
 					}
 				}
 				// An empty project file name leaves the database and project menus disabled.
-				if (((Hashtable)userSettings)["ProjectFileName"].ToString() != "")
+				if (userSettings["ProjectFileName"].ToString() != "")
 				{
 					measurementBar.Visible = DataBase.CheckDatabase();
 					if (measurementBar.Visible)
@@ -2125,14 +2124,14 @@ namespace SYTARA.Mechatronik.MagHyst
 			userSettings.LoadData();
 			// Project 1 is never deleted. After deleting another project, the selection falls back
 			// to project 1.
-			if (((Hashtable)userSettings)["ProjectID"].ToString() != "1")
+			if (userSettings["ProjectID"].ToString() != "1")
 			{
 
 				// The delete question defaults to No.
 				if (MessageBox.Show(LocalText.getLocalString("String203"), LocalText.getLocalString("String204"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
 				{
-					DataBase.DeleteProject(((Hashtable)userSettings)["ProjectID"].ToString());
-					((Hashtable)userSettings).Add("ProjectID", "1");
+					DataBase.DeleteProject(userSettings["ProjectID"].ToString());
+					userSettings.Add("ProjectID", "1");
 					userSettings.Save();
 					this.ProjectChange(null, null);
 				}
@@ -2181,7 +2180,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			// constructor on the next start.
 			if (MessageBox.Show(LocalText.getLocalString("String48"), LocalText.getLocalString("String49"), MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
 			{
-				((Hashtable)userSettings).Add("Language", "de-DE");
+				userSettings.Add("Language", "de-DE");
 				userSettings.Save();
 				this.Close();
 			}
@@ -2193,7 +2192,7 @@ namespace SYTARA.Mechatronik.MagHyst
 		{
 			if (MessageBox.Show(LocalText.getLocalString("String48"), LocalText.getLocalString("String49"), MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
 			{
-				((Hashtable)userSettings).Add("Language", "en-US");
+				userSettings.Add("Language", "en-US");
 				userSettings.Save();
 				this.Close();
 			}
@@ -2206,18 +2205,18 @@ namespace SYTARA.Mechatronik.MagHyst
 			ITreeViewService tvs = ObjectFactory.CreateInstance(typeof(ITreeViewService), "TreeViewService") as ITreeViewService;
 			userSettings.LoadData();
 			// Alle Messungen wieder ausblenden
-			if (((Hashtable)userSettings)["ShowAllMeasurements"].ToString() == "1")
+			if (userSettings["ShowAllMeasurements"].ToString() == "1")
 			{
 				this.showAllMeasurementsToolStripMenuItem.Checked = false;
 				this.showAllMeasurementsButton.Image = Resources.icon_alle_messungen_anzeigen_inaktiv;
-				((Hashtable)userSettings).Add("ShowAllMeasurements", "0");
+				userSettings.Add("ShowAllMeasurements", "0");
 			}
 			// Alle Messungen anzeigen
 			else
 			{
 				this.showAllMeasurementsButton.Image = Resources.icon_alle_messungen_anzeigen_aktiv;
 				this.showAllMeasurementsToolStripMenuItem.Checked = true;
-				((Hashtable)userSettings).Add("ShowAllMeasurements", "1");
+				userSettings.Add("ShowAllMeasurements", "1");
 			}
 			userSettings.Save();
 
@@ -2299,7 +2298,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			string manualPath;
 			// Any language other than "de-DE" opens the English manual. A missing file or viewer
 			// only produces a warning.
-			switch (((Hashtable)userSettings)["Language"].ToString())
+			switch (userSettings["Language"].ToString())
 			{
 				case "de-DE": manualPath = "/MagHyst_Software_de.pdf"; break;
 				case "en-US": manualPath = "/MagHyst_Software_en.pdf"; break;
@@ -2479,7 +2478,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			SaveDataOnExit(true);
 			// HiddenValue is the project key given to the ComboBoxItem in FillProjectToolbar.
 			if (this.projectSelectComboBox.SelectedItem != null)
-				((Hashtable)userSettings).Add("ProjectID", ((ComboBoxItem)this.projectSelectComboBox.SelectedItem).HiddenValue);
+				userSettings.Add("ProjectID", ((ComboBoxItem)this.projectSelectComboBox.SelectedItem).HiddenValue);
 			userSettings.Save();
 			ProjectChange(this, e);
 		}
@@ -2507,7 +2506,7 @@ namespace SYTARA.Mechatronik.MagHyst
 
 		private void ExportProjectToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			DataBase.ExportXMLData(((Hashtable)userSettings)["ProjectID"].ToString());
+			DataBase.ExportXMLData(userSettings["ProjectID"].ToString());
 		}
 
 		private void automationDBToolStripMenuItem_Click(object sender, EventArgs e)
@@ -2532,7 +2531,7 @@ namespace SYTARA.Mechatronik.MagHyst
 		private void HowTotoolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			string manualPath;
-			switch (((Hashtable)userSettings)["Language"].ToString())
+			switch (userSettings["Language"].ToString())
 			{
 				case "de-DE": manualPath = "/HowTo_Richtig_Messen.pdf"; break;
 				case "en-US": manualPath = "/HowTo_Measure_Correctly.pdf"; break;
@@ -2571,7 +2570,7 @@ namespace SYTARA.Mechatronik.MagHyst
 		private void ImportMeasurementsToolStripMenuItem_Click(object sender, EventArgs e)
 		{
 			// ProjectID must be numeric here, since int.Parse throws on any other text.
-			DataBase.ImportMeasurement(int.Parse(((Hashtable)userSettings)["ProjectID"].ToString()));
+			DataBase.ImportMeasurement(int.Parse(userSettings["ProjectID"].ToString()));
 			ProjectTree pt = (ProjectTree)projectPanel.Controls[0];
 			pt.ReloadDBNodes();
 			Set_Project_Export_MenuItem();

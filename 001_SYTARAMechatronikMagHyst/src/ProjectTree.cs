@@ -3063,7 +3063,7 @@ namespace SYTARA.Mechatronik.MagHyst
                     {
                         // Selecting the measurement node first makes AfterSelect set selected to
                         // it, which Insert then uses as parent.
-                        measuringTreeNode.TreeView.SelectedNode = measuringTreeNode as BaseTreeNode;
+                        measuringTreeNode.TreeView.SelectedNode = measuringTreeNode;
                         // The click handler is called directly with null event arguments, which it
                         // never reads.
                         HystersisCommand_Click(selected, null); 
@@ -3073,7 +3073,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 case Keys.F8:
                     if (mainForm.connected && measuringTreeNode != null)
                     {
-                        measuringTreeNode.TreeView.SelectedNode = measuringTreeNode as BaseTreeNode;
+                        measuringTreeNode.TreeView.SelectedNode = measuringTreeNode;
                         StepResponseCommand_Click(selected, null);
                     }
                     // The parameter check and the icon update run even without a connection, and

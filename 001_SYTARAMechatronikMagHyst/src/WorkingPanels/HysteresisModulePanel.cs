@@ -754,7 +754,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                 }
 				DataBase.AddValue("Characteristic","coGraphAdjustNK" ,false);
 				DataBase.AddValue("Characteristic","coDataReduction" ,false);
-				DataBase.AddValue("Characteristic","coDataReductionTol" ,(string)"0");
+				DataBase.AddValue("Characteristic","coDataReductionTol" ,"0");
 				DataBase.AddValue("Characteristic","coChartType" ,chart.ChartType);
 
                 // "on" turns closing on for every curve.

@@ -110,7 +110,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
       }
       dataSource.ChangeDate = DateTime.Now;
       WriteDataToDatabase(dataSource);
-      DataBase.CopyParametersFromDatabaseToClipboard((BaseTreeNode)dataSource, "StepResponseModule");
+      DataBase.CopyParametersFromDatabaseToClipboard(dataSource, "StepResponseModule");
     }
 
     private void TreeViewService_OnExportData(Object sender, TreeNode treeNode)
@@ -174,7 +174,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
       }
       if (dataSource is StepResponseModuleTreeNode)
       {
-        DataBase.CopyMeasuringFromDatabaseToClipboard((BaseTreeNode)dataSource, "StepResponseModule");
+        DataBase.CopyMeasuringFromDatabaseToClipboard(dataSource, "StepResponseModule");
       }
     }
 
@@ -338,13 +338,13 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
           // Keep ClearArrays before each AddValue/Update pair, as everywhere in this panel.
           DataBase.ClearArrays();
           DataBase.AddValue("StepResponseModule", "IsPermanent", true);
-          DataBase.Update("StepResponseModule", "StepResponseModuleGUID", ((BaseTreeNode)dataSource).DataBaseGUID);
+          DataBase.Update("StepResponseModule", "StepResponseModuleGUID", dataSource.DataBaseGUID);
           DataBase.ClearArrays();
           DataBase.AddValue("CommonInfo", "IsPermanent", true);
-          DataBase.Update("CommonInfo", "CommonInfoGUID", ((BaseTreeNode)dataSource).DataBaseGUID);
+          DataBase.Update("CommonInfo", "CommonInfoGUID", dataSource.DataBaseGUID);
           DataBase.ClearArrays();
           DataBase.AddValue("Characteristic", "IsPermanent", true);
-          DataBase.Update("Characteristic", "CharacteristicGUID", ((BaseTreeNode)dataSource).DataBaseGUID);
+          DataBase.Update("Characteristic", "CharacteristicGUID", dataSource.DataBaseGUID);
           foreach (BaseTreeNode node in dataSource.Nodes)
           {
             DataBase.ClearArrays();
@@ -361,10 +361,10 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
           // The stored node keeps the same GUID and text. Only characteristic children are copied.
           // It is added under the database root, and the working node is then removed from the
           // sender, which must be a TreeView.
-          DBStepResponseModuleTreeNode tempTreeNode = new DBStepResponseModuleTreeNode((dataSource).Text, ((BaseTreeNode)dataSource).DataBaseGUID);
-          tempTreeNode.Version = ((BaseTreeNode)dataSource).Version;
+          DBStepResponseModuleTreeNode tempTreeNode = new DBStepResponseModuleTreeNode(dataSource.Text, dataSource.DataBaseGUID);
+          tempTreeNode.Version = dataSource.Version;
 
-          CopyTreeNodeProperties((BaseTreeNode)dataSource, tempTreeNode);
+          CopyTreeNodeProperties(dataSource, tempTreeNode);
 
           // In show-all mode the project name is appended in brackets so entries from different
           // projects can be told apart.
@@ -417,7 +417,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
       {
         DataBase.ClearArrays();
         DataBase.AddValue("StepResponseModule", "Display", treeNode.Text);
-        DataBase.Update("StepResponseModule", "StepResponseModuleGUID", ((BaseTreeNode)dataSource).DataBaseGUID);
+        DataBase.Update("StepResponseModule", "StepResponseModuleGUID", dataSource.DataBaseGUID);
       }
     }
 
