@@ -469,8 +469,7 @@ namespace SYTARA.Mechatronik.MagHyst
             command.CommandText = "SELECT postMeasurementParameterChange FROM Measurements WHERE ModuleGUID='" + dataBaseGUID.ToString() + "'";
             // True when the column holds any value. A GUID with no row also gives true, because
             // ExecuteScalar then returns null, which differs from DBNull.Value.
-            bool myReturn = command.ExecuteScalar() != DBNull.Value;
-            return myReturn;
+            return command.ExecuteScalar() != DBNull.Value;
         }
 
         public static void SetPsiUMod()
@@ -512,8 +511,7 @@ namespace SYTARA.Mechatronik.MagHyst
             try
             {
                 command.Connection.Open();
-                int i = Convert.ToInt32(command.ExecuteScalar());
-                return i == 16;
+                return Convert.ToInt32(command.ExecuteScalar()) == 16;
             }
             catch (Exception ex)
             {

@@ -456,9 +456,8 @@ namespace SYTARA.Mechatronik.MagHyst
         // -----------
         public static object ReadCell(string tableName, Guid rowGuid, string columnName)
         {
-            DataRow dataRow = ReadRow(tableName, rowGuid);
             // The row must exist. A missing row makes ReadRow return null, and indexing it throws.
-            return dataRow[columnName];
+            return ReadRow(tableName, rowGuid)[columnName];
         }
         // -----------
         /// <summary>

@@ -422,7 +422,6 @@ namespace SYTARA.Mechatronik.MagHyst
 
         private string insertTemplate(string parent_id, string typ, string identifier)
         {
-            string result = "";
             NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO \"" + newProjectID + "_template\"(id,identifier,parent_id,typ) VALUES (uuid_generate_v4(),@identifier,@parent_id,@typ) RETURNING id", conn);
             // _template.identifier is varchar(50), so longer names are cut to 50 characters.
             // _result allows 120, and insertResult does not cut.
@@ -441,8 +440,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 cmd.Parameters.AddWithValue("@parent_id", System.DBNull.Value);
             }
             cmd.Parameters.AddWithValue("@typ", typ);
-            result = cmd.ExecuteScalar().ToString();
-            return result;
+            return cmd.ExecuteScalar().ToString();
         }
 
         private void insertQSMMeasurementParameter(string measurementGUID, string methodTemplateID, KeyValuePair<System.Guid, DataRow> row, string type)
@@ -520,7 +518,6 @@ namespace SYTARA.Mechatronik.MagHyst
 
         private string insertResult(string parent_id, string typ, string identifier, System.DateTime mtime)
         {
-            string result = "";
             // uuid_generate_v4 comes from the uuid-ossp extension that getDBVersion creates.
             NpgsqlCommand cmd = new NpgsqlCommand("INSERT INTO \"" + newProjectID + "_result\"(id,identifier,parent_id,typ,mtime) VALUES (uuid_generate_v4(),@identifier,@parent_id,@typ,TO_TIMESTAMP(@mtime,'MM/DD/YYYY HH24:MI:SS')) RETURNING id", conn);
             cmd.Parameters.AddWithValue("@identifier", identifier);
@@ -539,8 +536,7 @@ namespace SYTARA.Mechatronik.MagHyst
             // the statement.
             cmd.Parameters.AddWithValue("@mtime", mtime.ToString("MM/dd/yyyy HH:mm:ss"));
             
-            result = cmd.ExecuteScalar().ToString();
-            return result;
+            return cmd.ExecuteScalar().ToString();
         }
 
         private int getCharacteristicsCountForMeasurement(string p)

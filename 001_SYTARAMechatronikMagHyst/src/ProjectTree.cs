@@ -787,8 +787,7 @@ namespace SYTARA.Mechatronik.MagHyst
                     // four module types the query text stays empty.
                     if ((tn as BaseTreeNode).CanContextMenuSaveDatasheet)
                     {
-                        String dataBaseConnectionString = DataBase.ConnectionString; 
-                        SqlConnection connection = new SqlConnection(dataBaseConnectionString);
+                        SqlConnection connection = new SqlConnection(DataBase.ConnectionString);
                         string query = ""; 
                         if ((tn as BaseTreeNode).CurrentType == enumTreeNodeTypes.HysteresisModule || (tn as BaseTreeNode).CurrentType == enumTreeNodeTypes.DBHysteresisModule)
                             query = "SELECT * FROM HysteresisModule WHERE [HysteresisModule].[HysteresisModuleGUID] = @id ORDER BY [HysteresisModule].[Display] ASC";

@@ -29,8 +29,7 @@ namespace SYTARA.Mechatronik.MagHyst
 
         public SettingsEditorForm()
         {
-            object obj=ObjectFactory.CreateInstance(typeof(MainForm), "MainForm");
-            MainForm mainForm = obj as MainForm;
+            MainForm mainForm = ObjectFactory.CreateInstance(typeof(MainForm), "MainForm") as MainForm;
 
             this.userSettings = mainForm.userSettings;
 

@@ -399,8 +399,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             if (treeNode.Nodes.Count == 0)
                 return "";
             // open database
-            string connectionString = DataBase.ConnectionString;
-            SqlConnection connection = new(connectionString);
+            SqlConnection connection = new(DataBase.ConnectionString);
 
             // Get Datasheet Data
             sqlQuery = (treeNode as BaseTreeNode).SqlQuery;

@@ -354,8 +354,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             // Nodes without children yield an empty page.
             if (node.Nodes.Count == 0) return ""; // nothing to show for nodes without children
 
-            var sqlConnectionString = DataBase.ConnectionString;
-            var mySqlConnection = new SqlConnection(sqlConnectionString);
+            var mySqlConnection = new SqlConnection(DataBase.ConnectionString);
 
             var sqlQuery = ((BaseTreeNode)node).SqlQuery;
             var mySqlDataAdapter = new SqlDataAdapter(sqlQuery, mySqlConnection);

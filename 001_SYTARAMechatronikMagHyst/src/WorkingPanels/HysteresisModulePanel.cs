@@ -218,8 +218,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             if (treeNode != null)
                 if (treeNode is HysteresisModuleTreeNode)
 				{
-					string connectionString = DataBase.ConnectionString;
-                    SqlConnection DB = new SqlConnection(connectionString);
+                    SqlConnection DB = new SqlConnection(DataBase.ConnectionString);
 					//
 					// Create a DataAdapter that allows to read in the data
 					//
@@ -864,8 +863,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 			// The chartCount > 0 test also keeps valueCount / chartCount from dividing by zero.
 			if (mss != null && chartCount > 0)
             {
-                string SuccessfullyMeasured = string.Format(this.LocalText.getLocalString("String42"), chartCount, valueCount / chartCount) + " (" + (stopWatch.ElapsedMilliseconds / 1000d).ToString("0.00") + " sec)";
-                mss.Add(enumMessageTypes.normal, SuccessfullyMeasured, "", "");
+                mss.Add(enumMessageTypes.normal, string.Format(this.LocalText.getLocalString("String42"), chartCount, valueCount / chartCount) + " (" + (stopWatch.ElapsedMilliseconds / 1000d).ToString("0.00") + " sec)", "", "");
             }
 			Cursor.Current = Cursors.Default;
 
@@ -888,8 +886,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
         /// </summary>
         private void BulkCopyDataSeriesToDB(IGraph sourceSeries, Guid characteristicGUID)
         {
-            string connectionString = DataBase.ConnectionString;
-            SqlConnection DB = new SqlConnection(connectionString);
+            SqlConnection DB = new SqlConnection(DataBase.ConnectionString);
             SqlCommand myCommand = new SqlCommand("SELECT * FROM Charts WHERE [Charts].[ChartsGUID]=@id", DB);
 			SqlDataAdapter myAdapter = new SqlDataAdapter(myCommand);
 

@@ -256,8 +256,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
             #region Add rows and fill them with the saved data from Metadata Table
 
-            string connectionString = DataBase.ConnectionString;
-            SqlConnection connection = new SqlConnection(connectionString);
+            SqlConnection connection = new SqlConnection(DataBase.ConnectionString);
 
             string sqlQuery = "SELECT parameter,value FROM Metadata " +
                       "WHERE measurement_guid = @guid " +
@@ -297,9 +296,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
         /// <param name="treeNode">The tree node.</param>
         void WriteDataToDatabase(TreeNode treeNode)
         {
-            string connectionString = DataBase.ConnectionString;
-
-            SqlConnection connection = new SqlConnection(connectionString);
+            SqlConnection connection = new SqlConnection(DataBase.ConnectionString);
 
             string sqlQuery = "";
 
@@ -341,9 +338,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
         void unsetDatasheet()
         {
-            string connectionString = DataBase.ConnectionString;
-
-            SqlConnection connection = new SqlConnection(connectionString);
+            SqlConnection connection = new SqlConnection(DataBase.ConnectionString);
 
             string sqlQuery = "";
 

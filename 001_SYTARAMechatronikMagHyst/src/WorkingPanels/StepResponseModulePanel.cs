@@ -199,10 +199,9 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
         return;
       }
       //Parameter aus der Datenbank lesen und anzeigen
-      String connectionString = DataBase.ConnectionString;
 
       //Mit der Datenbank verbinden
-      SqlConnection connection = new SqlConnection(connectionString);
+      SqlConnection connection = new SqlConnection(DataBase.ConnectionString);
       SqlCommand command = new SqlCommand("SELECT * FROM StepResponseModule WHERE [StepResponseModule].[StepResponseModuleGUID]=@id ORDER BY [StepResponseModule].[Display] ASC", connection);
       SqlDataAdapter dataAdapter = new SqlDataAdapter(command);
       dataAdapter.SelectCommand.Parameters.AddWithValue("@id", ((BaseTreeNode)treeNode).DataBaseGUID);
@@ -791,10 +790,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
     private void BulkCopyDataSeriesToDB(Mechatronik.Interfaces.IGraph sourceSeries, Guid characteristicGUID)
     {
-      string connectionString = DataBase.ConnectionString;
-
       //Mit der Datenbank verbinden
-      SqlConnection connection = new SqlConnection(connectionString);
+      SqlConnection connection = new SqlConnection(DataBase.ConnectionString);
       // The query uses a fresh random GUID, so it returns no rows. Its only job is to give the
       // DataTable the column layout of Charts, which the bulk copy below then fills.
       SqlCommand command = new SqlCommand("SELECT * FROM Charts WHERE [Charts].[ChartsGUID]=@id", connection);
