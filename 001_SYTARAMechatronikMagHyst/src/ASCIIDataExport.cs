@@ -1885,7 +1885,7 @@ namespace SYTARA.Mechatronik.MagHyst
             Int32 i;
             Int32 count = 0;
             double maxH = 0;
-            double maxMur = 0;
+            double maxB = 0;
             CharacteristicManipulation characteristicManipulation = new CharacteristicManipulation(node, DataBase.ReadRow("Characteristic", node.DataBaseGUID));
             SeriesCollection CalcChar;
             Series filteredCalc;
@@ -1899,15 +1899,15 @@ namespace SYTARA.Mechatronik.MagHyst
             List<double> singleHValue = new List<double>() { 0 };
             List<double> singleBValue = new List<double>() { 0 };
             // Keeps only points where both H and B exceed every point kept so far, so the lists
-            // rise strictly in both. maxMur holds a B value here despite its name. Example: (10,
+            // rise strictly in both. maxB holds the largest B kept so far. Example: (10,
             // 0.1), (20, 0.05), (30, 0.2) keeps 10 and 30. The lists are seeded with (0, 0), so a
             // point needs H > 0 and B > 0 to be kept.
             for (i = 0; i < filteredCalc.Count; i++)
             {
-                if (filteredCalc.X[i] > maxH && filteredCalc.Y[i] > maxMur)
+                if (filteredCalc.X[i] > maxH && filteredCalc.Y[i] > maxB)
                 {
                     maxH = filteredCalc.X[i];
-                    maxMur = filteredCalc.Y[i];
+                    maxB = filteredCalc.Y[i];
                     singleHValue.Add(filteredCalc.X[i]);
                     singleBValue.Add(filteredCalc.Y[i]);
                 }
@@ -1927,11 +1927,11 @@ namespace SYTARA.Mechatronik.MagHyst
             // Interpolates the corrected rising curve built above. The returned pairs are (H, B).
             List<KeyValuePair<double, double>> interpolatedList = characteristicManipulation.calcSplineInterpolation(s1);
 
-            double deltaMur, previousMur, maxDeltaMur, PeakMur, previousBValue;
+            double deltaMur, previousMur, maxDeltaMur, currentH, previousBValue;
             int PeakMurIndex, a;
             a = 0;
             maxDeltaMur = 0;
-            PeakMur = 0;
+            currentH = 0;
             PeakMurIndex = 0;
             previousBValue = 0;
 
@@ -1972,9 +1972,9 @@ namespace SYTARA.Mechatronik.MagHyst
                     // the list length, so that row is not written, while count still increases.
                     if (a < interpolatedList.Count)
                     {
-                        // PeakMur ends up as the H of the last written row, rounded to whole
+                        // currentH ends up as the H of the last written row, rounded to whole
                         // units. It is not a permeability. The extrapolation below starts from it.
-                        PeakMur = Math.Round(kvp.Key, 0);
+                        currentH = Math.Round(kvp.Key, 0);
                         writer.Write(Math.Round(kvp.Key, 0)); writer.Write(valueSeparator); writer.Write(Math.Round(kvp.Value, 3)); writer.Write(lineSeperator);
                     }
                     count++;
@@ -1990,10 +1990,10 @@ namespace SYTARA.Mechatronik.MagHyst
             List<double> firstB = new List<double>();
             double bvalue = 0;
             double HInf;
-            double BInf;
+            double rSquared;
             double mur;
             HInf = 0;
-            BInf = 0;
+            rSquared = 0;
             mur = 0;
             a = 0;
             double deltaMuri;
@@ -2042,7 +2042,7 @@ namespace SYTARA.Mechatronik.MagHyst
             }
             // The fit runs from index b to the end. HInf is exponentiated next, and together with
             // mur it forms μr(H) = HInf·H^mur, which the loop below evaluates.
-            characteristicManipulation.LinearRegression(lnH.ToArray(), Murpoints.ToArray(), b, lnH.Count, out BInf, out HInf, out mur);
+            characteristicManipulation.LinearRegression(lnH.ToArray(), Murpoints.ToArray(), b, lnH.Count, out rSquared, out HInf, out mur);
             HInf = Math.Exp(HInf);
 
             // Rounds the last written H down to its own power of ten and takes that power as the
@@ -2052,31 +2052,31 @@ namespace SYTARA.Mechatronik.MagHyst
             double step = 0;
             // nBvalue keeps the unrounded H, so the first extrapolated step spans the real gap.
             // From 4321 with step 1000, the first ΔH is 5000 − 4321 = 679.
-            double nBvalue = PeakMur;
-            if (PeakMur < 100000)
+            double nBvalue = currentH;
+            if (currentH < 100000)
             {
-                if (PeakMur < 10000)
+                if (currentH < 10000)
                 {
-                    if (PeakMur < 1000)
+                    if (currentH < 1000)
                     {
-                        PeakMur = ((int)PeakMur / 100) * 100;
+                        currentH = ((int)currentH / 100) * 100;
                         step = 100;
                     }
                     else
                     {
-                        PeakMur = ((int)PeakMur / 1000) * 1000;
+                        currentH = ((int)currentH / 1000) * 1000;
                         step = 1000;
                     }
                 }
                 else
                 {
-                    PeakMur = ((int)PeakMur / 10000) * 10000;
+                    currentH = ((int)currentH / 10000) * 10000;
                     step = 10000;
                 }
             }
             else
             {
-                PeakMur = ((int)PeakMur / 100000) * 100000;
+                currentH = ((int)currentH / 100000) * 100000;
                 step = 100000;
             }
 
@@ -2092,38 +2092,38 @@ namespace SYTARA.Mechatronik.MagHyst
             // the loop.
             while (nMur > 2 && count < 1000)
             {
-                nBmi = PeakMur + step;
+                nBmi = currentH + step;
                 // The permeability is evaluated at the midpoint of the step. From 4000 with step
                 // 1000 it uses H = 4500.
-                nMur = HInf * Math.Pow(PeakMur + step / 2, mur);
+                nMur = HInf * Math.Pow(currentH + step / 2, mur);
                 // B grows by ΔH·μr·4π·10⁻⁷ per step. Example: ΔH 500 and μr 100 give
                 // 500·100·1.2566e-6 ≈ 0.0628.
                 curr = nBmi2 + (nBmi - nBvalue) * nMur * 4 * Math.PI / 10000000;
-                PeakMur = nBmi;
+                currentH = nBmi;
                 nBmi2 = curr;
-                nBvalue = PeakMur;
-                writer.Write(Math.Round(PeakMur, 0)); writer.Write(valueSeparator); writer.Write(Math.Round(nBmi2, 3)); writer.Write(lineSeperator);
+                nBvalue = currentH;
+                writer.Write(Math.Round(currentH, 0)); writer.Write(valueSeparator); writer.Write(Math.Round(nBmi2, 3)); writer.Write(lineSeperator);
                 count++;
                 // The width of the next step depends on the H just written: 100 below 1000, 250
                 // below 5000, 500 up to 10000, 2000 below 30000, 10000 below 100000, and 50000
                 // above that.
-                if (PeakMur < 1000)
+                if (currentH < 1000)
                 {
                     step = 100;
                 }
-                else if (PeakMur < 5000)
+                else if (currentH < 5000)
                 {
                     step = 250;
                 }
-                else if (PeakMur <= 10000)
+                else if (currentH <= 10000)
                 {
                     step = 500;
                 }
-                else if (PeakMur < 30000)
+                else if (currentH < 30000)
                 {
                     step = 2000;
                 }
-                else if (PeakMur < 100000)
+                else if (currentH < 100000)
                 {
                     step = 10000;
                 }
@@ -2134,7 +2134,7 @@ namespace SYTARA.Mechatronik.MagHyst
             }
             // The closing row assumes μr = 1 beyond the last point, so B rises only by
             // step·4π·10⁻⁷. With step 50000 that adds about 0.0628.
-            writer.Write(Math.Round(PeakMur + step, 0)); writer.Write(valueSeparator); writer.Write(Math.Round(nBmi2 + step * 4 * Math.PI / 10000000, 3)); writer.Write(lineSeperator);
+            writer.Write(Math.Round(currentH + step, 0)); writer.Write(valueSeparator); writer.Write(Math.Round(nBmi2 + step * 4 * Math.PI / 10000000, 3)); writer.Write(lineSeperator);
             count++;
 
             return count;
@@ -2870,26 +2870,26 @@ namespace SYTARA.Mechatronik.MagHyst
                         int u_tAsetNummer = 1;
                         foreach (String wert in u_tAsetMulti)
                         {
-                            String araohne21 = wert.Replace("\n", "");
-                            String[] seArr = araohne21.Split('+', '@', ';');
-                            if (seArr.Length == 2 || seArr.Length == 4)
+                            String entry = wert.Replace("\n", "");
+                            String[] entryParts = entry.Split('+', '@', ';');
+                            if (entryParts.Length == 2 || entryParts.Length == 4)
                             {
-                                writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[0] + " V");
-                                writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[1] + " ms");
+                                writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[0] + " V");
+                                writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[1] + " ms");
                                 u_tAsetNummer++;
                             }
-                            else if (seArr.Length == 3 || seArr.Length == 5)
+                            else if (entryParts.Length == 3 || entryParts.Length == 5)
                             {
-                                if (seArr[0] == "U")
+                                if (entryParts[0] == "U")
                                 {
-                                    writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[1] + " V");
-                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[2] + " ms");
+                                    writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[1] + " V");
+                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[2] + " ms");
                                     u_tAsetNummer++;
                                 }
-                                else if (seArr[0] == "I")
+                                else if (entryParts[0] == "I")
                                 {
-                                    writer.WriteLine(LocalText.getLocalString("String18") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[1] + " A");
-                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[2] + " ms");
+                                    writer.WriteLine(LocalText.getLocalString("String18") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[1] + " A");
+                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[2] + " ms");
                                     u_tAsetNummer++;
                                 }
                             }
@@ -3228,27 +3228,27 @@ namespace SYTARA.Mechatronik.MagHyst
                         int u_tAsetNummer = 1;
                         foreach (String wert in u_tAsetMulti)
                         {
-                            String araohne21 = wert.Replace("\n", "");
-                            String[] seArr = araohne21.Split('+', '@', ';');
-                            if (seArr.Length == 2 || seArr.Length == 4)
+                            String entry = wert.Replace("\n", "");
+                            String[] entryParts = entry.Split('+', '@', ';');
+                            if (entryParts.Length == 2 || entryParts.Length == 4)
                             {
-                                writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[0] + " V");
-                                writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[1] + " ms");
+                                writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[0] + " V");
+                                writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[1] + " ms");
                                 u_tAsetNummer++;
                             }
-                            else if (seArr.Length == 3 || seArr.Length == 5)
+                            else if (entryParts.Length == 3 || entryParts.Length == 5)
                             {
                                 // Lower-case tags are accepted here as well.
-                                if (seArr[0] == "U" || seArr[0] == "u")
+                                if (entryParts[0] == "U" || entryParts[0] == "u")
                                 {
-                                    writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[1] + " V");
-                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[2] + " ms");
+                                    writer.WriteLine(LocalText.getLocalString("String27") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[1] + " V");
+                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[2] + " ms");
                                     u_tAsetNummer++;
                                 }
-                                else if (seArr[0] == "I" || seArr[0] == "i")
+                                else if (entryParts[0] == "I" || entryParts[0] == "i")
                                 {
-                                    writer.WriteLine(LocalText.getLocalString("String18") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[1] + " A");
-                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + seArr[2] + " ms");
+                                    writer.WriteLine(LocalText.getLocalString("String18") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[1] + " A");
+                                    writer.WriteLine(LocalText.getLocalString("String302") + " " + u_tAsetNummer + ":" + valueSeparator + entryParts[2] + " ms");
                                     u_tAsetNummer++;
                                 }
                             }

@@ -435,12 +435,12 @@ namespace SYTARA.Mechatronik.MagHyst
             foreach (KeyValuePair<Guid, DataRow> kvp in stepResponseModuleDBArray)
             {
                 string key = kvp.Value["Display"].ToString();
-                Guid hysteresisModuleGUID = kvp.Key;
+                Guid stepResponseModuleGUID = kvp.Key;
                 DataRow stepResponseModule = kvp.Value;
 
                 var dbInsert = new DBStepResponseModuleTreeNode(key);
                 (this.RefDataBaseTreeNode as TreeNode).Nodes.Add(dbInsert);
-                dbInsert.DataBaseGUID = hysteresisModuleGUID;
+                dbInsert.DataBaseGUID = stepResponseModuleGUID;
 
                 if (userSettings["ShowAllMeasurements"].ToString() == "1")
                     dbInsert.Text = stepResponseModule["Display"].ToString() + " (" + DataBase.GetProjectNameForID(stepResponseModule["Project_ID"].ToString()) + ")";
@@ -531,12 +531,12 @@ namespace SYTARA.Mechatronik.MagHyst
             foreach (KeyValuePair<Guid, DataRow> kvp in stepResponseModuleDBArray)
             {
                 string key = kvp.Value["Display"].ToString();
-                Guid hysteresisModuleGUID = kvp.Key;
+                Guid stepResponseModuleGUID = kvp.Key;
                 DataRow stepResponseModule = kvp.Value;
 
                 var dbInsert = new DBStepResponseModuleTreeNode(key);
                 (this.RefDataBaseTreeNode as TreeNode).Nodes.Add(dbInsert);
-                dbInsert.DataBaseGUID = hysteresisModuleGUID;
+                dbInsert.DataBaseGUID = stepResponseModuleGUID;
 
                 if (userSettings["ShowAllMeasurements"].ToString() == "1")
                     dbInsert.Text = stepResponseModule["Display"].ToString() + " (" + DataBase.GetProjectNameForID(stepResponseModule["Project_ID"].ToString()) + ")";
@@ -915,15 +915,15 @@ namespace SYTARA.Mechatronik.MagHyst
 						// The flag is set when a sibling named String13 exists, which is the name
 						// CalcPhiThetaCommand_Click gives its result. The command is then not
 						// offered again.
-						Boolean HasNoMagnetizationCurveNode = false;
+						Boolean hasMagnetizationCurveNode = false;
 						foreach (BaseTreeNode childNode in tn.Parent.Nodes)
 						{
 							if (childNode.Text == LocalText.getLocalString("String13"))
-								HasNoMagnetizationCurveNode = true;
+								hasMagnetizationCurveNode = true;
 						}
 						// The winding count is read from the database on each right-click, and a
 						// count of 0 hides the command.
-						if(!HasNoMagnetizationCurveNode &&  DataBase.GetCoilWindingValue(((tn as BaseTreeNode).Parent as BaseTreeNode).DataBaseGUID) > 0)
+						if(!hasMagnetizationCurveNode &&  DataBase.GetCoilWindingValue(((tn as BaseTreeNode).Parent as BaseTreeNode).DataBaseGUID) > 0)
 						{
 							this.contextMenu.Commands.Add(calcPhiThetaCommand);
 							this.calcPhiThetaCommand.Properties.Text = LocalText.getLocalString("String364");

@@ -57,9 +57,9 @@ namespace SYTARA.Mechatronik.MagHyst
             List<String> keys = userSettingsKeys.OfType<String>().ToList();
 
             // Sorted with the default string comparer, so rows appear in name order.
-            var selSettingKeys = from String in keys
-                                 orderby String
-                                 select String;
+            var selSettingKeys = from key in keys
+                                 orderby key
+                                 select key;
             // Pins the table at its current size; with AutoSize on it would otherwise grow with
             // every row instead of scrolling.
             parameterTable.MaximumSize = new Size(parameterTable.Width, parameterTable.Height);
@@ -76,16 +76,16 @@ namespace SYTARA.Mechatronik.MagHyst
             {
                 parameterTable.RowStyles.Add(new RowStyle(SizeType.Absolute, 18F));
 
-                Label labelCount = new Label();
-                labelCount.AutoSize = true;
-                labelCount.Text = selSettingKeys.ElementAt(i).ToString();
-                Label labelName = new Label();
-                labelName.AutoSize = true;
-                labelName.Text = userSettings[selSettingKeys.ElementAt(i).ToString()].ToString();
+                Label keyLabel = new Label();
+                keyLabel.AutoSize = true;
+                keyLabel.Text = selSettingKeys.ElementAt(i).ToString();
+                Label valueLabel = new Label();
+                valueLabel.AutoSize = true;
+                valueLabel.Text = userSettings[selSettingKeys.ElementAt(i).ToString()].ToString();
 
                 // The header occupies row 0, so setting i goes into row i + 1.
-                parameterTable.Controls.Add(labelCount, 0, i + 1);
-                parameterTable.Controls.Add(labelName, 1, i + 1);
+                parameterTable.Controls.Add(keyLabel, 0, i + 1);
+                parameterTable.Controls.Add(valueLabel, 1, i + 1);
             }
             parameterTable.Refresh();
         }

@@ -127,7 +127,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             var parameters = e.Argument as List<object>;
 
             var create_new_if_exist = (bool)parameters[0];
-            var Text = (string)parameters[1];
+            var nodeText = (string)parameters[1];
 
             var ChangeDate = (DateTime)parameters[2];
             var _datasheetContent = (string)parameters[3];
@@ -151,7 +151,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             // The name is the node's change time as a 15-digit "yyyyMMdd_HHmmss" stamp, an
             // underscore and the node text. The extension is added separately, so the existence
             // check and the write use the same base name.
-            var _dataSheetName = dsPath + "\\" + ChangeDate.ToString("yyyyMMdd_HHmmss") + "_" + Text;
+            var _dataSheetName = dsPath + "\\" + ChangeDate.ToString("yyyyMMdd_HHmmss") + "_" + nodeText;
 
             var count = 0;
             this.dataSheetName = _dataSheetName;
@@ -383,13 +383,13 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
             {
                 var item = dataSet1.Tables[0].Rows[0];
 
-                string datasheetContent = Resources.DatasheetTemplate;
+                string datasheetHTML = Resources.DatasheetTemplate;
 
-                datasheetContent = datasheetContent.Replace(
+                datasheetHTML = datasheetHTML.Replace(
                     "<!-- Pagetitle -->",
                     this.LocalText.getLocalString("String9")
                     );
-                datasheetContent = datasheetContent.Replace(
+                datasheetHTML = datasheetHTML.Replace(
                     "<!-- cssData -->",
                     "<style type=\"text/css\">" + Resources.DatasheetStyle + "</style>"
                     );
@@ -402,7 +402,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                 {
                     cssfile = File.ReadAllText(user_css_path);
                 }
-                datasheetContent = datasheetContent.Replace(
+                datasheetHTML = datasheetHTML.Replace(
                     "<!-- cssData_user -->",
                     "<style type=\"text/css\">" + cssfile + "</style>"
                     );
@@ -470,29 +470,29 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         );
                     }
                 }
-                datasheetContent = datasheetContent.Replace(
+                datasheetHTML = datasheetHTML.Replace(
                     "<!-- CompanyHeader -->",
                     companyheader
                     );
 
                 // Add the main data
-                string DataSheetContent = "";
+                string moduleHTML = "";
                 // Only the exact value "de-DE" selects the German template; every other language
                 // gets the English one.
                 if (this.userSettings["Language"].ToString() == "de-DE")
                 {
-                    DataSheetContent = Resources.DataSheetStepResponse_de;
+                    moduleHTML = Resources.DataSheetStepResponse_de;
                 }
                 else
                 {
-                    DataSheetContent = Resources.DataSheetStepResponse_en;
+                    moduleHTML = Resources.DataSheetStepResponse_en;
                 }
 
                 // add pictures
                 var DataSheetPictures = Resources.DataSheetCharts;
 
                 // add the user defined postMeasurementParameterChange values
-                var postMeasurmentParameterChange = new Dictionary<string, string>();
+                var parameterChanges = new Dictionary<string, string>();
                 if ((item.Table.Columns.Contains("postMeasurementParameterChange")) &&
                     (item["postMeasurementParameterChange"] != System.DBNull.Value))
                 {
@@ -503,8 +503,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                     // through the table above. For example, "dt:0.0005|t:0.2" yields
                     // SamplingInterval 0.0005 and MeasureTime 0.2, which are shown later as 0.5
                     // and 200 after the ×1000 factor.
-                    var postMeasurementParameterChange = item["postMeasurementParameterChange"].ToString().Split('|');
-                    foreach (var measurementChangeValue in postMeasurementParameterChange)
+                    var changeEntries = item["postMeasurementParameterChange"].ToString().Split('|');
+                    foreach (var measurementChangeValue in changeEntries)
                     {
                         var changedValuePair = measurementChangeValue.Split(':');
                         // Unknown keys, entries without ':' and repeated target names throw and
@@ -513,7 +513,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         // value.
                         try
                         {
-                            postMeasurmentParameterChange.Add(parameterChangeAssignment[changedValuePair[0]], changedValuePair[1]);
+                            parameterChanges.Add(parameterChangeAssignment[changedValuePair[0]], changedValuePair[1]);
                         }
                         catch (Exception) { }
                     }
@@ -526,12 +526,12 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                     // The post-measurement override only switches multi-segment display on; it
                     // must be exactly lowercase "true". When SeriesUsed is empty in the row,
                     // neither this block nor the Method placeholder further down is filled.
-                    if (Convert.ToBoolean(item["SeriesUsed"]) || (postMeasurmentParameterChange.ContainsKey("seriesUsed") && postMeasurmentParameterChange["seriesUsed"] == "true") )
+                    if (Convert.ToBoolean(item["SeriesUsed"]) || (parameterChanges.ContainsKey("seriesUsed") && parameterChanges["seriesUsed"] == "true") )
                     {
                         // An edited series list replaces the stored one. Entries are lines, ended by
                         // "\r\n" or "\n"; the empty entries between '\r' and '\n' are skipped below.
-                        string[] seriesTexts = postMeasurmentParameterChange.ContainsKey("seriesName") ?
-                              postMeasurmentParameterChange["seriesName"].Split('\r', '\n')
+                        string[] seriesTexts = parameterChanges.ContainsKey("seriesName") ?
+                              parameterChanges["seriesName"].Split('\r', '\n')
                             : item["SeriesName"].ToString().Split('\r', '\n');
 
                         string multiString = "";
@@ -540,40 +540,40 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         int Counter = 1;
                         foreach (var item1 in seriesTexts)
                         {
-                            var s_temp0 = item1.Replace("\n", "");
+                            var entry = item1.Replace("\n", "");
                             // A segment is "value@time" or "Q+value@time". For example, "12@50"
                             // gives U1 = 12 V and t1 = 50 ms, while "I+2@10" gives I1 = 2 A and t1
                             // = 10 ms. A prefix other than "I"/"i" keeps U and V. The 4- and
                             // 5-part forms use only the first value and time.
-                            var s_temp = s_temp0.Split(new char[] { '+', '@', ';' });
-                            var quatityName_U = "U";
+                            var entryParts = entry.Split(new char[] { '+', '@', ';' });
+                            var quantityName = "U";
                             var quantityUnit_U = "V";
                             var value = "";
                             var time = "";
                             // U
-                            if ((s_temp.Length == 2) || (s_temp.Length == 4))
+                            if ((entryParts.Length == 2) || (entryParts.Length == 4))
                             {
-                                value = s_temp[0];
-                                time = s_temp[1];
+                                value = entryParts[0];
+                                time = entryParts[1];
                             }
                             // I
-                            if (s_temp.Length == 3 || s_temp.Length == 5)
+                            if (entryParts.Length == 3 || entryParts.Length == 5)
                             {
-                                if (s_temp[0] == "I" || s_temp[0] == "i")
+                                if (entryParts[0] == "I" || entryParts[0] == "i")
                                 {
-                                    quatityName_U = "I";
+                                    quantityName = "I";
                                     quantityUnit_U = "A";
                                 }
-                                value = s_temp[1];
-                                time = s_temp[2];
+                                value = entryParts[1];
+                                time = entryParts[2];
                             }
                             // Segments with any other part count are skipped without advancing
                             // Counter, so the shown segment numbers stay consecutive.
-                            if (s_temp.Length == 2 || s_temp.Length == 3 || s_temp.Length == 4 || s_temp.Length == 5)
+                            if (entryParts.Length == 2 || entryParts.Length == 3 || entryParts.Length == 4 || entryParts.Length == 5)
                             {
                                 multiString += "<tr>" +
                                                "<td class=\"groesse\">Segment " + Counter.ToString() + " " + LocalText.getLocalString("String27") + ":</td>" +
-                                               "<td class=\"zeichen\">" + quatityName_U + "<sub>" + Counter.ToString() + "</sub></td>" +
+                                               "<td class=\"zeichen\">" + quantityName + "<sub>" + Counter.ToString() + "</sub></td>" +
                                                "<td class=\"wert\">" + value + "</td>" +
                                                "<td class=\"einheit\">" + quantityUnit_U + "</td>" +
                                                "</tr>";
@@ -593,8 +593,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         // closed here. The whole single-segment parameter block is then hidden up
                         // to the next "-->" in the template, so the template must keep a closing
                         // marker after that block.
-                        DataSheetContent = DataSheetContent.Replace("<!-- Start Parameter SingleSRM -->", "<!-- Start Parameter SingleSRM ");
-                        DataSheetContent = DataSheetContent.Replace("<!-- Platzhalter MultiSRM -->", multiString);
+                        moduleHTML = moduleHTML.Replace("<!-- Start Parameter SingleSRM -->", "<!-- Start Parameter SingleSRM ");
+                        moduleHTML = moduleHTML.Replace("<!-- Platzhalter MultiSRM -->", multiString);
                     }
                 }
 
@@ -641,40 +641,40 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                             {
                                 if ((float)item[current_comm] < 0.0)
                                 {
-                                    DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm + "Unit", "");
-                                    DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm, "");
+                                    moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm + "Unit", "");
+                                    moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm, "");
                                 }
                                 else
                                 {
-                                    DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm + "Unit", "mOhm");
-                                    DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm, ((float)item[current_comm] * 1000).ToString("0"));
+                                    moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm + "Unit", "mOhm");
+                                    moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm, ((float)item[current_comm] * 1000).ToString("0"));
                                 }
                             }
                             else
                             {
-                                DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm + "Unit", "Ohm");
-                                DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm, ((float)item[current_comm] * corrected_value_group).ToString("0.###"));
+                                moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm + "Unit", "Ohm");
+                                moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm, ((float)item[current_comm] * corrected_value_group).ToString("0.###"));
                             }
                         }
                         else
                         {
                             // A post-measurement value takes precedence over the stored column. It
                             // is parsed with the current thread culture.
-                            DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm, 
-                                postMeasurmentParameterChange.ContainsKey(current_comm) ?
-                                ((Convert.ToDouble(postMeasurmentParameterChange[current_comm])) * corrected_value_group).ToString("0.###")
+                            moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm, 
+                                parameterChanges.ContainsKey(current_comm) ?
+                                ((Convert.ToDouble(parameterChanges[current_comm])) * corrected_value_group).ToString("0.###")
                                 : ((float)item[current_comm] * corrected_value_group).ToString("0.###")
                             );
                         }
                     }
                     catch (InvalidCastException)
                     {
-                        DataSheetContent = DataSheetContent.Replace("db." + "StepResponseModule" + "." + current_comm, "");
+                        moduleHTML = moduleHTML.Replace("db." + "StepResponseModule" + "." + current_comm, "");
                     }
                 }
 
                 // Before we continue let replace the <!-- Display "Not specified" --> with the saved value
-                DataSheetContent = DataSheetContent.Replace(
+                moduleHTML = moduleHTML.Replace(
                     "db." + "StepResponseModule" + ".Display",
                     item["Display"].ToString());
 
@@ -695,25 +695,25 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         if (row.ItemArray[0].ToString() != "Color")
                             metadataString += "<tr><td class=\"parameter\">" + row.ItemArray[0] + "</td><td class=\"value\">" + row.ItemArray[1] + "</td></tr>\n\t";
                     }
-                    DataSheetContent = DataSheetContent.Replace("<!-- Metadata -->", metadataString);
+                    moduleHTML = moduleHTML.Replace("<!-- Metadata -->", metadataString);
                 }
 
                 // Before we continue let replace the <!-- DBName --> and <!-- DBProject --> with the saved value
-                DataSheetContent = DataSheetContent.Replace("<!-- DBName -->", DBFilePath);
-                DataSheetContent = DataSheetContent.Replace("<!-- DBProject -->", DataBase.GetProjectNameForID(item["Project_ID"].ToString()));
+                moduleHTML = moduleHTML.Replace("<!-- DBName -->", DBFilePath);
+                moduleHTML = moduleHTML.Replace("<!-- DBProject -->", DataBase.GetProjectNameForID(item["Project_ID"].ToString()));
 
                 // Before we continue let replace the <!-- Method --> with the saved value
 
                 if (item["SeriesUsed"].ToString() != string.Empty)
                 {
-                    if (Convert.ToBoolean(item["SeriesUsed"]) || (postMeasurmentParameterChange.ContainsKey("seriesUsed") && postMeasurmentParameterChange["seriesUsed"] == "true") )
-                        DataSheetContent = DataSheetContent.Replace(
+                    if (Convert.ToBoolean(item["SeriesUsed"]) || (parameterChanges.ContainsKey("seriesUsed") && parameterChanges["seriesUsed"] == "true") )
+                        moduleHTML = moduleHTML.Replace(
                         "<!-- Method -->",
                         LocalText.getLocalString("String333")
                         );
                     else
                     {
-                        DataSheetContent = DataSheetContent.Replace(
+                        moduleHTML = moduleHTML.Replace(
                         "<!-- Method -->",
                         LocalText.getLocalString("String274")
                         );
@@ -935,17 +935,17 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                 }
                 mySqlConnection.Close();
 
-                DataSheetContent = DataSheetContent.Replace(
+                moduleHTML = moduleHTML.Replace(
                     "db.Characteristic.ChangeDate",
                     ((BaseTreeNode)node).ChangeDate.ToString()
                     );
 
-                datasheetContent = datasheetContent.Replace("<!-- MainData -->", DataSheetContent);
-                datasheetContent = datasheetContent.Replace("<!-- ImageData -->", DataSheetContentCharts);
+                datasheetHTML = datasheetHTML.Replace("<!-- MainData -->", moduleHTML);
+                datasheetHTML = datasheetHTML.Replace("<!-- ImageData -->", DataSheetContentCharts);
                 // Fills in the running assembly's version.
-                datasheetContent = datasheetContent.Replace("<!-- MagHystVersion -->", new AssemblyName(Assembly.GetExecutingAssembly().FullName).Version.ToString());
+                datasheetHTML = datasheetHTML.Replace("<!-- MagHystVersion -->", new AssemblyName(Assembly.GetExecutingAssembly().FullName).Version.ToString());
 
-                return datasheetContent;
+                return datasheetHTML;
 
             }
             else
