@@ -183,12 +183,12 @@ namespace SYTARA.Mechatronik.MagHyst
             if (ConnectionString == "") return;
             string myQuery = "SELECT name,xtype FROM syscolumns WHERE id=OBJECT_ID(@tableName) ORDER BY colid ASC";
             SqlConnection myConnection = new SqlConnection(ConnectionString);
-            SqlDataAdapter myCommand = new SqlDataAdapter(myQuery, myConnection);
-            myCommand.SelectCommand.Parameters.AddWithValue("@tableName", tableName);
+            SqlDataAdapter adapter = new SqlDataAdapter(myQuery, myConnection);
+            adapter.SelectCommand.Parameters.AddWithValue("@tableName", tableName);
             DataSet dset = new DataSet();
             try
             {
-                myCommand.Fill(dset);
+                adapter.Fill(dset);
             }
             catch (SqlException exception)
             {
@@ -405,13 +405,13 @@ namespace SYTARA.Mechatronik.MagHyst
         public static DataSet GetYValues(string measurementGUID, string filter)
         {
             SqlConnection myConnection = new(ConnectionString);
-            SqlDataAdapter myCommand = new("SELECT yValue FROM Charts WHERE ChartsGUID=(SELECT CharacteristicGUID FROM Characteristic WHERE ModuleGUID=@guid AND Display=@filter) ORDER BY Counter ASC", myConnection);
-            myCommand.SelectCommand.Parameters.AddWithValue("@guid", measurementGUID);
-            myCommand.SelectCommand.Parameters.AddWithValue("@filter", filter);
+            SqlDataAdapter adapter = new("SELECT yValue FROM Charts WHERE ChartsGUID=(SELECT CharacteristicGUID FROM Characteristic WHERE ModuleGUID=@guid AND Display=@filter) ORDER BY Counter ASC", myConnection);
+            adapter.SelectCommand.Parameters.AddWithValue("@guid", measurementGUID);
+            adapter.SelectCommand.Parameters.AddWithValue("@filter", filter);
             DataSet myDS = new();
             try
             {
-                myCommand.Fill(myDS);
+                adapter.Fill(myDS);
             }
             catch (SqlException exception)
             {

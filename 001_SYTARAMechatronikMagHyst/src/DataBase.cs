@@ -86,13 +86,13 @@ namespace SYTARA.Mechatronik.MagHyst
                 {
                     // LastIndexOf agrees with the right-to-left match, so the last occurrence is
                     // the one replaced.
-                    int num = sourceName.LastIndexOf(match.Value);
-                    int num2 = num + match.Value.Length;
-                    autoName += sourceName.Substring(0, num);
+                    int matchStart = sourceName.LastIndexOf(match.Value);
+                    int matchEnd = matchStart + match.Value.Length;
+                    autoName += sourceName.Substring(0, matchStart);
                     // Decimal addition keeps the scale, and ToString uses the current culture.
                     // With "," as separator, "2,50" becomes "3,50".
                     autoName += (result + decimal.One).ToString();
-                    autoName += ((sourceName.Length > num2) ? sourceName.Substring(num2) : "");
+                    autoName += ((sourceName.Length > matchEnd) ? sourceName.Substring(matchEnd) : "");
                 }
                 else
                 {

@@ -112,15 +112,15 @@ namespace SYTARA.Mechatronik.MagHyst
 
         private void TransferData()
         {
-            System.Diagnostics.Stopwatch stoppy = new System.Diagnostics.Stopwatch();
+            System.Diagnostics.Stopwatch chunkStopwatch = new System.Diagnostics.Stopwatch();
             int chunksize = 2500;
 
             while (pointsDone < pointsCountTotal && !forceStop)
             {
                 int processedPoints;
-                stoppy.Start();
+                chunkStopwatch.Start();
                 processedPoints = DataBase.ExtendTransferCharts(chunksize);
-                stoppy.Stop();
+                chunkStopwatch.Stop();
 
                 // A result of 0 means nothing is left to move. Any value other than -1 still
                 // refreshes the labels before the loop ends.
@@ -137,16 +137,16 @@ namespace SYTARA.Mechatronik.MagHyst
                     // The batch size adapts so that each batch takes about one to two seconds. It
                     // grows by 500 below 1 s and shrinks by 500 above 2 s. Starting from 2500, it
                     // never drops below 500.
-                    if (stoppy.ElapsedMilliseconds < 1000)
+                    if (chunkStopwatch.ElapsedMilliseconds < 1000)
                     {
                         chunksize += 500;
                     }
-                    else if (stoppy.ElapsedMilliseconds > 2000 && chunksize > 500)
+                    else if (chunkStopwatch.ElapsedMilliseconds > 2000 && chunksize > 500)
                     {
                         chunksize = chunksize - 500;
                     }
                     // Reset so that each batch is timed on its own rather than cumulatively.
-                    stoppy.Reset();
+                    chunkStopwatch.Reset();
                 }
                 else
                 {

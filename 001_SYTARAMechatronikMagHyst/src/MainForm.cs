@@ -279,7 +279,7 @@ namespace SYTARA.Mechatronik.MagHyst
 		public MainForm()
 		{
 			// Set only when a command-line .mdf forced "OpenLastProject" on for this start.
-			bool dbLocalTest = false;
+			bool openLastProjectForced = false;
 			this.connected = false;
 			this.automationMode = false;
 			this.measurementPossible = false;
@@ -305,11 +305,11 @@ namespace SYTARA.Mechatronik.MagHyst
 					userSettings.Add("ConnectionString", LocalConnect(temp));
 					userSettings.Add("ProjectFileName", temp);
 					// If "open last project" was off, it is turned on only for this start.
-					// dbLocalTest makes sure it is switched off again after the file is opened.
+					// openLastProjectForced makes sure it is switched off again after the file is opened.
 					if (!Convert.ToBoolean(userSettings["OpenLastProject"].ToString()))
 					{
 						userSettings.Add("OpenLastProject", "true");
-						dbLocalTest = true;
+						openLastProjectForced = true;
 					}
 					userSettings.Save();
 				}
@@ -323,7 +323,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			bool resultOFregistration = ObjectFactory.RegisterInstance(typeof(MainForm), "MainForm", this);
 
 			// obtain the date of the binary file via the import table (Microsoft COFF/PE-Format documentation)
-			int offsetToImportDirectory = 0x3C;					// Const Offset to location of the PE header pointer
+			int peHeaderPointerOffset = 0x3C;					// Const Offset to location of the PE header pointer
 			int offsetToDateStamp = 8;							//const Offset to the location of the date stamp
 			byte[] binary = new byte[2048];						// Array to write the DLL-header to
 			// Only the first 2048 bytes of the executable are read. The position read at 0x3C,
@@ -332,10 +332,10 @@ namespace SYTARA.Mechatronik.MagHyst
 			Stream strm = new FileStream(Application.StartupPath + "\\MagHyst.exe", FileMode.Open, FileAccess.Read);
 			strm.Read(binary, 0, 2048);							// read in the executable file header 
 			strm.Close();
-			int importDirectory = BitConverter.ToInt32(binary, offsetToImportDirectory);		//create an int32 out of 4 bytes 
+			int peHeaderOffset = BitConverter.ToInt32(binary, peHeaderPointerOffset);		//create an int32 out of 4 bytes 
 			// The value is seconds since 1 January 1970. For example, 86400 gives 2 January 1970
 			// 00:00 before the offset is applied.
-			int binaryDate = BitConverter.ToInt32(binary, importDirectory + offsetToDateStamp);//extract date --> number of seconds since 1.1.1970 
+			int binaryDate = BitConverter.ToInt32(binary, peHeaderOffset + offsetToDateStamp);//extract date --> number of seconds since 1.1.1970 
 			this.buildDate = new DateTime(1970, 1, 1, 0, 0, 0);	// the basedate for COFF-File Format (declared in Unix ->localtime)
 			this.buildDate = this.buildDate.AddSeconds(binaryDate);	// create the exact date string via adding the seconds
 			// The stamp is UTC. Adding the local UTC offset, taken for that date, turns it into
@@ -382,7 +382,7 @@ namespace SYTARA.Mechatronik.MagHyst
 				}
 				// This restores "OpenLastProject" to false when only the command-line file forced
 				// it on.
-				if (dbLocalTest)
+				if (openLastProjectForced)
 				{
 					userSettings.Add("OpenLastProject", "false");
 					userSettings.Save();
@@ -982,19 +982,19 @@ namespace SYTARA.Mechatronik.MagHyst
 			// Zeige die entsprechenden DockingWorkingPanel zum Baumknoten an
 			foreach (KeyValuePair<Guid, string> kvp in (itv.Selected as BaseTreeNode).AssociatedDockingPanels)
 			{
-				NDockingPanel wo = this.dockManager.FindPanel(kvp.Key) as NDockingPanel;
-				if (wo == null)
+				NDockingPanel dockingPanel = this.dockManager.FindPanel(kvp.Key) as NDockingPanel;
+				if (dockingPanel == null)
 					continue;
 				if (activePanel == null)
-					activePanel = wo;
+					activePanel = dockingPanel;
 				// Working panels are locked (not editable, not dockable). Each one is unlocked
 				// only for the moment it is shown or closed, then locked again, so the user cannot
 				// rearrange or close them by hand.
-				wo.Permissions.Editable = true;
-				wo.Permissions.AllowDock = true;
-				wo.Display();
-				wo.Permissions.Editable = false;
-				wo.Permissions.AllowDock = false;
+				dockingPanel.Permissions.Editable = true;
+				dockingPanel.Permissions.AllowDock = true;
+				dockingPanel.Display();
+				dockingPanel.Permissions.Editable = false;
+				dockingPanel.Permissions.AllowDock = false;
 			}
 
 			// Schließe alle nicht unter dem aktuellen Baumknoten befindlichen Arbeitsflächen
@@ -1002,16 +1002,16 @@ namespace SYTARA.Mechatronik.MagHyst
 			{
 				// The loop runs backwards because Close() can remove the panel from Children;
 				// counting up would skip the panel that moves into the freed index.
-				NDockingPanel wo = this.nDockZone4.Children[i-1] as NDockingPanel;
+				NDockingPanel dockingPanel = this.nDockZone4.Children[i-1] as NDockingPanel;
 				// A panel stays open only if its ID is among the ones the selected node lists in
 				// AssociatedDockingPanels.
-				if (!(itv.Selected as BaseTreeNode).AssociatedDockingPanels.ContainsKey(wo.ID))
+				if (!(itv.Selected as BaseTreeNode).AssociatedDockingPanels.ContainsKey(dockingPanel.ID))
 				{
-					wo.Permissions.Editable = true;
-					wo.Permissions.AllowDock = true;
-					wo.Close();
-					wo.Permissions.Editable = false;
-					wo.Permissions.AllowDock = false;
+					dockingPanel.Permissions.Editable = true;
+					dockingPanel.Permissions.AllowDock = true;
+					dockingPanel.Close();
+					dockingPanel.Permissions.Editable = false;
+					dockingPanel.Permissions.AllowDock = false;
 				}
 			}
 
@@ -1020,9 +1020,9 @@ namespace SYTARA.Mechatronik.MagHyst
 			{
 				for (int i = this.nDockZone4.Children.Count; i > 0; i--)
 				{
-					NDockingPanel wo = this.nDockZone4.Children[i - 1] as NDockingPanel;
-					if (this.metaDataPanel.ID == wo.ID)
-						wo.Close();
+					NDockingPanel dockingPanel = this.nDockZone4.Children[i - 1] as NDockingPanel;
+					if (this.metaDataPanel.ID == dockingPanel.ID)
+						dockingPanel.Close();
 				}
 				// Removing the meta data panel and adding it again puts it at the end of the
 				// zone's child list.
@@ -1258,13 +1258,13 @@ namespace SYTARA.Mechatronik.MagHyst
 		private bool SaveDataOnExit(bool bShowDialog)
 		{
 			ITreeViewService tvs = ObjectFactory.CreateInstance(typeof(ITreeViewService), "TreeViewService") as ITreeViewService;
-			bool proj = false;
+			bool hasUnsavedMeasurements = false;
 			// The question appears only if the measuring node has children. Otherwise the method
 			// returns true straight away.
 			if (tvs != null && tvs.RefMeasuringTreeNode != null && (tvs.RefMeasuringTreeNode as TreeNode).Nodes.Count > 0)
-				proj = true;
+				hasUnsavedMeasurements = true;
 
-			if (proj)
+			if (hasUnsavedMeasurements)
 			{
 				// Frage: Nicht gespeicherte messung soll behalten werden?
 				DialogResult result = DialogResult.Yes;
@@ -1627,11 +1627,11 @@ namespace SYTARA.Mechatronik.MagHyst
 			// here.
 			comboBox.SelectedIndex = 1;
 
-			foreach (NListBoxItem hla in comboBox.Items)
+			foreach (NListBoxItem baudRateItem in comboBox.Items)
 			{
-				if (hla.Text == serialPort.BaudRate.ToString())
+				if (baudRateItem.Text == serialPort.BaudRate.ToString())
 				{
-					comboBox.SelectedItem = hla;
+					comboBox.SelectedItem = baudRateItem;
 					return;
 				}
 			}
@@ -2333,13 +2333,13 @@ namespace SYTARA.Mechatronik.MagHyst
 
 			using (WebClient client = new WebClient())
 			{
-				string[] split;
-				string[] split2;
-				string[] split3;
-				string[] split4;
-				bool result = false;
-				string str;
-				string str6;
+				string[] localVersionParts;
+				string[] serverVersionParts;
+				string[] serverFields;
+				string[] downloadField;
+				bool newerVersionAvailable = false;
+				string message;
+				string caption;
 				try
 				{
 					// The proxy uses the logged-on user's credentials.
@@ -2349,33 +2349,33 @@ namespace SYTARA.Mechatronik.MagHyst
 					string stream = client.DownloadString(userSettings.Contains("UpdateCheckAddress") ? userSettings["UpdateCheckAddress"].ToString() : "https://vendor.example/version.html");
 
 
-					split3 = stream.Split(';');
-					string[] split5 = split3[0].Split(':');
-					split4 = split3[1].Split(':');
-					split2 = split5[1].Split('.');
+					serverFields = stream.Split(';');
+					string[] versionField = serverFields[0].Split(':');
+					downloadField = serverFields[1].Split(':');
+					serverVersionParts = versionField[1].Split('.');
 
-					split = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString().Split('.');
+					localVersionParts = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString().Split('.');
 
 					for (int i = 0; i < 4; i++)
 					{
 						// Each part must fit an Int16, and the server version needs four
 						// dot-separated parts.
-						if (Convert.ToInt16(split2[i]) > Convert.ToInt16(split[i]))
+						if (Convert.ToInt16(serverVersionParts[i]) > Convert.ToInt16(localVersionParts[i]))
 						{
-							result = true;
+							newerVersionAvailable = true;
 							break;
 						}
 						else
-							if (Convert.ToInt16(split2[i]) < Convert.ToInt16(split[i]))
+							if (Convert.ToInt16(serverVersionParts[i]) < Convert.ToInt16(localVersionParts[i]))
 							break;
 					}
 
 
-					if (result)
+					if (newerVersionAvailable)
 					{
-						str = string.Format(LocalText.getLocalString("String69"), split5[1].ToString(), split4[1].ToString()) + "\n" + LocalText.getLocalString("String74");
-						str6 = LocalText.getLocalString("String70");
-						DialogResult dialogResult = MessageBox.Show(str, str6, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+						message = string.Format(LocalText.getLocalString("String69"), versionField[1].ToString(), downloadField[1].ToString()) + "\n" + LocalText.getLocalString("String74");
+						caption = LocalText.getLocalString("String70");
+						DialogResult dialogResult = MessageBox.Show(message, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
 						if (dialogResult == DialogResult.Yes)
 						{
 							System.Diagnostics.Process.Start("https://vendor.example/software");
@@ -2383,9 +2383,9 @@ namespace SYTARA.Mechatronik.MagHyst
 					}
 					else
 					{
-						str = LocalText.getLocalString("String71");
-						str6 = LocalText.getLocalString("String70");
-						DialogResult dialogResult = MessageBox.Show(str, str6, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
+						message = LocalText.getLocalString("String71");
+						caption = LocalText.getLocalString("String70");
+						DialogResult dialogResult = MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1);
 					}
 					// Only WebException is handled below. Parsing errors from an unexpected answer
 					// leave this handler as exceptions.

@@ -232,16 +232,16 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                 filterCheckBox.Visible = false;
             }
             
-            CharacteristicManipulation CharacteristicManipulation = new CharacteristicManipulation(treeNode, row);
+            CharacteristicManipulation characteristicManipulation = new CharacteristicManipulation(treeNode, row);
           
-            SeriesCollection LoadSeriesCollection;
-            CharacteristicManipulation.LoadCalcCharacteristicFromDatabase(out LoadSeriesCollection);
+            SeriesCollection seriesCollection;
+            characteristicManipulation.LoadCalcCharacteristicFromDatabase(out seriesCollection);
 
             // Cleared before adding so repeated reloads from the option handlers do not stack
             // series.
             chartControl1.SeriesCollection.Clear();
 
-            if (LoadSeriesCollection != null && LoadSeriesCollection.Count > 0)
+            if (seriesCollection != null && seriesCollection.Count > 0)
             {
                 Series mergedSeries;
                 List<double> xMergedSeries = new List<double>();
@@ -249,15 +249,15 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
 
                 // The first loaded series object is reused as the container, so its styling is
                 // kept while its X and Y are replaced with the points of every series.
-                mergedSeries = LoadSeriesCollection[0];
+                mergedSeries = seriesCollection[0];
                 
                     // Series are concatenated in collection order. For example, series of 3 and 4
                     // points give 7 merged points, and 8 once the hysteresis closing point is
                     // added.
-                    for (int i = 0; i < LoadSeriesCollection.Count; i++)
+                    for (int i = 0; i < seriesCollection.Count; i++)
                 {
-                    xMergedSeries.AddRange(LoadSeriesCollection[i].X);
-                    yMergedSeries.AddRange(LoadSeriesCollection[i].Y);
+                    xMergedSeries.AddRange(seriesCollection[i].X);
+                    yMergedSeries.AddRange(seriesCollection[i].Y);
                 }
 
                 if (row["coChartType"].ToString() == "Hysteresis")
@@ -267,8 +267,8 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                         // Closes the hysteresis loop by repeating the first point of the second
                         // loaded series after all merged points. This needs at least two series; a
                         // single-series hysteresis characteristic would fail on the index here.
-                        xMergedSeries.Add(LoadSeriesCollection[1].X[0]);
-                        yMergedSeries.Add(LoadSeriesCollection[1].Y[0]);
+                        xMergedSeries.Add(seriesCollection[1].X[0]);
+                        yMergedSeries.Add(seriesCollection[1].Y[0]);
                     }
                 }
 
@@ -299,7 +299,7 @@ namespace SYTARA.Mechatronik.MagHyst.WorkingPanels
                 // persisted.
                 chartControl1.Legend.Visible = false;
 
-                chartControl1.HeaderText = LoadSeriesCollection.Title;
+                chartControl1.HeaderText = seriesCollection.Title;
                 if (row["Color"] is DBNull)
                 {
                     colorButton.BackColor = Color.Black;
