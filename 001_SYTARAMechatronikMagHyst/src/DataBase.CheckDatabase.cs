@@ -61,7 +61,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			nUpgrade = false;
 			nCrTbles = false;
 			nCrFK = false;
-			bool bCrInfo = false, bCrC2 = false, bCrC22 = false, bViews = false, bTriggers = false, bNewDB = false, bMigrate = false, bDuplicates = false;
+			bool dropLegacyTables = false, createIndexes = false, createForeignKeys = false, bViews = false, bTriggers = false, bNewDB = false, bMigrate = false, bDuplicates = false;
 			try
 			{
 				cmd.CommandText = "SELECT count(1) FROM sys.tables WHERE NAME IN ('MagHystInfo')";
@@ -95,7 +95,7 @@ namespace SYTARA.Mechatronik.MagHyst
 					// Any one of these legacy tables is enough to trigger their removal.
 					if (Convert.ToInt16(cmd.ExecuteScalar()) > 0)
 					{
-						bCrInfo = true;
+						dropLegacyTables = true;
 						nCreateAll = true;
 					}
 					cmd.CommandText = "SELECT count(1) FROM sys.tables WHERE NAME IN ('HysteresisModule','StepResponseModule','Charts','Characteristic')";
@@ -124,13 +124,13 @@ namespace SYTARA.Mechatronik.MagHyst
 					cmd.CommandText = "SELECT count(1) FROM sys.indexes WHERE NAME IN ('Characteristic2_Index','Charts2_Index','Index_Characteristic2')";
 					if (Convert.ToInt16(cmd.ExecuteScalar()) != 3)
 					{
-						bCrC2 = true;
+						createIndexes = true;
 						nCreateAll = true;
 					}
 					cmd.CommandText = "SELECT count(1) FROM sys.foreign_keys WHERE NAME IN ('Characteristic2_Measurement_FK','CommonInfo_Measurement_FK','Charts2_Characteristic2_FK')";
 					if (Convert.ToInt16(cmd.ExecuteScalar()) != 3)
 					{
-						bCrC22 = true;
+						createForeignKeys = true;
 						nCreateAll = true;
 					}
 					// This returns the largest number of rows sharing one (id, SeriesID, Counter)
@@ -376,7 +376,7 @@ namespace SYTARA.Mechatronik.MagHyst
 				}
 			}
 
-			if (bCrInfo)
+			if (dropLegacyTables)
 			{
 				try
 				{
@@ -396,7 +396,7 @@ namespace SYTARA.Mechatronik.MagHyst
 				}
 			}
 
-			if (bCrC2)
+			if (createIndexes)
 			{
 				try
 				{
@@ -564,7 +564,7 @@ namespace SYTARA.Mechatronik.MagHyst
 					return false;
 				}
 			}
-			if (bCrC22)
+			if (createForeignKeys)
 			{
 				try
 				{

@@ -283,7 +283,7 @@ namespace SYTARA.Mechatronik.MagHyst
             connection.Close();
         }
 
-        internal static string GetProjectCreateTime(short p)
+        internal static string GetProjectCreateTime(short projectId)
         {
             string returnValue = "0";
             SqlConnection connection = new(ConnectionString);
@@ -296,7 +296,7 @@ namespace SYTARA.Mechatronik.MagHyst
                 // Seconds since 1970-01-01. A missing project makes the query yield NULL, which
                 // becomes "". An error returns "0".
                 command.CommandText = "select DATEDIFF(SECOND, '1970-01-01', (select created_at FROM Projects where id=@id))";
-                command.Parameters.AddWithValue("@id", p);
+                command.Parameters.AddWithValue("@id", projectId);
                 connection.Open();
                 returnValue = command.ExecuteScalar().ToString();
             }
@@ -308,7 +308,7 @@ namespace SYTARA.Mechatronik.MagHyst
             return returnValue;
         }
 
-        internal static int GetCharacteristicsCountForMeasurementGUID(string p)
+        internal static int GetCharacteristicsCountForMeasurementGUID(string measurementGUID)
         {
             if (ConnectionString == "") return 0;
             int returnValue = 0;
@@ -320,7 +320,7 @@ namespace SYTARA.Mechatronik.MagHyst
             try
             {
                 command.CommandText = "SELECT COUNT(*) FROM characteristic2 WHERE ModuleGUID=@guid";
-                command.Parameters.AddWithValue("@guid", p);
+                command.Parameters.AddWithValue("@guid", measurementGUID);
                 connection.Open();
                 returnValue = Convert.ToInt16(command.ExecuteScalar());
             }

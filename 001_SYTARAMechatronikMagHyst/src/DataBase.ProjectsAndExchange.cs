@@ -254,13 +254,13 @@ namespace SYTARA.Mechatronik.MagHyst
 			sqlConnection.Close();
 		}
 
-		internal static int AddProject(string p)
+		internal static int AddProject(string projectName)
 		{
 			SqlConnection sqlConnection = new SqlConnection(ConnectionString);
 			SqlCommand sqlCommand = new SqlCommand();
 			sqlCommand.Connection = sqlConnection;
 			sqlCommand.CommandText = "INSERT INTO Projects(projectName) output INSERTED.ID VALUES(@value)";
-			sqlCommand.Parameters.AddWithValue("@value", p);
+			sqlCommand.Parameters.AddWithValue("@value", projectName);
 			sqlCommand.Connection.Open();
 			int result = (int)sqlCommand.ExecuteScalar();
 			sqlCommand.Connection.Close();
@@ -313,14 +313,14 @@ namespace SYTARA.Mechatronik.MagHyst
 			return result;
 		}
 
-		internal static void Rename(string p)
+		internal static void Rename(string newName)
 		{
 			userSettings.LoadData();
 			SqlConnection sqlConnection = new SqlConnection(ConnectionString);
 			SqlCommand sqlCommand = new SqlCommand();
 			sqlCommand.Connection = sqlConnection;
 			sqlCommand.CommandText = "UPDATE Projects SET projectName=@value WHERE id=@id";
-			sqlCommand.Parameters.AddWithValue("@value", p);
+			sqlCommand.Parameters.AddWithValue("@value", newName);
 			sqlCommand.Parameters.AddWithValue("@id", userSettings["ProjectID"].ToString());
 			sqlCommand.Connection.Open();
 			sqlCommand.ExecuteNonQuery();
@@ -329,7 +329,7 @@ namespace SYTARA.Mechatronik.MagHyst
 			sqlConnection.Dispose();
 		}
 
-		internal static void DeleteProject(string p)
+		internal static void DeleteProject(string projectId)
 		{
 			userSettings.LoadData();
 			SqlConnection sqlConnection = new SqlConnection(ConnectionString);

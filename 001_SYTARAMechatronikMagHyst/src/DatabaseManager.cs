@@ -153,9 +153,9 @@ namespace SYTARA.Mechatronik.MagHyst
 			userSettings.Save();
 		}
 
-		internal void saveCurrentConnection(int p)
+		internal void saveCurrentConnection(int connectionId)
 		{
-			userSettings.Add("currentDBConnectionID", p.ToString());
+			userSettings.Add("currentDBConnectionID", connectionId.ToString());
 			userSettings.Save();
 			DataBase.GetCurrentConnectionString();
 			userSettings.Add("ConnectionString", DataBase.ConnectionString);

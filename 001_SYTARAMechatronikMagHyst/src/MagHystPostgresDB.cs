@@ -539,9 +539,9 @@ namespace SYTARA.Mechatronik.MagHyst
             return cmd.ExecuteScalar().ToString();
         }
 
-        private int getCharacteristicsCountForMeasurement(string p)
+        private int getCharacteristicsCountForMeasurement(string measurementGUID)
         {
-            return DataBase.GetCharacteristicsCountForMeasurementGUID(p);
+            return DataBase.GetCharacteristicsCountForMeasurementGUID(measurementGUID);
         }
 
         private void createProjectTableStructure()

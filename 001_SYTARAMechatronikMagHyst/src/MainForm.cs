@@ -2602,9 +2602,9 @@ namespace SYTARA.Mechatronik.MagHyst
 
 		}
 
-		internal void EnableExtendDatabaseToolStripMenuItem(bool v)
+		internal void EnableExtendDatabaseToolStripMenuItem(bool enabled)
 		{
-			extendDatabaseToolStripMenuItem.Enabled = v;
+			extendDatabaseToolStripMenuItem.Enabled = enabled;
 		}
 
 		internal void AskForExtend()

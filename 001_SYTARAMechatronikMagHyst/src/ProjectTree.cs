@@ -2381,14 +2381,14 @@ namespace SYTARA.Mechatronik.MagHyst
         /// Prüft, ob ein Unterknoten mit dem angegebenen Namen existiert.
         /// </summary>
         /// <param name="selectedNode">Der zu prüfende Knoten.</param>
-        /// <param name="result">Der gesuchte Knotenname.</param>
+        /// <param name="nodeText">Der gesuchte Knotenname.</param>
         /// <returns>True, falls ein Unterknoten mit diesem Namen existiert.</returns>
-        private bool HasChildNode(TreeNode selectedNode, string result)
+        private bool HasChildNode(TreeNode selectedNode, string nodeText)
         {
             foreach (TreeNode childNode in selectedNode.Nodes)
             {
                 // Only direct children are checked, by exact, case-sensitive text.
-                if (childNode.Text == result)
+                if (childNode.Text == nodeText)
                     return true;
             }
             return false;
