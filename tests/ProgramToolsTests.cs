@@ -73,7 +73,7 @@ namespace MagHyst.Tests
         private static void NewProjectDatabase([CallerFilePath] string source = "")
         {
             string sql = new[] { Path.GetDirectoryName(source), AppDomain.CurrentDomain.BaseDirectory }
-                .SelectMany(dir => Enumerable.Range(0, 6).Select(up => Path.Combine(dir, string.Concat(Enumerable.Repeat("../", up)), "001_SYTARAMechatronikMagHyst/MaghystEmpty.sql")))
+                .SelectMany(dir => Enumerable.Range(0, 6).Select(up => Path.Combine(dir, string.Concat(Enumerable.Repeat("../", up)), "SYTARA.Mechatronik.MagHyst/MaghystEmpty.sql")))
                 .First(File.Exists);
             string file = Path.Combine(AppData, Guid.NewGuid().ToString("N") + ".mdf");
             using (Process sqlite = Process.Start(new ProcessStartInfo("sqlite3", "\"" + file + "\" \".read " + Path.GetFullPath(sql) + "\"") { UseShellExecute = false }))
