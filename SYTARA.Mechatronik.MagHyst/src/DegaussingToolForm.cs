@@ -269,8 +269,8 @@ namespace SYTARA.Mechatronik.MagHyst
 		}
 
 		/// <summary>
-		/// Only ever enables Start, and only when all six inputs are valid. Disabling is left to
-		/// the individual handlers.
+		/// Only ever enables Start, and only when all six inputs are valid and no run is going on.
+		/// Disabling is left to the individual handlers.
 		/// </summary>
 		private void CheckParameter()
 		{
