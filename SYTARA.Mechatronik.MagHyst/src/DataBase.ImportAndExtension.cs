@@ -337,20 +337,8 @@ namespace SYTARA.Mechatronik.MagHyst
         /// </summary>
         internal static int GetCurveStartPoint(string measurementGUID, int segment)
         {
-            string startPoint = "";
+            string startPoint = string.Join(",", System.Linq.Enumerable.Range(0, segment));
             int returnValue = 0;
-            switch (segment)
-            {
-                case 1:
-                    startPoint = "0";
-                    break;
-                case 2:
-                    startPoint = "0,1";
-                    break;
-                default:
-                    startPoint = string.Join(",", System.Linq.Enumerable.Range(0, segment));
-                    break;
-            }
             SqlConnection connection = new(ConnectionString);
             SqlCommand command = new()
             {
