@@ -4,6 +4,10 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
+// The tests share one X display with its focus and clipboard, and the process environment (APPDATA),
+// so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace MagHyst.Tests
 {
     /// <summary>
