@@ -18,11 +18,6 @@ using Xunit;
 
 namespace MagHyst.Tests
 {
-    [CollectionDefinition("Device", DisableParallelization = true)]
-    public class DeviceCollection
-    {
-    }
-
     /// <summary>
     /// The device jobs through the communication module (002) and the main module and step-response
     /// panel (005), joined as the program joins them, with the device stand-in on a pseudo-terminal.

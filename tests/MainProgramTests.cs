@@ -14,11 +14,6 @@ using Xunit;
 
 namespace MagHyst.Tests
 {
-    [CollectionDefinition("MainProgram", DisableParallelization = true)]
-    public class MainProgramCollection
-    {
-    }
-
     /// <summary>
     /// Part 001: the start path, the language switch and the settings viewer.
     /// MainForm reads MagHyst.exe from the folder of the process's own executable, so the program is

@@ -12,11 +12,6 @@ using Xunit;
 
 namespace MagHyst.Tests
 {
-    [CollectionDefinition("MeasuringModule", DisableParallelization = true)]
-    public class MeasuringModuleCollection
-    {
-    }
-
     /// <summary>
     /// Part 005: hysteresis calculation, offset record, parameter checks and the parameter panel.
     /// </summary>
