@@ -553,6 +553,14 @@ namespace MagHyst.Tests
             Answer("Open", old);
             Menu("importMeasurementsToolStripMenuItem");
             Assert.Equal(4, Count("SELECT count(*) FROM Characteristic2 WHERE Display='B(H)'"));
+
+            // an export from before the Metadata table keeps its texts in CommonInfo; they come in as Metadata
+            string common = Path.Combine(dir, "common.mml");
+            string text = File.ReadAllText(single);
+            File.WriteAllText(common, text.Insert(text.LastIndexOf("</"), "<CommonInfo><CommonInfoGUID>" + module + "</CommonInfoGUID><Comment>annealed</Comment></CommonInfo>"));
+            Answer("Open", common);
+            Menu("importMeasurementsToolStripMenuItem");
+            Assert.Equal(1, Count("SELECT count(*) FROM Metadata WHERE parameter='Comment' AND value='annealed'"));
         }
 
         [Fact]

@@ -94,6 +94,8 @@ namespace SYTARA.Mechatronik.MagHyst
                         {
                             commodatatable.ImportRow(row);
                         }
+                        // The CommonInfo view's insert trigger files each value under Metadata.
+                        DataBase.BulkCopyToTable("CommonInfo", commodatatable);
                     }
                 }
 
@@ -219,7 +221,7 @@ namespace SYTARA.Mechatronik.MagHyst
                             table.Columns.Add(zeile.ItemArray[0].ToString(), System.Type.GetType("System.DateTime"));
                             break;
                         case "62":
-                            table.Columns.Add(zeile.ItemArray[0].ToString(), System.Type.GetType("System.Single"));
+                            table.Columns.Add(zeile.ItemArray[0].ToString(), System.Type.GetType("System.Double"));
                             break;
                         case "104":
                             table.Columns.Add(zeile.ItemArray[0].ToString(), System.Type.GetType("System.Boolean"));
