@@ -247,6 +247,27 @@ namespace MagHyst.Tests
             }
             Assert.All(points.Rows.Cast<DataRow>(), r => Assert.Equal(2.0, Convert.ToDouble(r[0]), 5));
             Assert.Equal(new[] { 0, 0.0015, 0.0025, 0.003, 0.005, 0.0065, 0.0075, 0.008 }, points.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDouble(r[1]), 6)));
+
+            // A last segment without R gets its end from the energy factor (16 per Ohm here); a step
+            // response without SeriesUsed reloads as a single one.
+            Guid longer = Measurement("Coil 6", 1);
+            Sql("UPDATE Measurements SET SeriesUsed=1,SeriesName=@s WHERE ModuleGUID=@g", "@s", "4@4@R@2p\r\n6@4@R@2p\r\n8@4", "@g", longer);
+            Curve(longer, "I(t)", Enumerable.Range(0, 12).SelectMany(k => new[] { k * 0.001, 2 }).ToArray());
+            Curve(longer, "U(t)", Enumerable.Range(0, 12).SelectMany(k => new[] { k * 0.001, 4 + 2 * (k / 4) }).ToArray());
+            Sql("UPDATE Charts2 SET SeriesID=Counter/4 WHERE id IN (SELECT CharacteristicID FROM Characteristic2 WHERE ModuleGUID=@g)", "@g", longer);
+            Sql("UPDATE Measurements SET SeriesUsed=NULL WHERE ModuleGUID=@g", "@g", module);
+            tree.ReloadDBNodes();
+            Assert.Equal(13, FindNode(tree.Nodes, module).ImageIndex);
+            tree.SelectedNode = FindNode(tree.Nodes, longer);
+            Call(tree, "CalcRCommand_Click", null, null);
+            object resistance = Sql("SELECT CharacteristicGUID FROM Characteristic WHERE ModuleGUID=@m AND Display=@d", "@m", longer, "@d", Text("String345"));
+            using (SqlDataAdapter adapter = new SqlDataAdapter("SELECT yValue FROM Charts WHERE ChartsGUID=@c ORDER BY SeriesID, Counter", new SqlConnection(ConnectionString)))
+            {
+                adapter.SelectCommand.Parameters.AddWithValue("@c", resistance);
+                points = new DataTable();
+                adapter.Fill(points);
+            }
+            Assert.Equal(Enumerable.Range(0, 12).Select(k => 1 + k * 0.25), points.Rows.Cast<DataRow>().Select(r => Math.Round(Convert.ToDouble(r[0]), 6)));
         }
 
         // Print on a saved curve, answered OK, goes to the default printer (CUPS' PDF printer in .ci/run).

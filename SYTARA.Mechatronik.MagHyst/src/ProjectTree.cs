@@ -456,8 +456,8 @@ namespace SYTARA.Mechatronik.MagHyst
                 if (stepResponseModule.Table.Columns.Contains("SeriesUsed"))
                 {
                     // Convert.ToBoolean accepts "True" and "False" in any case. True selects image
-                    // 14 (sprung_multi.bmp), false image 13 (sprung.bmp).
-                    dbInsert.ImageIndex = (!Convert.ToBoolean(stepResponseModule["SeriesUsed"].ToString())) ? 13 : 14;
+                    // 14 (sprung_multi.bmp); false, null or empty selects image 13 (sprung.bmp).
+                    dbInsert.ImageIndex = (String.IsNullOrEmpty(stepResponseModule["SeriesUsed"].ToString()) || !Convert.ToBoolean(stepResponseModule["SeriesUsed"].ToString())) ? 13 : 14;
                     dbInsert.SelectedImageIndex = dbInsert.ImageIndex;
                 }
                 else
@@ -2227,11 +2227,13 @@ namespace SYTARA.Mechatronik.MagHyst
                     {
                         energySum += segmentEnergies[next];
                         next++;
-                    } while (segmentBounds[next - 1][1] == 0d && next <= segmentEnergies.Count);
+                    } while (segmentBounds[next - 1][1] == 0d && next < segmentEnergies.Count);
 
                     if (segmentBounds[segment.Key][1] == 0d)
                     {
-                        if (next <= segmentEnergies.Count)
+                        // Without a known end up to the last segment, the forward fill below
+                        // sets this end.
+                        if (segmentBounds[next - 1][1] != 0d)
                         {
                             double resistanceDelta = segmentBounds[next - 1][1] - segmentBounds[segment.Key][0];
                             energyFactors.Add(energySum / resistanceDelta);
