@@ -132,6 +132,10 @@ namespace MagHyst.Tests
                 PointF zeroFlux = gko.OrderBy(pt => Math.Abs(pt.Y)).First();
                 Assert.Equal(-0.2, zeroFlux.X, 1);
                 Assert.InRange(gko.OrderBy(pt => Math.Abs(pt.X)).First().Y, 0.1 * psiMax, 0.2 * psiMax);
+
+                // a bridge result that never reaches the main module fails the next write after its 30 s
+                typeof(CommunicationModule).GetField("onHardwareEvent", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                Assert.False(rig.Mm.WriteParameters());
             }
         }
 

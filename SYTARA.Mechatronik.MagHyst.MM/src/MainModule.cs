@@ -678,7 +678,16 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                             }
 
                             CalcBridgeBalancing(calibrationCurrent);
-                            while (bridgeReady == false) Application.DoEvents();
+                            // Without the ready event within 30 s, the write fails like an
+                            // unbalanced bridge.
+                            DateTime bridgeDeadline = DateTime.Now.AddSeconds(30);
+                            while (bridgeReady == false && DateTime.Now < bridgeDeadline) Application.DoEvents();
+                            if (bridgeReady == false)
+                            {
+                                DisconnectOutput();
+                                returnWert = false;
+                                return (returnWert);
+                            }
                         }
 
                         if (parameter.MOConnection == MessobjectConnection.Primary)
@@ -781,8 +790,8 @@ namespace SYTARA.Mechatronik.MagHyst.MM
                 }
             }
 
-            // The method returns false when the check fails, the bridge is unbalanced or a
-            // write throws.
+            // The method returns false when the check fails, the bridge is unbalanced or its
+            // result does not arrive, or a write throws.
             return (returnWert);
         }
 
